@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// goShop is set only by the shop button.
+/// </summary>
+public class BoosterOportunityState
+{
+	public bool goShop;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Parameters passed when opening the checkpoint rewards screen.
+/// </summary>
+public sealed class EventCheckpointRewardsScreenData
+{
+	public GameEvent GameEvent;
+}

@@ -1,0 +1,7 @@
+using DorviLor;
+using IxvoDex.Commons;
+using UnityEngine;
+
+public class EventEPReceivedPopup
+{
+}

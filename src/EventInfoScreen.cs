@@ -1,0 +1,5 @@
+/// <summary>
+/// Empty type with no members in this file.
+/// </summary>
+public class EventInfoScreen {
+}

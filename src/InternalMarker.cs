@@ -1,0 +1,5 @@
+/// <summary>
+/// An internal type with no members; it declares nothing.
+/// </summary>
+internal class InternalMarker {
+}

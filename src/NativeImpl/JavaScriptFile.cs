@@ -1,0 +1,9 @@
+namespace NativeImpl
+{
+    /// <summary>
+    /// Empty type.
+    /// </summary>
+    public class JavaScriptFile
+    {
+    }
+}

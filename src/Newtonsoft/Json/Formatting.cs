@@ -1,0 +1,19 @@
+using Newtonsoft.Json.Utilities;
+
+namespace Newtonsoft.Json
+{
+	/// <summary>
+	/// Specifies formatting options for the <see cref="T:JsonTextWriter"/>.
+	/// </summary>
+	public enum Formatting
+	{
+		/// <summary>
+		/// No special formatting is applied. This is the default.
+		/// </summary>
+		None,
+		/// <summary>
+		/// Causes child objects to be indented according to the <see cref="P:JsonTextWriter.Indentation"/> and <see cref="P:JsonTextWriter.IndentChar"/> settings.
+		/// </summary>
+		Indented
+	}
+}

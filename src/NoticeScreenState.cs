@@ -1,0 +1,4 @@
+/// <summary>
+/// Empty state type; the notice screen keeps no state.
+/// </summary>
+public class NoticeScreenState{}

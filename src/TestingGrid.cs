@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class TestingGrid : MonoBehaviour
+{
+	/// <summary>
+	/// Empty component.
+	/// </summary>
+	public TestingGrid ()
+	{
+	}
+
+	void Start () {
+	
+	}
+
+	void Update () {
+	
+	}
+}
