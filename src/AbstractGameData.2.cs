@@ -1,3 +1,5 @@
+using Net;
+
 /// <summary>
 /// Abstract game data.
 /// </summary>

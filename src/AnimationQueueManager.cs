@@ -23,6 +23,10 @@ public class AnimationQueueManager : MonoBehaviour {
 		_timer = timersManager.CreateTimer();
 	}
 
+	public void Create( string animationName ) {
+		Create(animationName, null);
+	}
+
 	public void Create( string animationName, Action callback ) {
 		Create(animationName, callback, 1f);
 	}

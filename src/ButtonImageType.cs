@@ -4,5 +4,6 @@
 public enum ButtonImageType : int
 {
     SlicedSprite,
-    Sprite
+    Sprite,
+    Fixed
 }

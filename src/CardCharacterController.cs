@@ -444,7 +444,7 @@ public class CardCharacterController : MonoBehaviour, IDisposable
 	private bool CreateDeath()
 	{
 		if (_deathGameObject != null) return false;
-		_deathGameObject = GameMain.Instantiate(Resources.Load("AnimationModels/"+_modelId+"Death")) as GameObject;
+		_deathGameObject = UnityEngine.Object.Instantiate(Resources.Load("AnimationModels/"+_modelId+"Death")) as GameObject;
 		_deathGameObject.transform.parent = transform;
 		_deathGameObject.transform.localPosition = Vector3.zero;
 		_deathGameObject.transform.localScale = Vector3.one;

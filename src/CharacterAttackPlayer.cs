@@ -81,7 +81,7 @@ public class CharacterAttackPlayer : IDisposable
 	
 	void CreateShadow(GameObject shadowLayer)
 	{
-		_shadow = GameMain.Instantiate(Resources.Load(model.shadowPrefabPath)) as GameObject;
+		_shadow = UnityEngine.Object.Instantiate(Resources.Load(model.shadowPrefabPath)) as GameObject;
 		_shadow.transform.parent = shadowLayer.transform;
 		_shadow.transform.localPosition = Vector3.zero;
 		_shadow.transform.localScale = Vector3.one;

@@ -137,6 +137,11 @@ public class CollectablesManager : MonoBehaviour
         }      
     }
 
+    public void Spawn(CharacterState character, CardCharacterController target, int energy)
+    {
+        Spawn(character, target, null, energy, 0, false, null, null, null);
+    }
+
     /// <summary>
     /// Spawn the specified picker, spawner, cards, goodScore, badScore, bomb, itemPicked and collectEnded.
     /// </summary>

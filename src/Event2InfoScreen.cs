@@ -175,7 +175,7 @@ public class Event2InfoScreen : RalvoNo.Section
 
         public ComponentHolder CharacterInfoComponentHolder;
 
-        public void Fill(Card card, Action<ButtonBase, System.Action> registerButtonDelegate ,string message)
+        public void Fill(Card card, Action<DorviLor.ButtonBase, System.Action> registerButtonDelegate ,string message)
         {
             var iconComponenet = (CharacterInfoComponent)CharacterInfoComponentHolder
                 .GetComponentInstance();

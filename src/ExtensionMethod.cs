@@ -134,21 +134,21 @@ public static class ExtensionMethod
     /// <summary>
     /// Calculates the bounds of a single object 
     /// </summary>
-    public static Bounds CalculateBounds(GameObject obj)
+    public static Bounds CalculateBounds(this GameObject obj)
     {
         return CalculateBounds(obj, true);
     }
     /// <summary>
     /// Calculates the bounds of an object 
     /// </summary>
-    public static Bounds CalculateBounds(GameObject obj, bool recursive)
+    public static Bounds CalculateBounds(this GameObject obj, bool recursive)
     {
         return CalculateBounds(obj, recursive, false);
     }
     /// <summary>
     /// Calculates the bounds of an object 
     /// </summary>
-    public static Bounds CalculateBounds(GameObject obj, bool recursive, bool ignoreDeactivated)
+    public static Bounds CalculateBounds(this GameObject obj, bool recursive, bool ignoreDeactivated)
     {
         return CalculateBounds(obj, obj.transform.position.z, recursive, ignoreDeactivated);
     }

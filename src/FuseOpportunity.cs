@@ -28,7 +28,7 @@ public class FuseOpportunity : PopUpScreen<FuseOpportunity.ScreenState>
     public tk2dSprite classIcon;
     public float characterScale = 1.05f;
 
-    private SectionDefinition _displayerDef;
+    private DorviLor.SectionDefinition _displayerDef;
     private TeamTile _displayer;
     private XPBarComponent _xpBarComponent;
     private StatComponent _attack;

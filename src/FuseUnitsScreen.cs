@@ -10,7 +10,7 @@ using IxvoDex.Commons;
 /// Screen for choosing cards to merge into BaseUserCard, with a preview of the cost, the final
 /// level and the XP.
 /// </summary>
-public class FuseUnitsScreen : Section {
+public class FuseUnitsScreen : RalvoNo.Section {
     /// <summary>
     /// Must agree with the row width of 380 in SetScroll, which holds 4 tiles of 95.
     /// </summary>

@@ -16,9 +16,13 @@ public sealed class GameConfiguration : Commons.IConfig
 		return "com.valnelio.ldm";
 	}
 
+	/// <summary>
+	/// The environment variable GAME_SERVER_URL (e.g. the server stand-in's http://127.0.0.1:8787)
+	/// replaces the fixed host.
+	/// </summary>
 	public string GetGaeUrl ()
 	{
-		return "https://game-backend.example";
+		return Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://game-backend.example";
 	}
 
 	public string GetGameVersion ()
@@ -121,5 +125,32 @@ public sealed class GameConfiguration : Commons.IConfig
     }
     public string GetIOSAdColonyAppId(){
         return "YOUR_IOS_ADCOLONY_APP_ID";
+    }
+    public string GetAdColonyAppId(){
+        return GetAndroidAdColonyAppId();
+    }
+    public string GetIOSAdMobPublisherId(){
+        return "YOUR_IOS_ADMOB_PUBLISHER_ID";
+    }
+    public string GetTwitterConsumerKey(){
+        return "YOUR_TWITTER_CONSUMER_KEY";
+    }
+    public string GetTwitterConsumerSecret(){
+        return "YOUR_TWITTER_CONSUMER_SECRET";
+    }
+    public string GetIOSFlurryAPIKey(){
+        return "YOUR_IOS_FLURRY_API_KEY";
+    }
+    public string GetIOSFlurryProjectId(){
+        return "YOUR_IOS_FLURRY_PROJECT_ID";
+    }
+    public string GetWebPlayerFlurryAPIKey(){
+        return "YOUR_WEBPLAYER_FLURRY_API_KEY";
+    }
+    public string GetWebPlayerFlurryProjectId(){
+        return "YOUR_WEBPLAYER_FLURRY_PROJECT_ID";
+    }
+    public string GetJavaScriptCommonsURL(){
+        return "YOUR_JAVASCRIPT_COMMONS_URL";
     }
 }

@@ -32,7 +32,7 @@ public static class GameObjectUtils {
 		}
 	}
 
-	public static Bounds GetBoundsRecursively(GameObject gameObject) {
+	public static Bounds GetBoundsRecursively(this GameObject gameObject) {
 		return GetBounds(gameObject, true, true);
 	}
 
@@ -40,7 +40,7 @@ public static class GameObjectUtils {
 	/// Inactive children are skipped only when sizeIgnoreDeactivate is true, and the walk always
 	/// goes down through every level.
 	/// </summary>
-	public static Bounds GetBounds(GameObject gameObject, bool sizeIgnoreDeactivate, bool sizeRecursive) {
+	public static Bounds GetBounds(this GameObject gameObject, bool sizeIgnoreDeactivate, bool sizeRecursive) {
 		Bounds bounds = GetBounds(gameObject);
 		for(int i=0; i<gameObject.transform.childCount; i++) {
 			Transform child = gameObject.transform.GetChild(i);
@@ -68,7 +68,7 @@ public static class GameObjectUtils {
         return new Bounds(gameObject.transform.position, Vector3.zero);
     }
 
-	public static Vector3 GetPositionAccordToAnchor(GameObject gameObject, TextAnchor anchor, Vector3 currentPosition) {
+	public static Vector3 GetPositionAccordToAnchor(this GameObject gameObject, TextAnchor anchor, Vector3 currentPosition) {
         return GetPositionAccordToAnchor(GetBoundsRecursively(gameObject), anchor, currentPosition);
 	}
 
@@ -169,7 +169,7 @@ public static class GameObjectUtils {
 	/// Only descendants are visited, never parentGameObject itself, and only the first T on each
 	/// object is passed.
 	/// </summary>
-	public static void ForEachChildDoRecursively<T>(GameObject parentGameObject, Action<T> action) where T:Component {
+	public static void ForEachChildDoRecursively<T>(this GameObject parentGameObject, Action<T> action) where T:Component {
 		int max = parentGameObject.transform.childCount;
 		for(int i=0; i<max; i++) {
 			Transform child = parentGameObject.transform.GetChild(i);
@@ -208,7 +208,7 @@ public static class GameObjectUtils {
 		return vector.z;
 	}
 
-	public static Vector3 SetX(Vector3 vector, float value) {
+	public static Vector3 SetX(this Vector3 vector, float value) {
     	vector.x = value;
     	return vector;
 	}

@@ -5,5 +5,6 @@ public enum GroupSizeStrategy
 {
     None,
     SizeOfGreatest,
-    FixedSize
+    FixedSize,
+    SizeOfContent
 }

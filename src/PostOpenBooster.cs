@@ -18,7 +18,7 @@ public class PostOpenBooster : ScreenWithScrollTiles<PostOpenBoosterState, CardD
     private static readonly TimeSpan backDuration = TimeSpan.FromSeconds(0.3);
 
     public OpenBoosterScroll scroll;
-    public Button goToNextCardButton;
+    public DorviLor.Button goToNextCardButton;
     public AudioClip gachaCardFX;
     public ComponentHolder BtnSummonAgain;
     private ButtonBase _btnSummonAgain;

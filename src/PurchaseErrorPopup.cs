@@ -2,7 +2,7 @@ using UnityEngine;
 using DorviLor;
 using RalvoNo;
 
-public class PurchaseErrorPopup : Section
+public class PurchaseErrorPopup : RalvoNo.Section
 {
     public System.Action OnCloseAction;
 

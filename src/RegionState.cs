@@ -49,7 +49,7 @@ public class RegionState : MonoBehaviour
 			// revisiting the map shows it enabled.
 			if(unlockedRegionId != null && unlockedRegionId == regionId)
 			{
-				UserReward rew = ModelLocator.instance.UserInfo.GetRegionById(regionId);
+				Region rew = ModelLocator.instance.UserInfo.GetRegionById(regionId);
 								
                 if (!rew.WasOpenedBefore)
                 {						

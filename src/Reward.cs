@@ -118,14 +118,14 @@ public sealed class Reward {
 				string[] cardSplit = this.ItemId.Split('_');
 				this._card = ModelLocator.instance.Cards.Get(cardSplit[0]);
 				this.stringRepresentation = this._card.Name;
-				this.spriteData = new SpriteData(null, _card.Id);
+				this.spriteData = new SpriteData((string)null, _card.Id);
 				break;
 				
 			case "Potion":
 				this._potion = ModelLocator.instance.Potions.Get (this.ItemId);
 				this.stringRepresentation = this._potion.Name;
 
-				this.spriteData = new SpriteData(null, _potion.Id);
+				this.spriteData = new SpriteData((string)null, _potion.Id);
 				break;
 				
 			case "SoftCash":

@@ -42,7 +42,7 @@ public class ScreenTransitionManager : MonoBehaviour
 		}
 	}
 	
-	public void PlayFadeIn(Action onEnded)
+	public void PlayFadeIn(Action onEnded = null)
 	{
 		PlayAnimation(fadeInName, onEnded);
 		if ( SoundIn != null )

@@ -252,7 +252,7 @@ public abstract class ScreenWithScrollTiles<StateData, TileType, TileDataType> :
 	}
 
 
-	public void RefreshTiles(bool resetToZero)
+	public void RefreshTiles(bool resetToZero = true)
 	{
 		UpdateFillData();
 		_scroll.RefreshTiles(resetToZero);

@@ -45,7 +45,7 @@ public class SelectableUnitComponent :
 	/// <summary>
 	/// Copies the card values into Data; sortCriteria picks which stat is shown.
 	/// </summary>
-	public void SetUserCard (UserCard userCard, string sortCriteria, bool hasBtnInfo)
+	public void SetUserCard (UserCard userCard, string sortCriteria, bool hasBtnInfo = false)
 	{
 		_userCard = userCard;
 		Data.CardId = userCard.Card.Id;

@@ -9,7 +9,7 @@ using IxvoDex.Commons;
 /// Screen for choosing cards outside the deck to sell, with a coin total and a confirmation step
 /// for rare cards.
 /// </summary>
-public class SellUnitsScreen : Section {
+public class SellUnitsScreen : RalvoNo.Section {
     /// <summary>
     /// Six tiles of 95 fill the row width of 570 in SetScroll.
     /// </summary>

@@ -40,12 +40,12 @@ public class ShopScreen : RalvoNo.Section
     private tk2dCamera _foreCamera;
     private float _lastDepth;
 
-    public static void OpenCrownsPurchaseFromInGame(string openShopMetricName, Action onCloseScreen)
+    public static void OpenCrownsPurchaseFromInGame(string openShopMetricName, Action onCloseScreen = null)
     {
         Open(openShopMetricName, onCloseScreen, true, true);
     }
 
-    public static void OpenCrownsPurchase(string openShopMetricName, Action onCloseScreen)
+    public static void OpenCrownsPurchase(string openShopMetricName, Action onCloseScreen = null)
     {
         Open(openShopMetricName, onCloseScreen, true, false);
     }

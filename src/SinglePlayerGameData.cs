@@ -53,7 +53,7 @@ public sealed class SinglePlayerGameData : SharedObject {
 	/// Team cards are placed by their slot key, so the keys must run 0..Count-1 or the array index
 	/// fails.
 	/// </summary>
-	public SinglePlayerGameData (string _locationId, GameEvent gameEvent, GameEventDifficulty gameEventDifficulty) {
+	public SinglePlayerGameData (string _locationId, GameEvent gameEvent = null, GameEventDifficulty gameEventDifficulty = null) {
 		locationId = _locationId;
 		this.gameEvent = gameEvent;
 		this.gameEventDifficulty = gameEventDifficulty;

@@ -1,7 +1,7 @@
 /// <summary>
 /// Defaults are sample values for viewing the prefab outside a real unit.
 /// </summary>
-public class TeamUnitComponentData : AbstractComponentData
+public class TeamUnitComponentData : RalvoNo.AbstractComponentData
 {
     public string CardId = "0091";
     public string Element = "FIRE";

@@ -272,7 +272,7 @@ public sealed class TickerComponent : AbstractComponent<TickerComponentData>
 	/// <summary>
 	/// Replaces all texts and settings and starts scrolling on the next eligible frame.
 	/// </summary>
-	public void SetTexts(List<string> items, float velocity, Fonts font, float labelsSize, bool upperCase)
+	public void SetTexts(List<string> items, float velocity, Fonts font, float labelsSize = 1, bool upperCase = true)
 	{
 		Data.Texts = items;
 		Data.Velocity = velocity;

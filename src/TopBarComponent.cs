@@ -26,7 +26,7 @@ public sealed class TopBarComponent : AbstractComponentFromPrefab<TopBarComponen
     private ProgressBarComponent scBar;
 
     ///Messages stuff
-    public Button btnMessagesBox;
+    public DorviLor.Button btnMessagesBox;
     private tk2dBaseSprite btnMessagesBoxSprite;
     //Animation component in the game oject for the messages counter
     private Animation messageNotificationAnimation;
@@ -35,7 +35,7 @@ public sealed class TopBarComponent : AbstractComponentFromPrefab<TopBarComponen
     //End of Message stuff
 
     ///Upgrade stuff
-    public Button btnAccountUpgrade;
+    public DorviLor.Button btnAccountUpgrade;
     private bool accountUpgradeShouldBeActive;
     //End of Upgrade stuff
 
@@ -133,7 +133,7 @@ public sealed class TopBarComponent : AbstractComponentFromPrefab<TopBarComponen
 
         moreEnergyLabel = AbstractComponent.Find<LabelComponent>("moreEnergyLabel", ComponentGameObject);
 
-        btnMessagesBox = ComponentGameObject.transform.FindChild("Messages").GetComponent<Button>();
+        btnMessagesBox = ComponentGameObject.transform.FindChild("Messages").GetComponent<DorviLor.Button>();
 
         Transform btnMessagesBoxTransform = btnMessagesBox.gameObject.transform;
 
@@ -144,7 +144,7 @@ public sealed class TopBarComponent : AbstractComponentFromPrefab<TopBarComponen
         messagesBackText = btnMessagesBoxTransform.FindChild("inner/Notification/containerText/txtMessagesBox").GetComponent<tk2dTextMesh>();
         messagesFrontText = btnMessagesBoxTransform.FindChild("inner/Notification/containerText/txtMessagesBox/txtMessagesBoxFront").GetComponent<tk2dTextMesh>();
 
-        btnAccountUpgrade = ComponentGameObject.transform.FindChild("ContainerButtonUpgrade/BtnUpgrade").GetComponent<Button>();
+        btnAccountUpgrade = ComponentGameObject.transform.FindChild("ContainerButtonUpgrade/BtnUpgrade").GetComponent<DorviLor.Button>();
     }
     #endregion
 

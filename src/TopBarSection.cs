@@ -8,7 +8,7 @@ using DorviLor;
 /// <summary>
 /// Top bar hosting currency, energy, account and message buttons.
 /// </summary>
-public class TopBarSection : Section
+public class TopBarSection : RalvoNo.Section
 {
 	public TopBarComponent topBarComponent;
 	

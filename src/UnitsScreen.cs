@@ -9,7 +9,7 @@ using RalvoNo;
 /// item slots. Only one mode's tiles and slots exist at a time; switching clears the other mode
 /// after saving its pending changes.
 /// </summary>
-public class UnitsScreen : Section
+public class UnitsScreen : RalvoNo.Section
 {
 	private ButtonComponent _btnManage;
 	private ButtonComponent _btnInventory;

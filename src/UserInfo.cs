@@ -290,6 +290,14 @@ public class UserInfo : Bean.UserData
 		return long.Parse(ModelLocator.instance.localizationManager.GetText("GameConfiguration.millisForNextEnergy"));
 	}
 
+    /// <summary>
+    /// PvP opens once the main tutorial is done.
+    /// </summary>
+    public override bool HasUnlockedPvp
+    {
+        get { return HasCompletedMainTutorial(); }
+    }
+
     public bool IsJustRegistered
     {
         get { return ObjectVar.getBooleanNullIsFalse("usrjtrtd"); }

@@ -55,6 +55,10 @@ namespace RalvoNo {
 			return (_childGameObject == null ? null : (IComponent)_childGameObject.GetComponent(ComponentClassName));
 		}
 		
+		public T GetComponentInstance<T>() {
+			return (T)GetComponentInstance();
+		}
+		
 		public void SaveChanges() {
 		}
 	

@@ -19,6 +19,7 @@ namespace RalvoNo {
     public abstract class Section : MonoBehaviour, IDisposable, ISection {
 
         public ISectionDefinition SectionDefinition;
+        protected static T Find<T>(string path, GameObject parentGameObject) where T : MonoBehaviour { return AbstractComponent.Find<T>(path, parentGameObject); }
         protected ButtonComponent BtnBack;
         protected PopupComponent PopupComponent;
 

@@ -82,9 +82,9 @@ public static class ReflectionUtils
         var runningAssembly = AppDomain.CurrentDomain.GetAssemblies().First(anAssembly => {return anAssembly.FullName == "ValnelioAssembly";});
         var assemblyName = runningAssembly != null ? runningAssembly.GetName() : new AssemblyName("ValnelioAssembly");
 
-        AssemblyBuilder dynamicAssembly = AppDomain.CurrentDomain.DefineDynamicAssembly(assemblyName, AssemblyBuilderAccess.RunAndSave);
+        AssemblyBuilder dynamicAssembly = AssemblyBuilder.DefineDynamicAssembly(assemblyName, AssemblyBuilderAccess.Run);
 
-        ModuleBuilder dynamicModule = dynamicAssembly.DefineDynamicModule(assemblyName.Name, assemblyName.Name + ".dll");
+        ModuleBuilder dynamicModule = dynamicAssembly.DefineDynamicModule(assemblyName.Name);
         EnumBuilder enumBuilder = dynamicModule.DefineEnum(enumName, TypeAttributes.Public, typeof(int));
 
         // Literals are numbered from 1 in the order given, so no element gets the value 0.
@@ -92,15 +92,6 @@ public static class ReflectionUtils
         foreach(var element in elements) enumBuilder.DefineLiteral(element, count++);
         var result = enumBuilder.CreateType();
 
-        // A failed save is only logged as a warning, and the created type is still returned.
-        try
-        {
-            dynamicAssembly.Save(assemblyName.Name + ".dll");
-        }
-        catch(UnauthorizedAccessException)
-        {
-            Debug.LogWarning("UnauthorizedAccessException when saving " + assemblyName.Name + ".dll");
-        }
         return result;
     }
 

@@ -56,9 +56,9 @@ namespace IxvoDex.Tests
         {
             // Private base fields are read by name, so renaming them in RemoteService fails only
             // at runtime.
-            var processor = ReflectionUtils.GetField<RemoteService, Net.RemoteService.ResultHandlerProcessor>(this, "_resutHandlerProcessor", true); 
+            var processor = ReflectionUtils.GetField<RemoteService, global::Net.RemoteService.ResultHandlerProcessor>(this, "_resutHandlerProcessor", true); 
 
-            bool processInventory = ReflectionUtils.GetField<Net.RemoteService.ResultHandlerProcessor, bool>(processor, "_processInventory", true);
+            bool processInventory = ReflectionUtils.GetField<global::Net.RemoteService.ResultHandlerProcessor, bool>(processor, "_processInventory", true);
 
 
             if(processInventory)

@@ -1,0 +1,7 @@
+namespace Bean
+{
+	public class Achievement
+	{
+		public string Id { get; set; }
+	}
+}

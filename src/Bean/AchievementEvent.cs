@@ -1,0 +1,9 @@
+namespace Bean
+{
+	/// <summary>
+	/// An event that counts toward achievements (AchievementAPI.RegisterProgress).
+	/// </summary>
+	public class AchievementEvent
+	{
+	}
+}
