@@ -52,7 +52,7 @@ namespace Bean
         {
 			// Read before the merge so a level rise in this response can be detected; _leveledUp
 			// stays set until ResetLevelUpMark.
-			int previousLevel = Level;
+			int previousLevel = ObjectVar.getIntegerNullIsZero("usrl");
 			mergeWith(inventorySO, "usr");
 			
 			if (Level > previousLevel) {
