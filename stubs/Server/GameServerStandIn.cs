@@ -28,6 +28,8 @@ namespace GameServer
 
 		public readonly GameData Data;
 		public readonly List<string> Logs = new List<string>();
+		/// <summary>Whether each request is written to the console (the program sets it; tests don't).</summary>
+		public bool Verbose;
 
 		public Player Player { get; private set; }
 
@@ -120,6 +122,8 @@ namespace GameServer
 		/// </summary>
 		public byte[] Handle(string method, string path, string contentType, byte[] body)
 		{
+			if (Verbose)
+				Console.WriteLine("[Server] " + method + " " + path);
 			if (method == "GET" && path == "/gamedata/" + Data.Version)
 				return Data.Blob;
 			if (method != "POST" || !path.StartsWith("/game/"))

@@ -25,6 +25,7 @@ namespace GameServer
 			using (PosixSignalRegistration.Create(PosixSignal.SIGINT, stop))
 			using (PosixSignalRegistration.Create(PosixSignal.SIGTERM, stop))
 			{
+				server.Verbose = true;
 				server.Start(port);
 				Console.WriteLine("Game server stand-in listening on " + server.Url + "; start the game with GAME_SERVER_URL=" + server.Url);
 				if (!Console.IsInputRedirected)

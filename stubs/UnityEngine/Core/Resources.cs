@@ -99,6 +99,7 @@ namespace UnityEngine
 			foreach (string ext in s_TextExtensions) candidates.Add(basePath + ext);
 			candidates.Add(basePath + ".png");
 			candidates.Add(basePath + ".jpg");
+			candidates.Add(basePath + ".mat");
 			foreach (string file in candidates)
 			{
 				if (!File.Exists(file)) continue;
@@ -118,6 +119,7 @@ namespace UnityEngine
 		{
 			string ext = Path.GetExtension(file);
 			if (ext == ".prefab") return PrefabLoader.Load(file, name);
+			if (ext == ".mat") { var m = (Material)PrefabLoader.Asset(file, typeof(Material)); m.name = name; return m; }
 			byte[] data = File.ReadAllBytes(file);
 			if (ext == ".png" || ext == ".jpg")
 			{
@@ -198,6 +200,12 @@ namespace UnityEngine
 				if (p != null && p.CanWrite) { p.SetValue(target, Convert(value, p.PropertyType, root)); return; }
 			}
 			throw new InvalidDataException(target.GetType().Name + " has no member " + name);
+		}
+
+		internal static object Asset(string file, Type type)
+		{
+			using JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true });
+			return Convert(doc.RootElement, type, null);
 		}
 
 		static object Convert(JsonElement v, Type type, GameObject root)
