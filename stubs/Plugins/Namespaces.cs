@@ -1,38 +1,38 @@
-// Stand-in for namespaces that src names only in `using` lines (PlayMaker, TextMeshPro, Thread Ninja, EasyTouch's, the JSON and Prime31 ones, and the game's own that hold nothing): each is declared with one internal marker type, since a namespace with no type does not reach another assembly.
-namespace HutongGames.PlayMaker { internal static class NamespaceMarker { } }
-namespace TMPro { internal static class NamespaceMarker { } }
-namespace CielaSpike { internal static class NamespaceMarker { } }
-namespace EasyGestureEngine { internal static class NamespaceMarker { } }
-namespace MiniJSON { internal static class NamespaceMarker { } }
-namespace Facebook.MiniJSON { internal static class NamespaceMarker { } }
-namespace P31 { internal static class NamespaceMarker { } }
-namespace P31.ResponseCodes { internal static class NamespaceMarker { } }
-namespace P31RestKit { internal static class NamespaceMarker { } }
-namespace IxvoDex.Net.P31RestKit { internal static class NamespaceMarker { } }
-namespace IxvoDex.Model { internal static class NamespaceMarker { } }
-namespace IxvoDex.Log { internal static class NamespaceMarker { } }
-namespace ConfigCommons.Serialization { internal static class NamespaceMarker { } }
-namespace HoneyBeeNetworkSDK { internal static class NamespaceMarker { } }
-namespace Common { internal static class NamespaceMarker { } }
-namespace Rest { internal static class NamespaceMarker { } }
-namespace Utility { internal static class NamespaceMarker { } }
-namespace Junk { internal static class NamespaceMarker { } }
-namespace AppTracking { internal static class NamespaceMarker { } }
-namespace ValterenResources { internal static class NamespaceMarker { } }
-namespace Util { internal static class NamespaceMarker { } }
-namespace MELSAREL { internal static class NamespaceMarker { } }
-namespace TheGreatEscape.Data.Services.Domain { internal static class NamespaceMarker { } }
-namespace SocialEvents.Data { internal static class NamespaceMarker { } }
-namespace RalvoNo.Data { internal static class NamespaceMarker { } }
-namespace Ninjas.BusinessLogic.BusinessLogic.Datatypes { internal static class NamespaceMarker { } }
-namespace NativePlugins { internal static class NamespaceMarker { } }
-namespace MutationSchemasGenerator { internal static class NamespaceMarker { } }
-namespace Model { internal static class NamespaceMarker { } }
-namespace Dispatcher { internal static class NamespaceMarker { } }
-namespace BaseInterfaces { internal static class NamespaceMarker { } }
-namespace Logic { internal static class NamespaceMarker { } }
-namespace GameScene { internal static class NamespaceMarker { } }
-namespace Functional.Shared { internal static class NamespaceMarker { } }
-namespace Data.Local.Controllers { internal static class NamespaceMarker { } }
-namespace Extensions { internal static class NamespaceMarker { } }
-namespace Logger { internal static class NamespaceMarker { } }
+// Stand-in for namespaces that src names only in `using` lines (PlayMaker, TextMeshPro, Thread Ninja, EasyTouch's, the JSON and Prime31 ones, and the game's own that hold nothing): each declared empty. It is compiled into the game's assembly, where an empty namespace is seen by its `using` lines.
+namespace HutongGames.PlayMaker { }
+namespace TMPro { }
+namespace CielaSpike { }
+namespace EasyGestureEngine { }
+namespace MiniJSON { }
+namespace Facebook.MiniJSON { }
+namespace P31 { }
+namespace P31.ResponseCodes { }
+namespace P31RestKit { }
+namespace IxvoDex.Net.P31RestKit { }
+namespace IxvoDex.Model { }
+namespace IxvoDex.Log { }
+namespace ConfigCommons.Serialization { }
+namespace HoneyBeeNetworkSDK { }
+namespace Common { }
+namespace Rest { }
+namespace Utility { }
+namespace Junk { }
+namespace AppTracking { }
+namespace ValterenResources { }
+namespace Util { }
+namespace MELSAREL { }
+namespace TheGreatEscape.Data.Services.Domain { }
+namespace SocialEvents.Data { }
+namespace RalvoNo.Data { }
+namespace Ninjas.BusinessLogic.BusinessLogic.Datatypes { }
+namespace NativePlugins { }
+namespace MutationSchemasGenerator { }
+namespace Model { }
+namespace Dispatcher { }
+namespace BaseInterfaces { }
+namespace Logic { }
+namespace GameScene { }
+namespace Functional.Shared { }
+namespace Data.Local.Controllers { }
+namespace Extensions { }
+namespace Logger { }
