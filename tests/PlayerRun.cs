@@ -1,0 +1,32 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using GameServer;
+using NUnit.Framework;
+
+/// <summary>
+/// Runs the player program (the start as the device runs it) against a server stand-in, feeding it
+/// the device's input as lines; returns what it printed. One start a process, as on a device.
+/// </summary>
+public static class PlayerRun
+{
+	public static string Run(GameServerStandIn server, string commands, string device = null)
+	{
+		var info = new ProcessStartInfo("dotnet", "\"" + typeof(Player).Assembly.Location + "\"")
+		{
+			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+		};
+		info.Environment["GAME_SERVER_URL"] = server.Url;
+		info.Environment["UNITY_DATA_PATH"] = device ?? Path.Combine(TestSetup.DataPath, "device-" + Guid.NewGuid().ToString("N"));
+		using (var player = Process.Start(info))
+		{
+			player.StandardInput.Write(commands);
+			player.StandardInput.Close();
+			var error = player.StandardError.ReadToEndAsync();
+			string output = player.StandardOutput.ReadToEnd();
+			Assert.That(player.WaitForExit(120000), Is.True);
+			Assert.That(player.ExitCode, Is.EqualTo(0), output + error.Result);
+			return output;
+		}
+	}
+}
