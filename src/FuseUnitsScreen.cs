@@ -188,7 +188,7 @@ public class FuseUnitsScreen : RalvoNo.Section {
         ModelLocator.instance.navigationManager.OpenSection<SelectSortScreen>(delegate(SelectSortScreen selectSortScreen) {
                 selectSortScreen.SelectedSortCriteria = _sortCriteria;
                 selectSortScreen.ActionOnEnd = OnSortCriteriaSelected;
-            }
+            }, false
         );
     }
     

@@ -74,7 +74,7 @@ public class SellUnitsScreen : RalvoNo.Section {
             if (HasRareCard(selectedUserCards)) {
                 ModelLocator.instance.navigationManager.OpenSection<ConfirmSellPopUp>(delegate(ConfirmSellPopUp confirmSellPopUp) {
                     confirmSellPopUp.OnCallBack = DoSell;
-                });
+                }, false);
             } else {
                 DoSell();
             }
@@ -85,7 +85,7 @@ public class SellUnitsScreen : RalvoNo.Section {
         ModelLocator.instance.navigationManager.OpenSection<SelectSortScreen>(delegate(SelectSortScreen selectSortScreen) {
                 selectSortScreen.SelectedSortCriteria = _sortCriteria;
                 selectSortScreen.ActionOnEnd = OnSortCriteriaSelected;
-            }
+            }, false
         );
     }
 

@@ -217,7 +217,7 @@ public class UnitsScreen : RalvoNo.Section
 		ModelLocator.instance.navigationManager.OpenSection<SelectSortScreen> (delegate (SelectSortScreen selectSortScreen) {
 			selectSortScreen.SelectedSortCriteria = _sortCriteria;
 			selectSortScreen.ActionOnEnd = OnSortCriteriaSelected;
-		});
+		}, false);
 	}
 
 	private void OnBtnSellClick()
@@ -231,7 +231,7 @@ public class UnitsScreen : RalvoNo.Section
 	{
 		ModelLocator.instance.navigationManager.OpenSection<SellUnitsScreen> (delegate (SellUnitsScreen sellUnitsScreen) {
 			sellUnitsScreen.OnCallBack = OnSellDone;
-		});
+		}, false);
 	}
 
 	private void SetPressedButton(ButtonComponent pressedButton)
@@ -383,7 +383,7 @@ public class UnitsScreen : RalvoNo.Section
                 if (selectableUnitComponent.IsSelected) {
                     cardDetailsPopUp.UserCardIsInTeam = true;
                 }
-            });
+            }, false);
             ModelLocator.instance.tutorialManager.ListenEvent("characterSelected");
         }
     }
@@ -761,7 +761,7 @@ public class UnitsScreen : RalvoNo.Section
 		SelectableItemComponent selectableItemComponent = tile.GetSelectableItem();
 		ModelLocator.instance.navigationManager.OpenSection<ItemDetailsPopUp>(delegate (ItemDetailsPopUp itemDetailsPopUp) {
 			itemDetailsPopUp.Potion = selectableItemComponent.UserPotion.Potion;
-		});
+		}, false);
 	}
 
 	private void ChangeInventory()

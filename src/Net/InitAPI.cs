@@ -349,12 +349,7 @@ namespace Net
 			string paramUrl = resultObj.ObjectVar.getString("d_ap");
 			
 			WebResourceService.ResultHandler blobStoreCallback = (byte[] resultObject, object internalParams) => {
-				MonoBehaviourUtils.ExecuteCoroutine(AfterRetrieveLoginDataResult(resultObject, internalParams));
-				
-				if(callback != null)
-				{
-					callback();
-				}
+				MonoBehaviourUtils.ExecuteCoroutine(AfterRetrieveLoginDataResult(resultObject, callback));
 			};
 			
 			ServiceProvider.Instance.getWebResourceService().CallForBlobStore(paramUrl, 
@@ -362,7 +357,7 @@ namespace Net
                                                                               this._callbackParams.errorHandler);
 		}
 		
-		private IEnumerator AfterRetrieveLoginDataResult(byte[] resultObj, object internalParams)
+		private IEnumerator AfterRetrieveLoginDataResult(byte[] resultObj, Action callback)
 		{
 			yield return new WaitForEndOfFrame();
 			// Cuando esta iteracion termina, el objeto ya esta inicializado.
@@ -371,12 +366,20 @@ namespace Net
 			// 1) Game Params Parsing
 			this._callbackParams.workOnDataVerResult(gameParamsSharedObject);
 			
+			// The caller goes on once the new data is parsed, so its bundles are seen as missing.
+			if(callback != null)
+			{
+				callback();
+			}
+			
 			// Set before user parsing, so later requests report "dvp" true even if that parsing
 			// fails.
+			bool userIsParsed = this._callbackParams.dataVerIsParsed;
 			this._callbackParams.dataVerIsParsed = true;
 			
-			// 2) User Data Parsing
-			yield return MonoBehaviourUtils.ExecuteCoroutine(this._callbackParams.workOnUserResult(this._callbackParams.loginData));//waits untill the coroutine ends --> than would return
+			// 2) User Data Parsing, at login only: a later data refresh keeps the user as the replies since then left it
+			if (!userIsParsed)
+				yield return MonoBehaviourUtils.ExecuteCoroutine(this._callbackParams.workOnUserResult(this._callbackParams.loginData));//waits untill the coroutine ends --> than would return
 			
 			// Friends are fetched only for Facebook-linked users. This needs a current user to be
 			// set, or it throws.

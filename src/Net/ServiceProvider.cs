@@ -42,7 +42,7 @@ namespace Net
             return new GameObject { transform = { parent = _container.transform }, name = "Service_" + RandomUtils.Instance.FastString(10) }.AddComponent<T>();
         }
 
-        private static readonly ServiceProvider _instance = new ServiceProvider();
+        private static ServiceProvider _instance = new ServiceProvider();
 
         private readonly GameObject _container = new GameObject();
     }

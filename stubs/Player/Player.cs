@@ -16,7 +16,9 @@ using UnityEngine;
 /// Commands, one a line: "touch NAME" (a tap on the active object of that name or path, through EasyTouch as
 /// the game listens to it), "back" (the back key, Escape, for one frame), "wait SECONDS" (frames of 1/30 s,
 /// each one given its time on the wall clock, so HTTP replies arrive as on a device), "screen" (the active
-/// objects that show something, with their texts), "quit" (OnApplicationQuit). The end of the input quits.
+/// objects that show something, with their texts), "pause" and "resume" (the app leaves and comes back to the
+/// front: OnApplicationPause), "send OBJECT METHOD [TEXT]" (a device plug-in calls the game back, as Android's
+/// UnitySendMessage does), "quit" (OnApplicationQuit). The end of the input quits.
 /// </summary>
 public static class Player
 {
@@ -54,12 +56,11 @@ public static class Player
 
 		var camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";
-		camera.transform.position = new Vector3(0f, 0f, -100f);
+		camera.transform.position = new Vector3(0f, 0f, -500f);
 		camera.AddComponent<tk2dCamera>();
 		new GameObject("EasyTouch").AddComponent<EasyTouch>();
 		new GameObject("DefaultButtonConfig").AddComponent<DefaultButtonConfig>();
-		new GameObject("GlobalPrefabRegistry").AddComponent<GlobalPrefabRegistry>().cinematicCharacterPrefab =
-			(GameObject)Resources.Load("Prefabs/Characters/CinematicCardCharacter");
+		UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GlobalPrefabRegistry")).name = "GlobalPrefabRegistry";
 
 		var timers = new GameObject("TimersManager").AddComponent<TimersManager>();
 		var navigatorTimer = new GameObject("NavigatorTimer").AddComponent<TimersManager>();
@@ -115,6 +116,9 @@ public static class Player
 		{
 			case "touch": Console.WriteLine("[Player] touch " + argument + ": " + Touch(argument)); break;
 			case "back": Back(); break;
+			case "pause": EngineLoop.Pause(true); break;
+			case "resume": EngineLoop.Pause(false); break;
+			case "send": Send(argument); break;
 			case "wait":
 				float seconds;
 				if (float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) Wait(seconds);
@@ -122,7 +126,7 @@ public static class Player
 				break;
 			case "screen": Console.Write(ScreenText()); break;
 			case "quit": Quit(); return false;
-			default: Console.WriteLine("[Player] unknown command: " + line + " (touch NAME, back, wait SECONDS, screen, quit)"); break;
+			default: Console.WriteLine("[Player] unknown command: " + line + " (touch NAME, back, wait SECONDS, screen, pause, resume, send OBJECT METHOD [TEXT], quit)"); break;
 		}
 		return true;
 	}
@@ -148,6 +152,16 @@ public static class Player
 		for (int i = (int)Math.Round(seconds / Frame); i > 0 && !EngineLoop.QuitRequested; i--) RunFrame();
 	}
 
+	/// <summary>A plug-in's call back to the game: the method of the active object of that name, with the text.</summary>
+	public static void Send(string argument)
+	{
+		string[] words = argument.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		GameObject target = words.Length < 2 ? null : GameObject.Find(words[0]);
+		if (target == null) Console.WriteLine("[Player] send: no active object " + (words.Length > 0 ? words[0] : "") + " (send OBJECT METHOD [TEXT])");
+		else target.SendMessage(words[1], words.Length > 2 ? words[2] : "");
+		RunFrame();
+	}
+
 	/// <summary>The back key (Escape) down and up in the next frame.</summary>
 	public static void Back()
 	{
@@ -156,14 +170,18 @@ public static class Player
 	}
 
 	/// <summary>
-	/// Taps the newest active object whose name, or path ending, is the one given; an object with no collider
-	/// is tapped at its first child that has one, where the finger would hit it. Says what the tap picked.
+	/// Taps the newest active object whose name, or path ending, is the one given; "NAME@TEXT" takes only the
+	/// ones inside the nearest group that shows TEXT (a tile's button by the tile's label). An object with no
+	/// collider is tapped at its first child that has one, where the finger would hit it. Says what the tap picked.
 	/// </summary>
 	public static string Touch(string nameOrPath)
 	{
+		int at = nameOrPath.IndexOf('@');
+		string text = at < 0 ? null : nameOrPath.Substring(at + 1);
+		if (at >= 0) nameOrPath = nameOrPath.Substring(0, at);
 		GameObject target = null;
 		foreach (GameObject go in ActiveObjects())
-			if (PathOf(go).EndsWith("/" + nameOrPath.TrimStart('/'))) target = go;
+			if (PathOf(go).EndsWith("/" + nameOrPath.TrimStart('/')) && (text == null || Shows(go.transform, text))) target = go;
 		if (target == null) return "no active object " + nameOrPath;
 		GameObject hit = target.collider != null ? target : FirstWithCollider(target.transform);
 		GameObject picked = null;
@@ -171,6 +189,17 @@ public static class Player
 		try { picked = EasyTouch.TapObject(hit ?? target); }
 		catch (Exception e) { Debug.LogException(e); return "the game failed on the tap"; }
 		return picked == null ? "nothing under the finger" : "picked " + PathOf(picked).Substring(1);
+	}
+
+	// Whether the nearest object at or above t that holds shown texts shows this one.
+	static bool Shows(Transform t, string text)
+	{
+		for (; t != null; t = t.parent)
+		{
+			tk2dTextMesh[] meshes = t.GetComponentsInChildren<tk2dTextMesh>();
+			if (meshes.Length > 0) return meshes.Any(m => m.FormattedText == text);
+		}
+		return false;
 	}
 
 	static GameObject FirstWithCollider(Transform t)

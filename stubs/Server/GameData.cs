@@ -25,8 +25,8 @@ namespace GameServer
 		private readonly Dictionary<string, ObjectVar> _byTagAndId = new Dictionary<string, ObjectVar>();
 		public readonly List<ObjectVar> Records = new List<ObjectVar>();
 		public readonly Dictionary<string, string> Texts = new Dictionary<string, string>();
-		public readonly byte[] Blob;
-		public readonly string Version;
+		public byte[] Blob { get; private set; }
+		public string Version { get; private set; }
 		public readonly string BuildVersion;
 		public readonly ObjectVar NewPlayer;
 		public readonly ObjectVar DailyRewards;
@@ -46,16 +46,7 @@ namespace GameServer
 					ObjectVar record = ToObjectVar(element);
 					Records.Add(record);
 					blob.addItem(record);
-					string tag = record.getString("_t"), id = record.getString("_i");
-					if (tag == "loc")
-					{
-						string key = record.getString("k");
-						Texts[key.Substring(key.IndexOf('|') + 1)] = record.getString("v");
-					}
-					else if (id != null)
-					{
-						_byTagAndId[tag + "/" + id] = record;
-					}
+					Index(record);
 				}
 				Blob = blob.serialize();
 
@@ -67,6 +58,38 @@ namespace GameServer
 				Inbox = ToList(server.GetProperty("inbox"));
 				Players = ToList(server.GetProperty("players"));
 			}
+		}
+
+		private void Index(ObjectVar record)
+		{
+			string tag = record.getString("_t"), id = record.getString("_i");
+			if (tag == "loc")
+			{
+				string key = record.getString("k");
+				Texts[key.Substring(key.IndexOf('|') + 1)] = record.getString("v");
+			}
+			else if (id != null)
+			{
+				_byTagAndId[tag + "/" + id] = record;
+			}
+		}
+
+		/// <summary>
+		/// A new version of the data: the record is added (or replaces the one of its tag and id) and
+		/// the blob is built again under a new version, which the game is told to download.
+		/// </summary>
+		public void Add(ObjectVar record)
+		{
+			int at = Records.IndexOf(Get(record.getString("_t"), record.getString("_i")));
+			if (at >= 0)
+				Records[at] = record;
+			else
+				Records.Add(record);
+			Index(record);
+			var blob = new SharedObject();
+			Records.ForEach(blob.addItem);
+			Blob = blob.serialize();
+			Version = Convert.ToHexString(SHA1.HashData(Blob)).Substring(0, 12).ToLowerInvariant();
 		}
 
 		/// <summary>

@@ -28,6 +28,10 @@ namespace GameServer
 
 		public readonly GameData Data;
 		public readonly List<string> Logs = new List<string>();
+		/// <summary>Each request answered, as "METHOD /path".</summary>
+		public readonly List<string> Requests = new List<string>();
+		/// <summary>The asset bundle files, by name, that "GET /bundles/&lt;name&gt;" gives (what "asu" rows name by URL).</summary>
+		public readonly Dictionary<string, byte[]> Bundles = new Dictionary<string, byte[]>();
 		/// <summary>Whether each request is written to the console (the program sets it; tests don't).</summary>
 		public bool Verbose;
 
@@ -124,8 +128,13 @@ namespace GameServer
 		{
 			if (Verbose)
 				Console.WriteLine("[Server] " + method + " " + path);
+			lock (Requests)
+				Requests.Add(method + " " + path);
 			if (method == "GET" && path == "/gamedata/" + Data.Version)
 				return Data.Blob;
+			byte[] bundle;
+			if (method == "GET" && path.StartsWith("/bundles/") && Bundles.TryGetValue(path.Substring("/bundles/".Length), out bundle))
+				return bundle;
 			if (method != "POST" || !path.StartsWith("/game/"))
 				return null;
 			byte[] d = FormField(contentType, body, "d");
@@ -149,9 +158,12 @@ namespace GameServer
 						&& (input.getString("u") != Player.U.getString("usrid") || input.getString("t") != Player.U.getString("usrt")))
 						throw new ServiceError("unknown session");
 					SharedObject reply = service(request);
-					// The game downloads the data again when it holds an older version.
+					// The game downloads the data again, from "d_ap", when it holds an older version.
 					if (serviceId != "aios" && input.getString("dvi") != null && input.getString("dvi") != Data.Version)
+					{
 						reply.ObjectVar.set("udver", true);
+						reply.ObjectVar.set("d_ap", "/gamedata/" + Data.Version);
+					}
 					if (_stateFile != null)
 						File.WriteAllBytes(_stateFile, Player.State.serialize());
 					return reply.serialize();

@@ -134,6 +134,7 @@ namespace GameServer
 			reply.ObjectVar.set("usrdvi", Data.Version);
 			reply.ObjectVar.set("usrdsr", (int)((now - Player.U.getLongNullIsZero("usrrgt")) / 86400000));
 			reply.ObjectVar.varsMap["usrusi"] = List(Player.Items("inbox"), null).serialize();
+			EventRanks(reply.ObjectVar);
 			foreach (string tag in SNAPSHOT_TAGS)
 				List(Player.Items(tag), null, reply);
 			return reply;
@@ -153,10 +154,13 @@ namespace GameServer
 
 		/// <summary>
 		/// "aios": counts the login, gives the day's reward and names the game data ("d_ap"); "ubv" asks
-		/// an older build to update.
+		/// an older build to update. A login without the player's saved session (a new device) gets a
+		/// new session.
 		/// </summary>
 		private SharedObject Login(SharedObject request)
 		{
+			if (request.ObjectVar.getString("u") != Player.U.getString("usrid") || request.ObjectVar.getString("t") != Player.U.getString("usrt"))
+				Player.U.set("usrt", Guid.NewGuid().ToString("N"));
 			Player.Add("usrlct", 1);
 			Player.U.set("usrjtrtd", Player.Int("usrlct") == 1);
 			var reply = Reply("d_ap", "/gamedata/" + Data.Version);
@@ -176,7 +180,7 @@ namespace GameServer
 			ObjectVar input = request.ObjectVar;
 			string locationId = input.getString("loc");
 			ObjectVar location = Data.Get("lcn", locationId);
-			if (location == null || Player.Item("usrul", "ulid", locationId) == null)
+			if ((location == null || Player.Item("usrul", "ulid", locationId) == null) && (location = OpenEventFloor(locationId)) == null)
 				throw new ServiceError("location [" + locationId + "] is locked");
 			foreach (ObjectVar item in request.Items)
 				Player.Card(item.getString("ucid"));
@@ -254,7 +258,7 @@ namespace GameServer
 			output.set("ewrwds", string.Empty);
 			if (input.getString("res") == "w")
 			{
-				ObjectVar location = Data.Get("lcn", locationId);
+				ObjectVar location = Data.Get("lcn", locationId) ?? Data.Get("ef", locationId);
 				Player.Add("usrxp", location.getIntegerNullIsZero("xp"));
 				ObjectVar level = Data.Get("lvls", Player.Int("usrl").ToString());
 				while (level != null && Player.Int("usrxp") >= level.getNotNullInteger("rx") && Data.Get("lvls", (Player.Int("usrl") + 1).ToString()) != null)
@@ -278,8 +282,88 @@ namespace GameServer
 					if (Player.Item("usrul", "ulid", next.getString("_i")) == null)
 						Player.AddItem("usrul", "ulid", next.getString("_i"));
 				}
+				if (location.getString("_t") == "ef")
+					EventFloorWon(location, output);
 			}
 			return Snapshot(reply);
+		}
+
+		// ---- events ----
+
+		/// <summary>
+		/// An event floor ("ef") that can be played: its event ("ge") runs ("sts" to "ets") and the floor
+		/// is the first of its difficulty's region ("locs") or unlocked; else null.
+		/// </summary>
+		private ObjectVar OpenEventFloor(string floorId)
+		{
+			ObjectVar floor = Data.Get("ef", floorId);
+			ObjectVar gameEvent = floor == null ? null : Data.Get("ge", floor.getString("ei"));
+			if (gameEvent == null || Now < gameEvent.getLongNullIsZero("sts") || Now >= gameEvent.getLongNullIsZero("ets"))
+				return null;
+			bool first = Data.All("reg").Any(r => r.getString("ev") == gameEvent.getString("_i") && r.GetStringList("locs", ',')[0] == floorId);
+			return first || Player.Item("usrul", "ulid", floorId) != null ? floor : null;
+		}
+
+		/// <summary>
+		/// A won event floor adds its points ("evp") to the player's in its event ("usrevtpot"), gives the
+		/// rewards of the checkpoints ("ecprw") passed, which the reply lists ("ewrwds") and the last of
+		/// which the player keeps ("usrgecrw"), and unlocks the next floor of its region.
+		/// </summary>
+		private void EventFloorWon(ObjectVar floor, ObjectVar output)
+		{
+			string eventId = floor.getString("ei"), floorId = floor.getString("_i");
+			Dictionary<string, int> points = Player.U.GetStringIntDictionary("usrevtpot", '^', '*');
+			int before;
+			points.TryGetValue(eventId, out before);
+			points[eventId] = before + floor.getIntegerNullIsZero("evp");
+			Player.U.SetDictionary("usrevtpot", '^', '*', points);
+			List<ObjectVar> passed = Data.All("ecprw").Where(c => c.getString("eid") == eventId && c.getIntegerNullIsZero("ep") > before
+				&& c.getIntegerNullIsZero("ep") <= points[eventId]).OrderBy(c => c.getIntegerNullIsZero("ep")).ToList();
+			passed.ForEach(c => Player.Give(Data, c.getString("rew")));
+			output.set("ewrwds", string.Join("|", passed.Select(c => c.getString("_i"))));
+			if (passed.Count > 0)
+			{
+				Dictionary<string, string> last = Player.U.GetStringStringDictionary("usrgecrw", '^', '*');
+				last[eventId] = passed.Last().getString("_i");
+				Player.U.SetDictionary("usrgecrw", '^', '*', last);
+			}
+			List<string> floors = Data.All("reg").Find(r => r.GetStringList("locs", ',').Contains(floorId)).GetStringList("locs", ',');
+			int at = floors.IndexOf(floorId);
+			if (at + 1 < floors.Count && Player.Item("usrul", "ulid", floors[at + 1]) == null)
+				Player.AddItem("usrul", "ulid", floors[at + 1]);
+		}
+
+		/// <summary>
+		/// The player's rank in each event where it has points ("usrevtrnk"), and the points it lacks to
+		/// pass the one above ("usrevtrnkeptnp").
+		/// </summary>
+		private void EventRanks(ObjectVar output)
+		{
+			var ranks = new Dictionary<string, int>();
+			var toNext = new Dictionary<string, int>();
+			foreach (string eventId in Player.U.GetStringIntDictionary("usrevtpot", '^', '*').Keys)
+			{
+				List<ObjectVar> ranked = EventRanking(eventId);
+				int mine = ranked.FindIndex(p => p.getString("_i") == Player.U.getString("usrid"));
+				ranks[eventId] = mine + 1;
+				if (mine > 0)
+					toNext[eventId] = ranked[mine - 1].getIntegerNullIsZero("ep") - ranked[mine].getIntegerNullIsZero("ep") + 1;
+			}
+			output.SetDictionary("usrevtrnk", '^', '*', ranks);
+			output.SetDictionary("usrevtrnkeptnp", '^', '*', toNext);
+		}
+
+		/// <summary>
+		/// The other players and this one, best first by their points in the event ("ep"; the player's
+		/// from "usrevtpot").
+		/// </summary>
+		private List<ObjectVar> EventRanking(string eventId)
+		{
+			int points;
+			Player.U.GetStringIntDictionary("usrevtpot", '^', '*').TryGetValue(eventId ?? string.Empty, out points);
+			ObjectVar me = Me();
+			me.set("ep", points);
+			return Data.Players.Concat(new[] { me }).OrderByDescending(p => p.getIntegerNullIsZero("ep")).Select(p => Player.Copy(p)).ToList();
 		}
 
 		// ---- the card collection, the shop ----
@@ -740,13 +824,8 @@ namespace GameServer
 		/// </summary>
 		private SharedObject EventLeaderboard(SharedObject request)
 		{
-			string eventId = request.ObjectVar.getString("ev");
-			int points;
-			Player.U.GetStringIntDictionary("usrevtpot", '^', '*').TryGetValue(eventId ?? string.Empty, out points);
-			ObjectVar me = Me();
-			me.set("ep", points);
-			List<ObjectVar> ranked = Data.Players.Concat(new[] { me }).OrderByDescending(p => p.getIntegerNullIsZero("ep")).Select(p => Player.Copy(p)).ToList();
-			int mine = ranked.FindIndex(p => p.getString("_i") == me.getString("_i"));
+			List<ObjectVar> ranked = EventRanking(request.ObjectVar.getString("ev"));
+			int mine = ranked.FindIndex(p => p.getString("_i") == Player.U.getString("usrid"));
 			var reply = new SharedObject();
 			for (int i = 0; i < ranked.Count; i++)
 			{

@@ -17,22 +17,10 @@ public class ServerTests
 	[OneTimeSetUp]
 	public void LogIn()
 	{
-		EngineLoop.Reset();
 		_server = new GameServerStandIn();
 		_server.Start();
 		_server.Player.AddCard(_server.Data, "4", 1);
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", _server.Url);
-		ModelLocator.instance.localizationManager = new DorviLor.LocalizationManager();
-
-		var obj = new SharedObject();
-		MobageAPI.AddDeviceTo(obj.ObjectVar);
-		bool loggedIn = false;
-		Exception problem = null;
-		ModelLocator.instance.InitService.InitSequence(obj, () => loggedIn = true, (request, e, p) => problem = e);
-		EngineLoop.RunUntil(() => loggedIn || problem != null, 30f);
-		Assert.That(problem, Is.Null);
-		Assert.That(loggedIn, Is.True);
-		ModelLocator.instance.localizationManager.ChangeLanguage(ModelLocator.instance.UserInfo.Language);
+		GameLogin.LogIn(_server);
 	}
 
 	[OneTimeTearDown]

@@ -133,7 +133,7 @@ namespace UnityEngine
 					for (int i = 0; i < a.Length; i++) copy.SetValue(MapValue(a.GetValue(i), map), i);
 				return copy;
 			}
-			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			if (v is IList && !type.IsArray && type.GetConstructor(Type.EmptyTypes) != null && !((IList)v).IsReadOnly)
 			{
 				var list = (IList)Activator.CreateInstance(type);
 				map[v] = list;

@@ -115,7 +115,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		static Object Read(string file, string name)
+		internal static Object Read(string file, string name)
 		{
 			string ext = Path.GetExtension(file);
 			if (ext == ".prefab") return PrefabLoader.Load(file, name);
@@ -234,7 +234,9 @@ namespace UnityEngine
 				return array;
 			}
 			if (typeof(Component).IsAssignableFrom(type)) throw new InvalidDataException("a " + type.Name + " is bound by \"@path\"");
-			object o = Activator.CreateInstance(type, true);
+			// As Unity's serializer, a class with no parameterless constructor is made without running one.
+			object o = type.IsValueType || type.GetConstructor(Members, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
 			if (v.ValueKind == JsonValueKind.Array)
 			{
 				var fields = new List<FieldInfo>(type.GetFields(Members));

@@ -58,7 +58,8 @@ namespace UnityEngine
 				return m_Texture;
 			}
 		}
-		public AssetBundle assetBundle { get { return m_AssetBundle ?? (m_AssetBundle = new AssetBundle { name = url }); } }
+		// Null until done, and for bytes that are no bundle (see AssetBundle.FromBytes), as in Unity.
+		public AssetBundle assetBundle { get { return isDone && m_Error == null ? m_AssetBundle ?? (m_AssetBundle = AssetBundle.FromBytes(url, bytes)) : null; } }
 
 		async Task Run(HttpContent content)
 		{
@@ -130,10 +131,30 @@ namespace UnityEngine
 		}
 	}
 
-	// A plain holder of named assets; whoever makes the bundle fills it with Add.
+	// A plain holder of named assets, filled from a downloaded bundle file (FromBytes) or with Add.
 	public sealed class AssetBundle : Object
 	{
 		readonly Dictionary<string, Object> m_Assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+
+		// A bundle file here is a zip archive of asset files in the forms Resources reads (NAME.prefab, NAME.png,
+		// NAME.txt, NAME.mat ...), each an asset named by its file name; other bytes give null.
+		internal static AssetBundle FromBytes(string url, byte[] bytes)
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "bundle-" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				System.IO.Compression.ZipFile.ExtractToDirectory(new MemoryStream(bytes), folder);
+				var bundle = new AssetBundle { name = url };
+				foreach (string file in Directory.GetFiles(folder))
+				{
+					Object asset = Resources.Read(file, Path.GetFileNameWithoutExtension(file));
+					bundle.Add(asset.name, asset);
+				}
+				return bundle;
+			}
+			catch (InvalidDataException) { return null; }
+			finally { if (Directory.Exists(folder)) Directory.Delete(folder, true); }
+		}
 
 		public Object mainAsset { get; set; }
 		public void Add(string assetName, Object asset) { m_Assets[assetName] = asset; }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's legacy animation (UnityEngine): Animation, AnimationState, AnimationClip. Nothing moves; states run on the frame clock (Time.time).
+// Stand-in for the Unity engine's legacy animation (UnityEngine): Animation, AnimationState, AnimationClip, AnimationEvent. Nothing moves; states run on the frame clock (Time.time), and a clip's events are sent to its object as a state passes them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -6,18 +6,43 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
+	// A call that a clip makes at a time: SendMessage(functionName) to the animated object, with the object or
+	// string parameter when one is set.
+	[Serializable]
+	public class AnimationEvent
+	{
+		public float time { get; set; }
+		public string functionName { get; set; }
+		public string stringParameter { get; set; }
+		public float floatParameter { get; set; }
+		public int intParameter { get; set; }
+		public Object objectReferenceParameter { get; set; }
+	}
+
 	public class AnimationClip : Object
 	{
+		AnimationEvent[] m_Events = new AnimationEvent[0];
 		public AnimationClip() { }
 		// Seconds; a clip with no length plays for 0 seconds.
 		public float length { get; set; }
 		public WrapMode wrapMode { get; set; }
+		// Kept in time order.
+		public AnimationEvent[] events
+		{
+			get { return (AnimationEvent[])m_Events.Clone(); }
+			set { m_Events = value == null ? new AnimationEvent[0] : (AnimationEvent[])value.Clone(); Array.Sort(m_Events, (a, b) => a.time.CompareTo(b.time)); }
+		}
+		public void AddEvent(AnimationEvent evt) { var all = new List<AnimationEvent>(m_Events) { evt }; events = all.ToArray(); }
+		internal AnimationEvent[] sortedEvents { get { return m_Events; } }
 	}
 
 	public class AnimationState
 	{
 		float m_Time, m_Stamp, m_Speed = 1f;
 		bool m_Enabled;
+		// The events passed since the owner last sent them; m_EventsFrom is the clip time they were collected up to.
+		internal readonly List<AnimationEvent> pendingEvents = new List<AnimationEvent>();
+		float m_EventsFrom = -1f;
 
 		internal AnimationState(AnimationClip clip, string name, WrapMode wrapMode)
 		{
@@ -35,7 +60,7 @@ namespace UnityEngine
 		public float normalizedTime { get { float l = length; return l > 0f ? time / l : 0f; } set { time = value * length; } }
 
 		// Advances an enabled state to the current frame time; a clip that plays once stops and rewinds at its end.
-		void Sync()
+		internal void Sync()
 		{
 			float now = Time.time;
 			if (m_Enabled && now > m_Stamp) m_Time += (now - m_Stamp) * m_Speed;
@@ -43,6 +68,7 @@ namespace UnityEngine
 			if (!m_Enabled) return;
 			float l = length;
 			bool repeats = wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever;
+			CollectEvents(l, wrapMode == WrapMode.Loop);
 			if (l <= 0f || (!repeats && (m_Speed >= 0f ? m_Time >= l : m_Time <= 0f)))
 			{
 				m_Enabled = false;
@@ -50,14 +76,29 @@ namespace UnityEngine
 			}
 		}
 
+		// Forward play only: the events whose times lie in (m_EventsFrom, m_Time], a looping clip's once per lap.
+		void CollectEvents(float l, bool loops)
+		{
+			AnimationEvent[] events = clip != null ? clip.sortedEvents : null;
+			if (events == null || events.Length == 0 || m_Speed <= 0f || m_Time <= m_EventsFrom) return;
+			float end = loops || l <= 0f ? m_Time : Mathf.Min(m_Time, l);
+			for (float lap = 0f; m_EventsFrom < end && lap <= end; lap += l)
+			{
+				foreach (AnimationEvent e in events)
+					if (lap + e.time > m_EventsFrom && lap + e.time <= end) pendingEvents.Add(e);
+				if (!loops || l <= 0f) break;
+			}
+			m_EventsFrom = end;
+		}
+
 		internal void Start(bool rewind)
 		{
 			Sync();
-			if (!m_Enabled || rewind) m_Time = m_Speed >= 0f ? 0f : length;
+			if (!m_Enabled || rewind) { m_Time = m_Speed >= 0f ? 0f : length; m_EventsFrom = -1f; }
 			m_Enabled = true;
 			Sync();
 		}
-		internal void Halt() { Sync(); m_Enabled = false; m_Time = 0f; }
+		internal void Halt() { Sync(); m_Enabled = false; m_Time = 0f; m_EventsFrom = -1f; }
 	}
 
 	public class Animation : Behaviour, IEnumerable
@@ -154,5 +195,23 @@ namespace UnityEngine
 		public void Rewind() { foreach (AnimationState s in States) s.time = 0f; }
 
 		public IEnumerator GetEnumerator() { return States.ToArray().GetEnumerator(); }
+
+		// Each frame, the events that the playing states have passed, in order, to this object.
+		void LateUpdate()
+		{
+			foreach (AnimationState state in States.ToArray())
+			{
+				state.Sync();
+				if (state.pendingEvents.Count == 0) continue;
+				AnimationEvent[] due = state.pendingEvents.ToArray();
+				state.pendingEvents.Clear();
+				foreach (AnimationEvent e in due)
+				{
+					if (destroyed || gameObject == null || !gameObject.activeInHierarchy) return;
+					object argument = e.objectReferenceParameter != null ? e.objectReferenceParameter : (object)(string.IsNullOrEmpty(e.stringParameter) ? null : e.stringParameter);
+					gameObject.SendMessage(e.functionName, argument, SendMessageOptions.DontRequireReceiver);
+				}
+			}
+		}
 	}
 }
