@@ -142,7 +142,8 @@ public class CardEvolvingAnimation : ScreenWithBack<CardEvolvingAnimation.Screen
 		stateData.cardsToSacrifice = data.cardsToSacrifice;
 		// Snapshot taken before the fusion, so the old level and stats are still available once
 		// cardToEvolve has been replaced.
-		stateData.oldCard = new UserCard(stateData.cardToEvolve);
+		stateData.oldCard = new UserCard();
+		stateData.oldCard.set(stateData.cardToEvolve);
 		stateData.costEvolve = data.costEvolve;
 		
 		stateData.initialLevel = stateData.cardToEvolve.Level;

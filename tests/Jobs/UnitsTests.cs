@@ -53,6 +53,8 @@ public class UnitsTests
 		}
 	}
 
+	/// <summary>Level 1 to 2: the skip button starts the new level's stats, which count from the old values
+	/// (attack 85, HP 340) to the new ones; the back key then leaves for the units.</summary>
 	[Test]
 	public void FusionGivesTheSacrificedCardsExperience()
 	{
@@ -61,8 +63,7 @@ public class UnitsTests
 			string baseCard = Card(server, "9");
 			int coins = server.Player.Int("usrsc");
 			string output = PlayerRun.Run(server, "wait 4\ntouch BtnCollection\nwait 2\ntouch BtnInfo@1\nwait 1\ntouch BtnFuse\nwait 1.5\n"
-				+ "touch CardCollider@2\nwait 0.5\nscreen\ntouch BtnFuse\nwait 3\nscreen\nwait 3\nscreen\nwait 3\nscreen\nwait 2\nscreen\nwait 1.2\nscreen\nwait 1.5\nscreen\nback\nwait 2\nscreen\nquit\n");
-Console.WriteLine(output);
+				+ "touch CardCollider@2\nwait 0.5\nscreen\ntouch BtnFuse\nwait 2\ntouch BtnBackBig\nwait 1.5\nscreen\nwait 1\nscreen\nback\nwait 2\nscreen\nquit\n");
 
 			string preview = Screen(output, 1);
 			preview = preview.Substring(preview.IndexOf("FuseUnitsScreen(Clone)"));
@@ -72,7 +73,12 @@ Console.WriteLine(output);
 			Assert.That(fused.getIntegerNullIsZero("xp"), Is.EqualTo(2 * 2 + 2));
 			Assert.That(fused.getIntegerNullIsZero("lvl"), Is.EqualTo(2));
 			Assert.That(server.Player.Int("usrsc"), Is.EqualTo(coins - (1 + 2) * 10));
-			Assert.That(Screen(output, -1), Does.Contain("UnitsScreen(Clone)").And.Contain("\"Units 2/50\""));
+			Func<string, string, int> stat = (screen, name) => int.Parse(System.Text.RegularExpressions.Regex.Match(screen, name + " \"(\\d+)\"").Groups[1].Value);
+			string counting = Screen(output, 2), stats = Screen(output, 3);
+			Assert.That(stat(counting, "Attack"), Is.InRange(85, 91), counting);
+			Assert.That(stat(counting, "HP"), Is.InRange(340, 367), counting);
+			Assert.That(stats, Does.Contain("TxtTitleNewLevel").And.Contain("Arrows").And.Contain("Attack \"92\"").And.Contain("HP \"368\""), stats);
+			Assert.That(Screen(output, -1), Does.Contain("UnitsScreen(Clone)").And.Contain("\"Units 2/50\"").And.Not.Contain("CardEvolution"));
 		}
 	}
 
