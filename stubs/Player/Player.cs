@@ -14,7 +14,7 @@ using UnityEngine;
 
 /// <summary>
 /// Commands, one a line: "touch NAME" (a tap on the active object of that name or path, through EasyTouch as
-/// the game listens to it), "back" (the back key, Escape, for one frame), "wait SECONDS" (frames of 1/30 s,
+/// the game listens to it), "hold NAME ONTO" (a long press on NAME, dragged onto ONTO and released), "back" (the back key, Escape, for one frame), "wait SECONDS" (frames of 1/30 s,
 /// each one given its time on the wall clock, so HTTP replies arrive as on a device), "screen" (the active
 /// objects that show something, with their texts), "pause" and "resume" (the app leaves and comes back to the
 /// front: OnApplicationPause), "send OBJECT METHOD [TEXT]" (a device plug-in calls the game back, as Android's
@@ -56,7 +56,7 @@ public static class Player
 
 		var camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";
-		camera.transform.position = new Vector3(0f, 0f, -500f);
+		camera.transform.position = new Vector3(0f, 0f, -5000f);
 		camera.AddComponent<tk2dCamera>();
 		new GameObject("EasyTouch").AddComponent<EasyTouch>();
 		new GameObject("DefaultButtonConfig").AddComponent<DefaultButtonConfig>();
@@ -115,6 +115,7 @@ public static class Player
 		switch (words[0].ToLowerInvariant())
 		{
 			case "touch": Console.WriteLine("[Player] touch " + argument + ": " + Touch(argument)); break;
+			case "hold": Console.WriteLine("[Player] hold " + argument + ": " + Hold(argument)); break;
 			case "back": Back(); break;
 			case "pause": EngineLoop.Pause(true); break;
 			case "resume": EngineLoop.Pause(false); break;
@@ -126,7 +127,7 @@ public static class Player
 				break;
 			case "screen": Console.Write(ScreenText()); break;
 			case "quit": Quit(); return false;
-			default: Console.WriteLine("[Player] unknown command: " + line + " (touch NAME, back, wait SECONDS, screen, pause, resume, send OBJECT METHOD [TEXT], quit)"); break;
+			default: Console.WriteLine("[Player] unknown command: " + line + " (touch NAME, hold NAME ONTO, back, wait SECONDS, screen, pause, resume, send OBJECT METHOD [TEXT], quit)"); break;
 		}
 		return true;
 	}
@@ -200,6 +201,30 @@ public static class Player
 			if (meshes.Length > 0) return meshes.Any(m => m.FormattedText == text);
 		}
 		return false;
+	}
+
+	/// <summary>
+	/// A long press on the first object, dragged onto the second and released there (as a special move is
+	/// aimed); each found as by touch. Says what was under the finger at the release.
+	/// </summary>
+	public static string Hold(string names)
+	{
+		string[] two = names.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+		if (two.Length < 2) return "hold NAME ONTO";
+		var points = new Vector2[2];
+		for (int i = 0; i < 2; i++)
+		{
+			GameObject target = null;
+			foreach (GameObject go in ActiveObjects())
+				if (PathOf(go).EndsWith("/" + two[i].TrimStart('/'))) target = go;
+			if (target == null) return "no active object " + two[i];
+			GameObject hit = target.collider != null ? target : FirstWithCollider(target.transform);
+			points[i] = Camera.main.WorldToScreenPoint(hit != null ? hit.collider.bounds.center : target.transform.position);
+		}
+		try { EasyTouch.LongTapDrag(points[0], points[1]); }
+		catch (Exception e) { Debug.LogException(e); return "the game failed on the touch"; }
+		GameObject released = EasyTouch.Pick(points[1]);
+		return released == null ? "released over nothing" : "released over " + PathOf(released).Substring(1);
 	}
 
 	static GameObject FirstWithCollider(Transform t)

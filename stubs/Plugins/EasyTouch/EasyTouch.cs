@@ -1,4 +1,4 @@
-// Stand-in for EasyTouch (EasyTouch, its On_* events, Gesture): the player and tests deliver touches through Tap, DoubleTap, LongTap, Swipe and TapObject; the object under the finger is picked through the camera and the colliders.
+// Stand-in for EasyTouch (EasyTouch, its On_* events, Gesture): the player and tests deliver touches through Tap, DoubleTap, LongTap, LongTapDrag, Swipe and TapObject; the object under the finger is picked through the camera and the colliders.
 using UnityEngine;
 
 public class Gesture
@@ -22,6 +22,7 @@ public class Gesture
 /// Input API (for the player and tests), each call raising the events in the order a finger makes them:
 /// Tap(pos): TouchStart, SimpleTap, TouchUp. DoubleTap(pos): TouchStart, TouchUp, TouchStart, DoubleTap, TouchUp.
 /// LongTap(pos): TouchStart, LongTap, TouchUp. Swipe(from, to, steps): TouchStart, DragStart, Drag per step, DragEnd, TouchUp.
+/// LongTapDrag(from, to, steps): TouchStart, LongTap, then as Swipe from DragStart on.
 /// TapObject(go): Tap at the screen point of go's collider centre. Positions are screen pixels; each gesture's
 /// pickObject is the nearest collider's object under the finger, found by Physics.Raycast through GetCamera().
 /// </summary>
@@ -81,12 +82,16 @@ public class EasyTouch : MonoBehaviour
 		Raise(On_TouchUp, position, position);
 	}
 
-	/// <summary>A drag from one screen point to another in equal steps (at least one).</summary>
-	public static void Swipe(Vector2 from, Vector2 to, int steps = 5)
+	/// <summary>A long press at one screen point, then a drag to another in equal steps (at least one) and the release there.</summary>
+	public static void LongTapDrag(Vector2 from, Vector2 to, int steps = 5) { Swipe(from, to, steps, true); }
+
+	/// <summary>A drag from one screen point to another in equal steps (at least one), after a long press if asked.</summary>
+	public static void Swipe(Vector2 from, Vector2 to, int steps = 5, bool longPress = false)
 	{
 		if (steps < 1) steps = 1;
 		Vector2 step = (to - from) / steps, last = from;
 		Raise(On_TouchStart, from, from);
+		if (longPress) Raise(On_LongTap, from, from);
 		for (int i = 1; i <= steps; i++)
 		{
 			Vector2 p = i == steps ? to : from + step * i;
