@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using GameServer;
 using NUnit.Framework;
 
@@ -10,6 +11,26 @@ using NUnit.Framework;
 /// </summary>
 public static class PlayerRun
 {
+	/// <summary>
+	/// A server whose player has done the basic tutorial, owns the cards given as "card:level" with the first
+	/// "team" of them in the team, and has had today's daily reward unless told otherwise. Not started yet.
+	/// </summary>
+	public static GameServerStandIn PastTutorial(bool dailyRewardGiven, int team, params string[] cards)
+	{
+		var server = new GameServerStandIn();
+		server.Player.AddTutorial("basic");
+		if (dailyRewardGiven)
+			server.Player.U.set("srvdrdate", DateTime.UtcNow.ToString("yyyy-MM-dd"));
+		var ids = cards.Select(c => server.Player.AddCard(server.Data, c.Split(':')[0], int.Parse(c.Split(':')[1])).getString("_i")).ToList();
+		server.Player.SetDeck(ids.Take(team).ToList());
+		return server;
+	}
+
+	public static GameServerStandIn PastTutorial(int team, params string[] cards)
+	{
+		return PastTutorial(true, team, cards);
+	}
+
 	public static string Run(GameServerStandIn server, string commands, string device = null)
 	{
 		var info = new ProcessStartInfo("dotnet", "\"" + typeof(Player).Assembly.Location + "\"")

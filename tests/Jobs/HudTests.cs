@@ -8,21 +8,10 @@ using NUnit.Framework;
 /// </summary>
 public class HudTests
 {
-	/// <summary>A player past the tutorial, with one card in the team; today's reward already given unless asked.</summary>
-	static GameServerStandIn PastTutorial(bool dailyRewardGiven = true)
-	{
-		var server = new GameServerStandIn();
-		server.Player.AddTutorial("basic");
-		server.Player.SetDeck(new[] { server.Player.AddCard(server.Data, "1", 1).getString("_i") });
-		if (dailyRewardGiven)
-			server.Player.U.set("srvdrdate", DateTime.UtcNow.ToString("yyyy-MM-dd"));
-		return server;
-	}
-
 	[Test]
 	public void EnergyShowsItsTimerAndRefillsForCrowns()
 	{
-		using (var server = PastTutorial())
+		using (var server = PlayerRun.PastTutorial(1, "1:1"))
 		{
 			server.Player.U.set("usregy", 3);
 			server.Player.U.set("srvegyat", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
@@ -42,7 +31,7 @@ public class HudTests
 	[Test]
 	public void FirstLoginOfTheDayShowsTheDailyReward()
 	{
-		using (var server = PastTutorial(dailyRewardGiven: false))
+		using (var server = PlayerRun.PastTutorial(false, 1, "1:1"))
 		{
 			server.Start();
 			string output = PlayerRun.Run(server, "wait 4\nscreen\ntouch BtnBack\nwait 1\nscreen\nquit\n");
@@ -58,7 +47,7 @@ public class HudTests
 	[Test]
 	public void MessageCentreClaimsAMessage()
 	{
-		using (var server = PastTutorial())
+		using (var server = PlayerRun.PastTutorial(1, "1:1"))
 		{
 			server.Start();
 			string output = PlayerRun.Run(server, "wait 4\ntouch Messages\nwait 1\nscreen\ntouch BtnReceive\nwait 2\nscreen\nquit\n");
@@ -75,7 +64,7 @@ public class HudTests
 	[Test]
 	public void SettingsSaveMusicAndFxThenHelpReportsAProblem()
 	{
-		using (var server = PastTutorial())
+		using (var server = PlayerRun.PastTutorial(1, "1:1"))
 		{
 			server.Start();
 			string output = PlayerRun.Run(server, "wait 4\ntouch BtnSettings\nwait 1\ntouch BtnSonidos\ntouch BtnEffects\ntouch BtnFaq\nwait 2\nscreen\n"

@@ -9,19 +9,10 @@ using NUnit.Framework;
 /// </summary>
 public class ShopTests
 {
-	static GameServerStandIn PastTutorial()
-	{
-		var server = new GameServerStandIn();
-		server.Player.AddTutorial("basic");
-		server.Player.SetDeck(new[] { server.Player.AddCard(server.Data, "1", 1).getString("_i") });
-		server.Player.U.set("srvdrdate", DateTime.UtcNow.ToString("yyyy-MM-dd"));
-		return server;
-	}
-
 	[Test]
 	public void BoosterAndPotionsBoughtWithCoins()
 	{
-		using (var server = PastTutorial())
+		using (var server = PlayerRun.PastTutorial(1, "1:1"))
 		{
 			int coins = server.Player.Int("usrsc"), potions = server.Player.Article("0_pot1");
 			var cards = server.Player.Items("usrc").Select(c => c.getString("_i")).ToList();
@@ -46,7 +37,7 @@ public class ShopTests
 	[Test]
 	public void CrownPurchaseEndsUnpaidWithTheErrorPopup()
 	{
-		using (var server = PastTutorial())
+		using (var server = PlayerRun.PastTutorial(1, "1:1"))
 		{
 			int crowns = server.Player.Int("usrhc");
 			server.Start();

@@ -22,10 +22,7 @@ public class SocialTests
 	/// </summary>
 	static GameServerStandIn PastTutorial()
 	{
-		var server = new GameServerStandIn();
-		server.Player.AddTutorial("basic");
-		server.Player.SetDeck(new[] { server.Player.AddCard(server.Data, "9", 20).getString("_i") });
-		server.Player.U.set("srvdrdate", DateTime.UtcNow.ToString("yyyy-MM-dd"));
+		var server = PlayerRun.PastTutorial(1, "9:20");
 		server.Start();
 		return server;
 	}

@@ -12,11 +12,7 @@ public class UnitsTests
 	/// <summary>The player with the cards given as "card:level", the first "team" of them in the team.</summary>
 	static GameServerStandIn Player(int team, params string[] cards)
 	{
-		var server = new GameServerStandIn();
-		server.Player.AddTutorial("basic");
-		server.Player.U.set("srvdrdate", DateTime.UtcNow.ToString("yyyy-MM-dd"));
-		var ids = cards.Select(c => server.Player.AddCard(server.Data, c.Split(':')[0], int.Parse(c.Split(':')[1])).getString("_i")).ToList();
-		server.Player.SetDeck(ids.Take(team).ToList());
+		var server = PlayerRun.PastTutorial(team, cards);
 		server.Start();
 		return server;
 	}
