@@ -6,7 +6,7 @@ using NUnit.Framework;
 /// <summary>
 /// A single-player battle and the basic tutorial, as a new player plays them: the hero chosen on the tutorial's
 /// first screen, its battles (tut0, then tut1 of the hero's element) won by tapping an enemy and the hero's tile,
-/// their results sent to the server, and the world map at the end.
+/// their results sent to the server, then the world map, region 1 and its first location, whose battle ends the tutorial.
 /// </summary>
 public class BattleTests
 {
@@ -41,23 +41,37 @@ public class BattleTests
 	}
 
 	[Test]
-	public void BasicTutorialWithTheHerosSpecialMoveEndsOnTheWorldMapAndIsSavedDone()
+	public void BasicTutorialWithTheHerosSpecialMoveLeadsIntoRegionOnesFirstBattleAndIsSavedDone()
 	{
 		using (var server = new GameServerStandIn())
 		{
 			server.Start();
 			string output = PlayerRun.Run(server, ChooseHeroAndTarget + Attacks(80, true)
-				+ "wait 2\nscreen\ntouch PopUp/BtnContinue\nwait 2\nscreen\nquit\n");
+				+ "wait 2\nscreen\ntouch PopUp/BtnContinue\nwait 1\nscreen\ntouch BtnRegion1\nwait 3\nscreen\ntouch loc1\nwait 3\nscreen\n"
+				+ "touch PopupLocationWave(Clone)/BtnContinue\nwait 8\nscreen\nquit\n");
 
 			Assert.That(server.Player.Item("usrwl", "ulid", "tut0"), Is.Not.Null, output);
 			Assert.That(server.Player.Item("usrwl", "ulid", "tut1fire"), Is.Not.Null);
 			Assert.That(output, Does.Contain("[special: card:[user pos:0] mod:hitPoints value:-60"));
 			Assert.That(server.Player.Int("usrl"), Is.EqualTo(2));
+			string[] steps = { "25", "38", "39", "40" };
+			string[] screens = { "WorldMap(Clone)", "WorldMap(Clone)", "region1(Clone)", "PopupLocationWave(Clone)" };
+			for (int i = 0; i < steps.Length; i++)
+			{
+				string screen = Screen(output, i + 1);
+				Assert.That(screen, Does.Contain(screens[i]).And.Contain("\"" + server.Data.Text("Tutorials." + steps[i] + ".basic.text") + "\""), screen);
+			}
+			Assert.That(server.Player.Items("game").Select(g => g.getString("loc")), Is.EqualTo(new[] { "loc1" }), "region 1's first battle started");
+			Assert.That(output.IndexOf("[TUT] End"), Is.GreaterThan(output.IndexOf("[stageStart] key: [loc] value: [loc1]")));
 			Assert.That(server.Player.HasTutorial("basic"), Is.True);
-			string map = output.Substring(output.LastIndexOf("[Player] screen"));
-			string tutorial = output.Substring(0, output.LastIndexOf("[Player] screen")).Substring(output.IndexOf("[Player] screen"));
-			Assert.That(tutorial, Does.Contain("WorldMap(Clone)").And.Contain("\"" + server.Data.Text("Tutorials.b4.basic.text") + "\""));
-			Assert.That(map, Does.Contain("WorldMap(Clone)").And.Not.Contain("TutorialScreen"));
+			Assert.That(Screen(output, -1), Does.Contain("IngameSection(Clone)").And.Not.Contain("TutorialScreen"));
+			Assert.That(output.Substring(output.IndexOf("touch BtnRegion1")), Does.Not.Contain("clientError"));
 		}
+	}
+
+	static string Screen(string output, int index)
+	{
+		string[] screens = output.Split("[Player] screen");
+		return screens[index < 0 ? screens.Length + index : index];
 	}
 }
