@@ -84,4 +84,63 @@ public class RegionMapTests
 			Assert.That(output.Substring(output.IndexOf("touch BtnRegion1")), Does.Not.Contain("clientError"));
 		}
 	}
+
+	/// <summary>
+	/// After a loss the region map suggests, at random, fusing the weakest member of the team or summoning in the shop;
+	/// whichever shows, its button leads on.
+	/// </summary>
+	[Test]
+	public void LostBattleEndsOnTheRegionMapWithASuggestionThatLeadsOn()
+	{
+		using (var server = Player(new[] { "tut0", "loc1", "loc2" }, new[] { "loc1", "loc2", "loc3" }, 1, "5:1"))
+		{
+			server.Start();
+			string output = PlayerRun.Run(server, ToRegion1 + "touch loc3\nwait 3\ntouch BtnContinue\n" + Battle(20)
+				+ "touch BtnClose\nwait 6\nscreen\ntouch BtnEvolve\nwait 2\ntouch BtnGoToStore\nwait 3\nscreen\nquit\n");
+
+			Assert.That(output, Does.Contain("opening Prefabs/SinglePlayer/GameOver/FeedbackFailed"), output);
+			Assert.That(server.Player.Item("usrwl", "ulid", "loc3"), Is.Null);
+			bool fuse = output.Contains("opening Prefabs/Market/RecommdedFusePopUp");
+			Assert.That(fuse, Is.Not.EqualTo(output.Contains("opening Prefabs/GachaReminder")), "one suggestion");
+			string suggestion = Screen(output, -2);
+			Assert.That(suggestion, Does.Contain("region1(Clone)"));
+			if (fuse)
+			{
+				Assert.That(Part(suggestion, "RecommdedFusePopUp(Clone)"), Does.Contain("TxtName \"Cinder Imp\"").And.Contain("\"1 / 10\""));
+				Assert.That(Screen(output, -1), Does.Contain("FuseUnitsScreen(Clone)").And.Not.Contain("RecommdedFusePopUp"));
+			}
+			else
+			{
+				Assert.That(suggestion, Does.Contain("GachaReminder(Clone)"));
+				Assert.That(Screen(output, -1), Does.Contain("ShopScreen(Clone)").And.Not.Contain("GachaReminder"));
+			}
+			Assert.That(output.Substring(output.IndexOf("touch BtnRegion1")), Does.Not.Contain("clientError"));
+		}
+	}
+
+	/// <summary>
+	/// A tap on a location with too little energy offers the refill; with enough, a player at the cards cap gets the
+	/// cap's popup, whose button leads to the units. With a third region unlocked the map asks for a rating first.
+	/// </summary>
+	[Test]
+	public void ALocationChecksTheEnergyAndTheCardsCap()
+	{
+		using (var server = Player(new[] { "tut0", "loc1", "loc2", "loc3" }, new[] { "loc1", "loc2", "loc3", "loc4" }, 1,
+			Enumerable.Repeat("4:1", 50).ToArray()))
+		{
+			server.Player.U.set("usregy", 3);
+			server.Player.U.set("srvegyat", System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+			server.Start();
+			string output = PlayerRun.Run(server, ToRegion1 + "wait 1\nscreen\ntouch BtnRateUs\nwait 1\ntouch loc3\nwait 2\nscreen\n"
+				+ "touch BtnBack\nwait 1\ntouch loc2\nwait 3\ntouch loc2\nwait 2\nscreen\ntouch BtnUnits\nwait 2\nscreen\nquit\n");
+
+			Assert.That(Screen(output, 1), Does.Contain("PopupRateUs(Clone)").And.Contain("\"Enjoying the game? Rate it!\""), output);
+			Assert.That(output, Does.Contain("GooglePlay.OpenGooglePlay()"));
+			Assert.That(Part(Screen(output, 2), "PopupBuyEnergy(Clone)"), Does.Contain("You need 4 energy."));
+			Assert.That(Part(Screen(output, 3), "CardsCapPopUp(Clone)"), Does.Contain("BtnUnits"));
+			Assert.That(Screen(output, 4), Does.Contain("\"Units 50/50\"").And.Not.Contain("CardsCapPopUp"));
+			Assert.That(server.Player.Items("game"), Is.Empty, "no battle started");
+			Assert.That(output.Substring(output.IndexOf("touch BtnRegion1")), Does.Not.Contain("clientError"));
+		}
+	}
 }
