@@ -34,6 +34,8 @@ namespace GameServer
 		public readonly Dictionary<string, byte[]> Bundles = new Dictionary<string, byte[]>();
 		/// <summary>Whether each request is written to the console (the program sets it; tests don't).</summary>
 		public bool Verbose;
+		/// <summary>A test's way to take the server down: a request whose path ("/game/&lt;serviceId&gt;") it names gets "503 Service Unavailable".</summary>
+		public Func<string, bool> Unavailable;
 
 		public Player Player { get; private set; }
 
@@ -105,6 +107,12 @@ namespace GameServer
 		{
 			try
 			{
+				if (Unavailable != null && Unavailable(context.Request.Url.AbsolutePath))
+				{
+					context.Response.StatusCode = 503;
+					context.Response.Close();
+					return;
+				}
 				var body = new MemoryStream();
 				context.Request.InputStream.CopyTo(body);
 				byte[] reply = Handle(context.Request.HttpMethod, context.Request.Url.AbsolutePath, context.Request.ContentType, body.ToArray());
