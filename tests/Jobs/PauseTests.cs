@@ -1,0 +1,63 @@
+using System.Linq;
+using GameServer;
+using NUnit.Framework;
+
+/// <summary>
+/// In an event battle (the pause and info buttons are hidden only in the tutorial), for a player past the
+/// tutorial: the pause with its resume, sound switches, help and quit.
+/// </summary>
+public class PauseTests
+{
+	const string ToEventBattle = "wait 4\ntouch EventCollider\nwait 1.5\ntouch EasyCollider\nwait 1\ntouch BtnExplore\nwait 6\n";
+	const string Target = "touch RightSide/Pos0/Character(Clone)\n";
+	const string HeroAttacks = "baseAttack: card:[user pos:0]";
+
+	/// <summary>The player with one card in the team and a healing potion for battle; started.</summary>
+	static GameServerStandIn Player()
+	{
+		var server = PlayerRun.PastTutorial(1, "9:20");
+		server.Player.U.set("usriinvty", "pot1");
+		server.Start();
+		return server;
+	}
+
+	/// <summary>What each "screen" printed, its indented lines only, from [1] on.</summary>
+	static string[] Screens(string output)
+	{
+		return output.Split("[Player] screen").Select(s => string.Join("\n", s.Split('\n').Skip(1).TakeWhile(l => l.StartsWith("  ")))).ToArray();
+	}
+
+	/// <summary>
+	/// Paused, the hero doesn't attack; resumed, it does. The switches turn music and effects off, saved on
+	/// resume; help opens the tips over the pause. Quit asks first, then ends the battle as a loss and goes
+	/// back to the event's landing.
+	/// </summary>
+	[Test]
+	public void PausedBattleResumesSavesTheSoundAndQuitsAsALoss()
+	{
+		using (var server = Player())
+		{
+			int xp = server.Player.Int("usrxp");
+			string output = PlayerRun.Run(server, ToEventBattle + Target + "touch btnPause\nwait 1\ntouch BtnAction\nwait 2\nscreen\n"
+				+ "touch BtnResume\nwait 1\ntouch BtnAction\nwait 4\n"
+				+ "touch btnPause\nwait 1\ntouch BtnSonidos\ntouch BtnEffects\ntouch BtnHelp\nwait 1\nscreen\nback\nwait 1\ntouch BtnResume\nwait 2\n"
+				+ "touch btnPause\nwait 1\ntouch BtnQuit\nwait 1\nscreen\ntouch quitButton\nwait 4\nscreen\nquit\n");
+
+			string[] screens = Screens(output);
+			int resumed = output.IndexOf("[Player] touch BtnResume");
+			Assert.That(screens[1], Does.Contain("PopupPause(Clone)"), output);
+			Assert.That(output.Substring(0, resumed), Does.Not.Contain(HeroAttacks), "no attack while paused");
+			Assert.That(output.Substring(resumed, output.IndexOf("[Player] touch BtnSonidos") - resumed), Does.Contain(HeroAttacks));
+			Assert.That(screens[2], Does.Contain("PopUpTips(Clone)").And.Contain("\"" + server.Data.Text("TileTipsPopup.TxtTip0") + "\""));
+			Assert.That(server.Player.U.getBoolean("usrimo"), Is.False, "music off");
+			Assert.That(server.Player.U.getBoolean("usrifo"), Is.False, "effects off");
+			Assert.That(screens[3], Does.Contain("QuitGameplayPopup(Clone)").And.Contain("\"" + server.Data.Text("QuitGameplayPopup.title") + "\""));
+			Assert.That(server.Requests, Does.Contain("POST /game/espgs"));
+			Assert.That(server.Player.Items("game"), Is.Empty, "the battle is ended");
+			Assert.That(server.Player.Item("usrwl", "ulid", "ev1novice1"), Is.Null, "and not won");
+			Assert.That(server.Player.Int("usrxp"), Is.EqualTo(xp));
+			Assert.That(screens[4], Does.Contain("Event2LandingScreen(Clone)").And.Not.Contain("World(Clone)"));
+			Assert.That(output, Does.Not.Contain("[Exception]"));
+		}
+	}
+}
