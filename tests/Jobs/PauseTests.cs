@@ -4,7 +4,7 @@ using NUnit.Framework;
 
 /// <summary>
 /// In an event battle (the pause and info buttons are hidden only in the tutorial), for a player past the
-/// tutorial: the pause with its resume, sound switches, help and quit.
+/// tutorial: the pause with its resume, sound switches, help and quit, and the fighters' and potions' info.
 /// </summary>
 public class PauseTests
 {
@@ -57,6 +57,32 @@ public class PauseTests
 			Assert.That(server.Player.Item("usrwl", "ulid", "ev1novice1"), Is.Null, "and not won");
 			Assert.That(server.Player.Int("usrxp"), Is.EqualTo(xp));
 			Assert.That(screens[4], Does.Contain("Event2LandingScreen(Clone)").And.Not.Contain("World(Clone)"));
+			Assert.That(output, Does.Not.Contain("[Exception]"));
+		}
+	}
+
+	/// <summary>
+	/// The info button: a tap on an enemy shows its card, on the hero its own, on the potion its name and text;
+	/// the back key closes it and the battle goes on.
+	/// </summary>
+	[Test]
+	public void CharacterInfoShowsTheFightersAndThePotion()
+	{
+		const string Stat = "LabelStatNumber/LabelComponent/LabelComponent ";
+		using (var server = Player())
+		{
+			string output = PlayerRun.Run(server, ToEventBattle + "touch btnInfo\nwait 1\ntouch RightSide/Pos0/Character(Clone)\nwait 1\nscreen\n"
+				+ "touch LeftSide/Pos0/Character(Clone)\nwait 1\nscreen\ntouch BattlePotionTile(Clone)/Container@Healing Potion\nwait 1\nscreen\n"
+				+ "back\nwait 1\nscreen\n" + Target + "touch BtnAction\nwait 4\nquit\n");
+
+			string[] screens = Screens(output);
+			Assert.That(screens[1], Does.Contain("\"Cinder Imp\"").And.Contain("\"LV 1\"").And.Contain(Stat + "\"50\"").And.Contain(Stat + "\"220\"")
+				.And.Contain("\"FLAME BURST\"").And.Contain("\"Scorches every enemy.\""), output);
+			Assert.That(screens[2], Does.Contain("\"Hollow Blade\"").And.Contain("\"LV 20\"").And.Contain(Stat + "\"219\"").And.Contain(Stat + "\"878\"")
+				.And.Contain("\"VOID REND\"").And.Contain("\"Tears the target and strengthens itself.\""));
+			Assert.That(screens[3], Does.Contain("TxtPotionName \"Healing Potion\"").And.Contain("\"Restores the health of an ally.\"").And.Not.Contain("Hollow Blade"));
+			Assert.That(screens[4], Does.Not.Contain("CharacterInfoPopUp"));
+			Assert.That(output.Substring(output.LastIndexOf("[Player] screen")), Does.Contain(HeroAttacks), "the battle goes on");
 			Assert.That(output, Does.Not.Contain("[Exception]"));
 		}
 	}
