@@ -7,7 +7,8 @@ using NUnit.Framework;
 
 /// <summary>
 /// Runs the player program (the start as the device runs it) against a server stand-in, feeding it
-/// the device's input as lines; returns what it printed. One start a process, as on a device.
+/// the device's input as lines; returns what it printed: its output, then its errors (the warnings, errors
+/// and exceptions logged). One start a process, as on a device.
 /// </summary>
 public static class PlayerRun
 {
@@ -47,7 +48,7 @@ public static class PlayerRun
 			string output = player.StandardOutput.ReadToEnd();
 			Assert.That(player.WaitForExit(120000), Is.True);
 			Assert.That(player.ExitCode, Is.EqualTo(0), output + error.Result);
-			return output;
+			return output + error.Result;
 		}
 	}
 }

@@ -11,9 +11,9 @@ namespace GameServer
 {
 	/// <summary>
 	/// The data file (Resources/GameData/gamedata.json) holds "records", the game data served in order
-	/// as the items of one SharedObject, and "server", what only the server reads: the version of the
-	/// build, the new player's fields and items, the inbox gifts, the daily reward week and the other
-	/// players. Some records carry keys the game does not read, the server's rules: "rws" the rewards of
+	/// as the items of one SharedObject, and "server", what only the server reads: the oldest build
+	/// version that is current ("version"; older builds are told to update), the new player's fields
+	/// and items, the inbox gifts, the daily reward week and the other players. Some records carry keys the game does not read, the server's rules: "rws" the rewards of
 	/// a location, "ens" the enemies of a wave ("cardId:level|..."), "pcs"/"pcq" the card pool and size
 	/// of a booster, "ppi"/"ppq" the potion and quantity of a potion product, and the special moves'
 	/// targets ("tg_0", "f_0" ...) that the server copies onto each card of that move.
@@ -27,7 +27,8 @@ namespace GameServer
 		public readonly Dictionary<string, string> Texts = new Dictionary<string, string>();
 		public byte[] Blob { get; private set; }
 		public string Version { get; private set; }
-		public readonly string BuildVersion;
+		/// <summary>The oldest build version that is current; a login from an older one is told to update.</summary>
+		public string BuildVersion { get; set; }
 		public readonly ObjectVar NewPlayer;
 		public readonly ObjectVar DailyRewards;
 		public readonly List<ObjectVar> NewPlayerItems;

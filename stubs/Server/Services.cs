@@ -153,9 +153,10 @@ namespace GameServer
 		// ---- login, battles ----
 
 		/// <summary>
-		/// "aios": counts the login, gives the day's reward and names the game data ("d_ap"); "ubv" asks
-		/// an older build to update. A login without the player's saved session (a new device) gets a
-		/// new session.
+		/// "aios": counts the login, gives the day's reward and names the game data ("d_ap"). A build
+		/// ("bv") older than the data's minimum is told to update: "ubv" in the reply, and the player's
+		/// "usrgsvss" until a login from a current build. A login without the player's saved session (a
+		/// new device) gets a new session.
 		/// </summary>
 		private SharedObject Login(SharedObject request)
 		{
@@ -165,8 +166,9 @@ namespace GameServer
 			Player.U.set("usrjtrtd", Player.Int("usrlct") == 1);
 			var reply = Reply("d_ap", "/gamedata/" + Data.Version);
 			Version build;
-			if (Version.TryParse(request.ObjectVar.getString("bv"), out build) && build < Version.Parse(Data.BuildVersion))
-				reply.ObjectVar.set("ubv", true);
+			bool outdated = Version.TryParse(request.ObjectVar.getString("bv"), out build) && build < Version.Parse(Data.BuildVersion);
+			reply.ObjectVar.set("ubv", outdated);
+			Player.U.set("usrgsvss", outdated);
 			return Snapshot(GiveDailyReward(reply));
 		}
 
