@@ -175,7 +175,9 @@ namespace GameServer
 		/// <summary>
 		/// "sspgs": an unlocked location, paid with its energy ("ec"). The first battle of the tutorial
 		/// brings the hero chosen ("scftci") into the team. The reply names the battle ("gpyid"), the
-		/// revive cost ("hcn"), the enemies of each wave ("locen") and the rewards of a win ("locRew").
+		/// revive cost ("hcn"), the enemies of each wave ("locen") and the rewards of a win ("locRew"); an
+		/// event floor with a hidden passage, a location of it ("pa") whose id holds "hiddenP", names it
+		/// ("hidPLocId"), which the floor's win unlocks.
 		/// </summary>
 		private SharedObject StartGame(SharedObject request)
 		{
@@ -203,6 +205,9 @@ namespace GameServer
 			Player.AddItem("game", "_i", gameId).set("loc", locationId);
 			var reply = Reply("gpyid", gameId);
 			reply.ObjectVar.set("hcn", Data.Number("Resurrection.cost"));
+			ObjectVar passage = Data.All("lcn").Find(l => l.getString("pa") == locationId && l.getString("_i").Contains("hiddenP"));
+			if (location.getString("_t") == "ef" && passage != null)
+				reply.ObjectVar.set("hidPLocId", passage.getString("_i"));
 			foreach (string waveId in location.GetStringList("wi", '|'))
 			{
 				int pos = 0;

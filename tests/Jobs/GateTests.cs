@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using GameServer;
 using NUnit.Framework;
 
@@ -27,10 +29,37 @@ public class GateTests
 			server.Start();
 			string output = PlayerRun.Run(server, "wait 4\nscreen\ntouch BtnUpdate\nwait 1\nquit\n");
 
-			Assert.That(output, Does.Contain("opening Prefabs/ForceUpdateScreen"), output);
-			Assert.That(output, Does.Contain("ForceUpdateScreen(Clone)/BtnUpdate"));
+			// The login's "ubv" runs the game's update callback, and the player's "usrgsvss" opens the popup.
+			Assert.That(output, Does.Contain("onForceUpdate called after RetrieveLoginDataFromServer"), output);
+			Assert.That(output, Does.Contain("opening Prefabs/ForceUpdateScreen").And.Contain("ForceUpdateScreen(Clone)/BtnUpdate"));
 			Assert.That(output, Does.Contain("Application.OpenURL: https://play.google.com/store/apps/details?id=com.valnelio.ldm"));
 			Assert.That(output, Does.Not.Contain("[Exception]"));
+		}
+	}
+
+	[Test]
+	public void EventFloorWonOffersItsHiddenPassageWhoseExploreChecksTheEnergyAndStartsItsBattle()
+	{
+		using (var server = PastTutorials())
+		{
+			// Level 2 with 10 XP: the floor's 10 XP bring no level-up (so no refill); 4 energy pay the floor (2)
+			// and leave too little for the passage (3) until the energy is bought.
+			server.Player.U.set("usrl", 2);
+			server.Player.U.set("usrxp", 10);
+			server.Player.U.set("usregy", 4);
+			server.Player.U.set("srvegyat", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+			server.Start();
+			string output = PlayerRun.Run(server, "wait 4\ntouch EventCollider\nwait 1.5\ntouch EasyCollider\nwait 1\ntouch BtnExplore\nwait 8\n"
+				+ "touch btnAutoBattle\nwait 50\nscreen\ntouch exploreButton\nwait 1\nscreen\ntouch BtnBuy\nwait 2\ntouch exploreButton\nwait 3\nquit\n");
+
+			string[] screens = output.Split("[Player] screen");
+			Assert.That(screens[1], Does.Contain("HiddenPassageScreen(Clone)").And.Contain("\"Hidden Passage\"").And.Contain("\"Explore: 3 energy\""), output);
+			Assert.That(screens[2], Does.Contain("PopupBuyEnergy(Clone)").And.Contain("\"You need 3 energy. Fill it up now?\""));
+			Assert.That(server.Player.Item("usrwl", "ulid", "ev1novice1"), Is.Not.Null);
+			Assert.That(server.Player.Items("game").Select(g => g.getString("loc")), Is.EqualTo(new[] { "ev1_hiddenPHardCash_1" }));
+			Assert.That(server.Player.Int("usregy"), Is.EqualTo(10 - 3));
+			Assert.That(output, Does.Not.Contain("ForceUpdateScreen").And.Not.Contain("onForceUpdate").And.Not.Contain("[Exception]"));
+			Assert.That(server.Player.U.getBoolean("usrgsvss"), Is.False);
 		}
 	}
 }
