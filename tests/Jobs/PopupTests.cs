@@ -12,9 +12,9 @@ using NUnit.Framework;
 public class PopupTests
 {
 	/// <summary>The "[Exception]" lines that the player logged.</summary>
-	static string[] Exceptions(string errors)
+	static string[] Exceptions(string output)
 	{
-		return Regex.Matches(errors, @"\[Exception\].*").Select(m => m.Value).ToArray();
+		return Regex.Matches(output, @"\[Exception\].*").Select(m => m.Value).ToArray();
 	}
 
 	[Test]
@@ -25,7 +25,7 @@ public class PopupTests
 			server.Start();
 			string output = PlayerRun.Run(server, "wait 4\ntouch BtnSettings\nwait 1\ntouch BtnLogoutFacebook\nwait 1\nscreen\ntouch btnNoLogout\nwait 1\nscreen\n"
 				+ "touch BtnBack\nwait 1\nback\nwait 1\nscreen\ntouch btnNoQuitApplication\nwait 1\nscreen\n"
-				+ "back\nwait 1\ntouch btnYesQuitApplication\nwait 2\nscreen\n", out string errors);
+				+ "back\nwait 1\ntouch btnYesQuitApplication\nwait 2\nscreen\n");
 
 			string[] screens = output.Split("[Player] screen").Select(s => s.Remove(s.IndexOf("\n["))).ToArray();
 			Assert.That(screens, Has.Length.EqualTo(5), "yes quits before the last screen is asked for");
@@ -36,7 +36,7 @@ public class PopupTests
 				.And.Contain("TxtTitle \"Leaving?\"").And.Contain("TxtInfo \"Do you really want to quit the game?\""));
 			Assert.That(screens[4], Does.Not.Contain("PopupGenerico").And.Contain("MainLandingScreen(Clone)"));
 			Assert.That(output.Substring(output.LastIndexOf("[Player] screen")), Does.Contain("Application.Quit"));
-			Assert.That(Exceptions(errors), Is.Empty);
+			Assert.That(Exceptions(output), Is.Empty);
 		}
 	}
 
@@ -50,7 +50,7 @@ public class PopupTests
 			server.Unavailable = path => path == "/game/mumsrs" && ++claims == 1;
 			server.Start();
 			string output = PlayerRun.Run(server, "wait 4\ntouch Messages\nwait 1\ntouch BtnReceive\nwait 2\nscreen\nback\nwait 1\n"
-				+ "touch btnRetry\nwait 2\nscreen\nquit\n", out string errors);
+				+ "touch btnRetry\nwait 2\nscreen\nquit\n");
 
 			string[] screens = output.Split("[Player] screen");
 			Assert.That(screens[1], Does.Contain("PopupGenerico(Clone)/GenericConnection").And.Contain("TxtTitle \"No connection\"")
@@ -61,7 +61,7 @@ public class PopupTests
 			Assert.That(server.Player.Int("usrsc"), Is.EqualTo(500 + 200));
 			Assert.That(screens[2], Does.Not.Contain("PopupGenerico").And.Not.Contain("COINS X 200").And.Contain("MessageCenterPopup(Clone)"));
 			// The game logs the failure that it shows.
-			Assert.That(Exceptions(errors), Is.EqualTo(new[] { "[Exception] System.Exception: 503 Service Unavailable" }));
+			Assert.That(Exceptions(output), Is.EqualTo(new[] { "[Exception] System.Exception: 503 Service Unavailable" }));
 		}
 	}
 
@@ -76,7 +76,7 @@ public class PopupTests
 			server.Data.Add(gameEvent);
 			server.Start();
 			string output = PlayerRun.Run(server, "wait 4\ntouch EventCollider\nwait 1.5\ntouch EasyCollider\nwait 1\ntouch BtnExplore\nwait 1\nscreen\n"
-				+ "touch btnOnlyYes\nwait 2\nscreen\nquit\n", out string errors);
+				+ "touch btnOnlyYes\nwait 2\nscreen\nquit\n");
 
 			string[] screens = output.Split("[Player] screen");
 			Assert.That(screens[1], Does.Contain("PopupGenerico(Clone)/GenericNoImgOneButton").And.Contain("TxtTitle \"Event over\"")
@@ -84,7 +84,7 @@ public class PopupTests
 			Assert.That(screens[2], Does.Contain("WorldMap(Clone)").And.Not.Contain("PopupGenerico").And.Not.Contain("EnterEventChamberScreen"));
 			Assert.That(server.Player.Items("game"), Is.Empty);
 			Assert.That(server.Player.Int("usregy"), Is.EqualTo(10));
-			Assert.That(Exceptions(errors), Is.Empty);
+			Assert.That(Exceptions(output), Is.Empty);
 		}
 	}
 }
