@@ -69,7 +69,7 @@ public sealed class Event2LandingScreen : Section
             ModelLocator.instance.navigationManager.OpenSection<Event2LeaderboardScreen>(delegate(Event2LeaderboardScreen event2LeaderboardScreen)
             {
                 event2LeaderboardScreen.GameEvent = gameEvent;
-            });
+            }, false);
         });
 		
 		RegisterButton(easyCollider, () => {
