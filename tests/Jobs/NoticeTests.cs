@@ -1,0 +1,99 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Net;
+using NUnit.Framework;
+using UnityEngine;
+
+/// <summary>
+/// The notices of events for a player past the tutorial: the world map's notice of the running event, the
+/// notice page that the data can show at the start, and the way back from the event's leaderboard.
+/// Every exception that the game logs is reported as a "clientError" metric, which these ways must not show.
+/// </summary>
+public class NoticeTests
+{
+	[Test]
+	public void WorldMapShowsTheRunningEventsNoticeWhoseTapOpensTheEvent()
+	{
+		using (var server = PlayerRun.PastTutorial(1, "1:1"))
+		{
+			server.Start();
+			// A tap in the middle of the notices lands on the tile of the page shown.
+			string output = PlayerRun.Run(server, "wait 4\ntouch BtnMap\nwait 2\nscreen\ntouch InGameNoticeScreen(Clone)/Scroll\nwait 2\nscreen\nquit\n");
+
+			string[] screens = output.Split("[Player] screen");
+			string notice = screens[1].Substring(screens[1].IndexOf("InGameNoticeScreen(Clone)"));
+			Assert.That(notice, Does.Match("InGameNoticeTile\\(Clone\\)\\s+Image\\s+txtTime \"\\d+d \\d+h \\d+m \\d+s\"\\s+BtnEventClick \\[touch\\]"), output);
+			Assert.That(output, Does.Contain("picked WorldMap(Clone)/Notices/InGameNoticeScreen(Clone)/Scroll/Tiles/InGameNoticeTile(Clone)/BtnEventClick"));
+			Assert.That(screens[2], Does.Contain("Event2LandingScreen(Clone)").And.Contain("\"The Sunken Dungeon\"").And.Not.Contain("WorldMap(Clone)"));
+			Assert.That(output, Does.Not.Contain("clientError"));
+		}
+	}
+
+	/// <summary>
+	/// The player's start in-process: the page's close is the web view's message to the game (WebMediator.PostMessage),
+	/// which the player's input can't send; and the page loaded is the web view's state.
+	/// </summary>
+	[Test]
+	public void NoticePageOpensAtTheStartWhenTheDataSaysSoAndItsCloseLeadsToTheLanding()
+	{
+		using (var server = PlayerRun.PastTutorial(1, "1:1"))
+		{
+			var show = new ObjectVar();
+			show.set("_t", "loc");
+			show.set("k", "en|NoticeScreen.Show");
+			show.set("v", "true");
+			server.Data.Records.RemoveAll(r => r.getString("k") == "en|NoticeScreen.Show");
+			server.Data.Add(show);
+			server.Start();
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+			Application.storageRoot = Path.Combine(TestSetup.DataPath, "device-" + Guid.NewGuid().ToString("N"));
+			// A fresh game, as a new process starts one; the one of the tests before is put back after.
+			FieldInfo game = typeof(ModelLocator).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic);
+			object kept = game.GetValue(null);
+			game.SetValue(null, null);
+			try
+			{
+				Player.BuildScene();
+				Player.Wait(4);
+
+				Assert.That(GameObject.Find("NoticeScreen(Clone)"), Is.Not.Null);
+				Assert.That(Player.ScreenText(), Does.Not.Contain("MainLandingScreen(Clone)"));
+				Assert.That(WebMediator.Url, Is.EqualTo(server.Data.Text("NoticeScreen.EventsWebPage")).And.StartsWith("https://"));
+				Assert.That(WebMediator.IsVisible(), Is.True);
+
+				WebMediator.PostMessage("closeBrowser");
+				Player.Wait(2);
+
+				Assert.That(GameObject.Find("NoticeScreen(Clone)"), Is.Null);
+				Assert.That(Player.ScreenText(), Does.Contain("MainLandingScreen(Clone)"));
+				Assert.That(WebMediator.IsVisible(), Is.False);
+				Assert.That(EngineLoop.Exceptions, Is.Empty);
+			}
+			finally
+			{
+				EngineLoop.Reset();
+				game.SetValue(null, kept);
+				Application.storageRoot = TestSetup.DataPath;
+				Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+			}
+		}
+	}
+
+	/// <summary>The leaderboard opens over the event landing, so its back key shows the landing again with its bars on.</summary>
+	[Test]
+	public void BackFromTheEventLeaderboardReturnsToTheLandingWithWorkingBars()
+	{
+		using (var server = PlayerRun.PastTutorial(1, "1:1"))
+		{
+			server.Start();
+			string output = PlayerRun.Run(server, "wait 4\ntouch EventCollider\nwait 1.5\ntouch rankingButton\nwait 1.5\nback\nwait 2\nscreen\n"
+				+ "touch BtnMap\nwait 2\nscreen\nquit\n");
+
+			string[] screens = output.Split("[Player] screen");
+			Assert.That(screens[1], Does.Contain("Event2LandingScreen(Clone)").And.Contain("\"The Sunken Dungeon\"").And.Not.Contain("Event2LeaderboardScreen"), output);
+			Assert.That(screens[2], Does.Contain("WorldMap(Clone)").And.Not.Contain("Event2LandingScreen"));
+			Assert.That(output, Does.Not.Contain("clientError"));
+		}
+	}
+}
