@@ -61,7 +61,7 @@ public sealed class Event2LandingScreen : Section
 			ModelLocator.instance.navigationManager.OpenSection<Event2InfoScreen>(delegate(Event2InfoScreen event2InfoScreen)
 			{
                 event2InfoScreen.GameEvent = gameEvent;
-			});
+			}, false);
 		});
 
         RegisterButton(rankingButton.Button, () =>
@@ -77,7 +77,7 @@ public sealed class Event2LandingScreen : Section
 			{
 				screen.GameEvent = gameEvent;
 				screen.GameEventDifficulty = GameEventDifficulty.NOVICE;
-			});
+			}, false);
 		});
 		
 		RegisterButton(hardCollider, () => {
@@ -85,7 +85,7 @@ public sealed class Event2LandingScreen : Section
 			{
 				screen.GameEvent = gameEvent;
 				screen.GameEventDifficulty = GameEventDifficulty.HARD;
-			});
+			}, false);
 		});
 		
 		RegisterButton(normalCollider, () => {
@@ -93,7 +93,7 @@ public sealed class Event2LandingScreen : Section
 			{
 				screen.GameEvent = gameEvent;
 				screen.GameEventDifficulty = GameEventDifficulty.MEDIUM;
-			});
+			}, false);
 		});
 
 	    eventProgressBarComponent.RegisterButtons(RegisterButton);
@@ -171,7 +171,7 @@ public sealed class Event2LandingScreen : Section
 	        BattleRewards.Clear();
 	        BattleEventCheckpoints.Clear();
 	        BattleWonCheckpoints = 0;
-	    });
+	    }, false);
 	}
 
 	public override void SetInteractivity(bool enabled)

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Net;
 using NUnit.Framework;
@@ -80,19 +81,24 @@ public class NoticeTests
 		}
 	}
 
-	/// <summary>The leaderboard opens over the event landing, so its back key shows the landing again with its bars on.</summary>
+	/// <summary>The leaderboard, the event's info and a chamber open over the event landing, so the back key on each shows the landing again with its bars on.</summary>
 	[Test]
-	public void BackFromTheEventLeaderboardReturnsToTheLandingWithWorkingBars()
+	public void BackFromTheEventScreensReturnsToTheLandingWithWorkingBars()
 	{
 		using (var server = PlayerRun.PastTutorial(1, "1:1"))
 		{
 			server.Start();
 			string output = PlayerRun.Run(server, "wait 4\ntouch EventCollider\nwait 1.5\ntouch rankingButton\nwait 1.5\nback\nwait 2\nscreen\n"
+				+ "touch eventInfoButton\nwait 1.5\nback\nwait 2\nscreen\ntouch EasyCollider\nwait 1.5\nback\nwait 2\nscreen\n"
 				+ "touch BtnMap\nwait 2\nscreen\nquit\n");
 
-			string[] screens = output.Split("[Player] screen");
-			Assert.That(screens[1], Does.Contain("Event2LandingScreen(Clone)").And.Contain("\"The Sunken Dungeon\"").And.Not.Contain("Event2LeaderboardScreen"), output);
-			Assert.That(screens[2], Does.Contain("WorldMap(Clone)").And.Not.Contain("Event2LandingScreen"));
+			string[] screens = output.Split("[Player] screen").Select(s => s.Remove(s.IndexOf("\n["))).ToArray();
+			foreach (string screen in new[] { "Event2LeaderboardScreen", "Event2InfoScreen", "EnterEventChamberScreen" })
+				Assert.That(output, Does.Contain("Opening [Prefabs/Sections/" + screen + "]"), output);
+			for (int i = 1; i <= 3; i++)
+				Assert.That(screens[i], Does.Contain("Event2LandingScreen(Clone)").And.Contain("\"The Sunken Dungeon\"")
+					.And.Not.Contain("Event2LeaderboardScreen").And.Not.Contain("Event2InfoScreen").And.Not.Contain("EnterEventChamberScreen"), output);
+			Assert.That(screens[4], Does.Contain("WorldMap(Clone)").And.Not.Contain("Event2LandingScreen"));
 			Assert.That(output, Does.Not.Contain("clientError"));
 		}
 	}
