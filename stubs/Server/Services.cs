@@ -153,9 +153,10 @@ namespace GameServer
 		// ---- login, battles ----
 
 		/// <summary>
-		/// "aios": counts the login, gives the day's reward and names the game data ("d_ap"); "ubv" asks
-		/// an older build to update. A login without the player's saved session (a new device) gets a
-		/// new session.
+		/// "aios": counts the login, gives the day's reward and names the game data ("d_ap"). A build
+		/// ("bv") older than the data's minimum is told to update: "ubv" in the reply, and the player's
+		/// "usrgsvss" until a login from a current build. A login without the player's saved session (a
+		/// new device) gets a new session.
 		/// </summary>
 		private SharedObject Login(SharedObject request)
 		{
@@ -165,15 +166,18 @@ namespace GameServer
 			Player.U.set("usrjtrtd", Player.Int("usrlct") == 1);
 			var reply = Reply("d_ap", "/gamedata/" + Data.Version);
 			Version build;
-			if (Version.TryParse(request.ObjectVar.getString("bv"), out build) && build < Version.Parse(Data.BuildVersion))
-				reply.ObjectVar.set("ubv", true);
+			bool outdated = Version.TryParse(request.ObjectVar.getString("bv"), out build) && build < Version.Parse(Data.BuildVersion);
+			reply.ObjectVar.set("ubv", outdated);
+			Player.U.set("usrgsvss", outdated);
 			return Snapshot(GiveDailyReward(reply));
 		}
 
 		/// <summary>
 		/// "sspgs": an unlocked location, paid with its energy ("ec"). The first battle of the tutorial
 		/// brings the hero chosen ("scftci") into the team. The reply names the battle ("gpyid"), the
-		/// revive cost ("hcn"), the enemies of each wave ("locen") and the rewards of a win ("locRew").
+		/// revive cost ("hcn"), the enemies of each wave ("locen") and the rewards of a win ("locRew"); an
+		/// event floor with a hidden passage, a location of it ("pa") whose id holds "hiddenP", names it
+		/// ("hidPLocId"), which the floor's win unlocks.
 		/// </summary>
 		private SharedObject StartGame(SharedObject request)
 		{
@@ -201,6 +205,9 @@ namespace GameServer
 			Player.AddItem("game", "_i", gameId).set("loc", locationId);
 			var reply = Reply("gpyid", gameId);
 			reply.ObjectVar.set("hcn", Data.Number("Resurrection.cost"));
+			ObjectVar passage = Data.All("lcn").Find(l => l.getString("pa") == locationId && l.getString("_i").Contains("hiddenP"));
+			if (location.getString("_t") == "ef" && passage != null)
+				reply.ObjectVar.set("hidPLocId", passage.getString("_i"));
 			foreach (string waveId in location.GetStringList("wi", '|'))
 			{
 				int pos = 0;
