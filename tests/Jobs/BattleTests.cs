@@ -65,7 +65,7 @@ public class BattleTests
 			Assert.That(output.IndexOf("[TUT] End"), Is.GreaterThan(output.IndexOf("[stageStart] key: [loc] value: [loc1]")));
 			Assert.That(server.Player.HasTutorial("basic"), Is.True);
 			Assert.That(Screen(output, -1), Does.Contain("IngameSection(Clone)").And.Not.Contain("TutorialScreen"));
-			Assert.That(output.Substring(output.IndexOf("touch BtnRegion1")), Does.Not.Contain("clientError"));
+			Assert.That(output, Does.Not.Contain("clientError"));
 		}
 	}
 

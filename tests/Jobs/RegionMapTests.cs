@@ -81,7 +81,7 @@ public class RegionMapTests
 			string after = Screen(output, -1);
 			Assert.That(after, Does.Contain("\"8/10\""));
 			Assert.That(Part(after, "loc2"), Does.Contain("Unlocked"));
-			Assert.That(output.Substring(output.IndexOf("touch BtnRegion1")), Does.Not.Contain("clientError"));
+			Assert.That(output, Does.Not.Contain("clientError"));
 		}
 	}
 
@@ -114,7 +114,7 @@ public class RegionMapTests
 				Assert.That(suggestion, Does.Contain("GachaReminder(Clone)"));
 				Assert.That(Screen(output, -1), Does.Contain("ShopScreen(Clone)").And.Not.Contain("GachaReminder"));
 			}
-			Assert.That(output.Substring(output.IndexOf("touch BtnRegion1")), Does.Not.Contain("clientError"));
+			Assert.That(output, Does.Not.Contain("clientError"));
 		}
 	}
 
@@ -140,7 +140,26 @@ public class RegionMapTests
 			Assert.That(Part(Screen(output, 3), "CardsCapPopUp(Clone)"), Does.Contain("BtnUnits"));
 			Assert.That(Screen(output, 4), Does.Contain("\"Units 50/50\"").And.Not.Contain("CardsCapPopUp"));
 			Assert.That(server.Player.Items("game"), Is.Empty, "no battle started");
-			Assert.That(output.Substring(output.IndexOf("touch BtnRegion1")), Does.Not.Contain("clientError"));
+			Assert.That(output, Does.Not.Contain("clientError"));
+		}
+	}
+
+	[Test]
+	public void ALockedRegionAndALockedLocationOpenTheLockedPopup()
+	{
+		using (var server = Player(new[] { "tut0" }, new[] { "loc1" }, 1, "1:1"))
+		{
+			server.Start();
+			string output = PlayerRun.Run(server, "wait 4\ntouch MapCollider\nwait 2\ntouch BtnRegion2\nwait 1\nscreen\ntouch btnOnlyYes\nwait 1\n"
+				+ "touch BtnRegion1\nwait 3\ntouch loc2\nwait 1\nscreen\ntouch btnYesImage\nwait 1\nscreen\nquit\n");
+
+			Assert.That(Part(Screen(output, 1), "PopupGenerico(Clone)"), Does.Contain("\"" + server.Data.Text("RegionLocked.info") + "\""), output);
+			Assert.That(Screen(output, 1), Does.Contain("WorldMap(Clone)"));
+			string locked = Screen(output, 2);
+			Assert.That(Part(locked, "PopupGenerico(Clone)"), Does.Contain("\"" + server.Data.Text("LocationLocked.title") + "\""));
+			Assert.That(locked, Does.Contain("region1(Clone)"));
+			Assert.That(Screen(output, 3), Does.Contain("region1(Clone)").And.Not.Contain("PopupGenerico"));
+			Assert.That(output, Does.Not.Contain("opening Prefabs/Energy/PopupLocationWave").And.Not.Contain("clientError"));
 		}
 	}
 }
