@@ -33,6 +33,13 @@ public static class PlayerRun
 
 	public static string Run(GameServerStandIn server, string commands, string device = null)
 	{
+		string errors;
+		return Run(server, commands, out errors, device);
+	}
+
+	/// <summary>Also hands back what the player printed on its error stream (warnings, errors, "[Exception]"s).</summary>
+	public static string Run(GameServerStandIn server, string commands, out string errors, string device = null)
+	{
 		var info = new ProcessStartInfo("dotnet", "\"" + typeof(Player).Assembly.Location + "\"")
 		{
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
@@ -47,6 +54,7 @@ public static class PlayerRun
 			string output = player.StandardOutput.ReadToEnd();
 			Assert.That(player.WaitForExit(120000), Is.True);
 			Assert.That(player.ExitCode, Is.EqualTo(0), output + error.Result);
+			errors = error.Result;
 			return output;
 		}
 	}
