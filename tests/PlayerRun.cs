@@ -7,7 +7,8 @@ using NUnit.Framework;
 
 /// <summary>
 /// Runs the player program (the start as the device runs it) against a server stand-in, feeding it
-/// the device's input as lines; returns what it printed. One start a process, as on a device.
+/// the device's input as lines; returns what it printed: its output, then its errors (the warnings, errors
+/// and exceptions logged). One start a process, as on a device.
 /// </summary>
 public static class PlayerRun
 {
@@ -33,13 +34,6 @@ public static class PlayerRun
 
 	public static string Run(GameServerStandIn server, string commands, string device = null)
 	{
-		string errors;
-		return Run(server, commands, out errors, device);
-	}
-
-	/// <summary>Also hands back what the player printed on its error stream (warnings, errors, "[Exception]"s).</summary>
-	public static string Run(GameServerStandIn server, string commands, out string errors, string device = null)
-	{
 		var info = new ProcessStartInfo("dotnet", "\"" + typeof(Player).Assembly.Location + "\"")
 		{
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
@@ -54,8 +48,7 @@ public static class PlayerRun
 			string output = player.StandardOutput.ReadToEnd();
 			Assert.That(player.WaitForExit(120000), Is.True);
 			Assert.That(player.ExitCode, Is.EqualTo(0), output + error.Result);
-			errors = error.Result;
-			return output;
+			return output + error.Result;
 		}
 	}
 }

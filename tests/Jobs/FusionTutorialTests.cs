@@ -16,9 +16,8 @@ public class FusionTutorialTests
 			server.Player.AddItem("usrwl", "ulid", "loc1");
 			server.Start();
 			string baseCard = server.Player.Items("usrc").Single(c => c.getString("c") == "9").getString("_i");
-			string errors;
 			string output = PlayerRun.Run(server, "wait 4\nscreen\ntouch BtnCollection\nwait 2\nscreen\ntouch BtnInfo@1\nwait 1\ntouch BtnFuse\nwait 1.5\nscreen\n"
-				+ "touch CardCollider@2\nwait 0.5\nscreen\ntouch BtnFuse\nwait 2\nscreen\ntouch BtnContinue\nwait 1\nscreen\nquit\n", out errors);
+				+ "touch CardCollider@2\nwait 0.5\nscreen\ntouch BtnFuse\nwait 2\nscreen\ntouch BtnContinue\nwait 1\nscreen\nquit\n");
 
 			int[] steps = Enumerable.Range(1, 5).Select(n => output.IndexOf("\"" + server.Data.Text("Tutorials.f" + n + ".fusion.text") + "\"")).ToArray();
 			Assert.That(steps, Is.All.GreaterThanOrEqualTo(0), output);
@@ -30,7 +29,7 @@ public class FusionTutorialTests
 			Assert.That(screens[1], Does.Contain("MainLandingScreen"));
 			Assert.That(screens[5], Does.Contain("TutorialScreen").And.Contain("CardEvolution(Clone)"));
 			Assert.That(screens[6], Does.Not.Contain("TutorialScreen"));
-			Assert.That(errors, Does.Not.Contain("[Exception]"));
+			Assert.That(output, Does.Not.Contain("[Exception]"));
 		}
 	}
 }
