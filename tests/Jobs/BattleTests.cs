@@ -48,7 +48,7 @@ public class BattleTests
 			server.Start();
 			string output = PlayerRun.Run(server, ChooseHeroAndTarget + Attacks(80, true)
 				+ "wait 2\nscreen\ntouch PopUp/BtnContinue\nwait 1\nscreen\ntouch BtnRegion1\nwait 3\nscreen\ntouch loc1\nwait 3\nscreen\n"
-				+ "touch PopupLocationWave(Clone)/BtnContinue\nwait 8\nscreen\nquit\n");
+				+ "touch PopupLocationWave(Clone)/BtnContinue\nwait 3\ntouch BtnSkip\nwait 8\nscreen\nquit\n");
 
 			Assert.That(server.Player.Item("usrwl", "ulid", "tut0"), Is.Not.Null, output);
 			Assert.That(server.Player.Item("usrwl", "ulid", "tut1fire"), Is.Not.Null);

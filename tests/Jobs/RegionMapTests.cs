@@ -61,7 +61,7 @@ public class RegionMapTests
 			server.Player.U.set("usrl", 2);
 			server.Player.U.set("usrxp", 10);
 			server.Start();
-			string output = PlayerRun.Run(server, ToRegion1 + "screen\ntouch loc1\nwait 3\nscreen\ntouch BtnContinue\n" + Battle(45) + "wait 2\nscreen\nquit\n");
+			string output = PlayerRun.Run(server, ToRegion1 + "screen\ntouch loc1\nwait 3\nscreen\ntouch BtnContinue\nwait 3\ntouch BtnSkip\n" + Battle(45) + "wait 2\nscreen\nquit\n");
 
 			string map = Part(Screen(output, 1), "region1(Clone)");
 			Assert.That(Part(map, "loc2"), Does.Contain("Locked").And.Not.Contain("Unlocked"), output);
