@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using GameServer;
 using NUnit.Framework;
 
@@ -50,5 +51,17 @@ public static class PlayerRun
 			Assert.That(player.ExitCode, Is.EqualTo(0), output + error.Result);
 			return output + error.Result;
 		}
+	}
+
+	/// <summary>What each "screen" in the output printed, its indented lines only, from [1] on.</summary>
+	public static string[] Screens(string output)
+	{
+		return output.Split("[Player] screen").Select(s => string.Join("\n", s.Split('\n').Skip(1).TakeWhile(l => l.StartsWith("  ")))).ToArray();
+	}
+
+	/// <summary>The "[Exception]" lines that the player logged.</summary>
+	public static string[] Exceptions(string output)
+	{
+		return Regex.Matches(output, @"\[Exception\].*").Select(m => m.Value).ToArray();
 	}
 }

@@ -58,20 +58,14 @@ public class BattleTests
 			string[] screens = { "WorldMap(Clone)", "WorldMap(Clone)", "region1(Clone)", "PopupLocationWave(Clone)" };
 			for (int i = 0; i < steps.Length; i++)
 			{
-				string screen = Screen(output, i + 1);
+				string screen = PlayerRun.Screens(output)[i + 1];
 				Assert.That(screen, Does.Contain(screens[i]).And.Contain("\"" + server.Data.Text("Tutorials." + steps[i] + ".basic.text") + "\""), screen);
 			}
 			Assert.That(server.Player.Items("game").Select(g => g.getString("loc")), Is.EqualTo(new[] { "loc1" }), "region 1's first battle started");
 			Assert.That(output.IndexOf("[TUT] End"), Is.GreaterThan(output.IndexOf("[stageStart] key: [loc] value: [loc1]")));
 			Assert.That(server.Player.HasTutorial("basic"), Is.True);
-			Assert.That(Screen(output, -1), Does.Contain("IngameSection(Clone)").And.Not.Contain("TutorialScreen"));
+			Assert.That(PlayerRun.Screens(output)[^1], Does.Contain("IngameSection(Clone)").And.Not.Contain("TutorialScreen"));
 			Assert.That(output, Does.Not.Contain("clientError"));
 		}
-	}
-
-	static string Screen(string output, int index)
-	{
-		string[] screens = output.Split("[Player] screen");
-		return screens[index < 0 ? screens.Length + index : index];
 	}
 }

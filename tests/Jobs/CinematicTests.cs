@@ -19,14 +19,14 @@ public class CinematicTests
 			string output = PlayerRun.Run(server, "wait 4\ntouch MapCollider\nwait 2\ntouch BtnRegion1\nwait 3\ntouch loc1\nwait 3\ntouch BtnContinue\nwait 3\nscreen\n"
 				+ "touch BtnNext\nwait 1\nscreen\ntouch BtnSkip\nwait 8\nscreen\nquit\n");
 
-			string[] screens = output.Split("[Player] screen");
+			string[] screens = PlayerRun.Screens(output);
 			Assert.That(screens[1], Does.Contain("CinematicSection(Clone)").And.Contain("Region1Background1").And.Contain("txtName \"Cinder Imp\"")
 				.And.Contain("\"" + server.Data.Text("Cinematics.loc1_1") + "\""), output);
 			Assert.That(screens[2], Does.Contain("txtName \"Stone Golem\"").And.Contain("\"" + server.Data.Text("Cinematics.loc1_2") + "\""));
 			Assert.That(output, Does.Not.Contain(server.Data.Text("Cinematics.loc1_3")), "skipped");
 			Assert.That(screens[3], Does.Contain("IngameSection(Clone)").And.Not.Contain("CinematicSection"));
 			Assert.That(server.Player.Items("game").Select(g => g.getString("loc")), Is.EqualTo(new[] { "loc1" }), "loc1's battle started");
-			Assert.That(output, Does.Not.Contain("[Exception]"));
+			Assert.That(PlayerRun.Exceptions(output), Is.Empty);
 		}
 	}
 }

@@ -25,11 +25,11 @@ public class FusionTutorialTests
 			Assert.That(server.Player.Items("usrc").Select(c => c.getString("c")), Is.EquivalentTo(new[] { "4", "9" }), "the sacrificed card is gone");
 			Assert.That(server.Player.Card(baseCard).getIntegerNullIsZero("lvl"), Is.EqualTo(2));
 			Assert.That(server.Player.HasTutorial("fusion"), Is.True);
-			string[] screens = output.Split("[Player] screen");
+			string[] screens = PlayerRun.Screens(output);
 			Assert.That(screens[1], Does.Contain("MainLandingScreen"));
 			Assert.That(screens[5], Does.Contain("TutorialScreen").And.Contain("CardEvolution(Clone)"));
 			Assert.That(screens[6], Does.Not.Contain("TutorialScreen"));
-			Assert.That(output, Does.Not.Contain("[Exception]"));
+			Assert.That(PlayerRun.Exceptions(output), Is.Empty);
 		}
 	}
 }

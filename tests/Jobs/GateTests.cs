@@ -33,7 +33,7 @@ public class GateTests
 			Assert.That(output, Does.Contain("onForceUpdate called after RetrieveLoginDataFromServer"), output);
 			Assert.That(output, Does.Contain("opening Prefabs/ForceUpdateScreen").And.Contain("ForceUpdateScreen(Clone)/BtnUpdate"));
 			Assert.That(output, Does.Contain("Application.OpenURL: https://play.google.com/store/apps/details?id=com.valnelio.ldm"));
-			Assert.That(output, Does.Not.Contain("[Exception]"));
+			Assert.That(PlayerRun.Exceptions(output), Is.Empty);
 		}
 	}
 
@@ -52,13 +52,14 @@ public class GateTests
 			string output = PlayerRun.Run(server, "wait 4\ntouch EventCollider\nwait 1.5\ntouch EasyCollider\nwait 1\ntouch BtnExplore\nwait 8\n"
 				+ "touch btnAutoBattle\nwait 50\nscreen\ntouch exploreButton\nwait 1\nscreen\ntouch BtnBuy\nwait 2\ntouch exploreButton\nwait 3\nquit\n");
 
-			string[] screens = output.Split("[Player] screen");
+			string[] screens = PlayerRun.Screens(output);
 			Assert.That(screens[1], Does.Contain("HiddenPassageScreen(Clone)").And.Contain("\"Hidden Passage\"").And.Contain("\"Explore: 3 energy\""), output);
 			Assert.That(screens[2], Does.Contain("PopupBuyEnergy(Clone)").And.Contain("\"You need 3 energy. Fill it up now?\""));
 			Assert.That(server.Player.Item("usrwl", "ulid", "ev1novice1"), Is.Not.Null);
 			Assert.That(server.Player.Items("game").Select(g => g.getString("loc")), Is.EqualTo(new[] { "ev1_hiddenPHardCash_1" }));
 			Assert.That(server.Player.Int("usregy"), Is.EqualTo(10 - 3));
-			Assert.That(output, Does.Not.Contain("ForceUpdateScreen").And.Not.Contain("onForceUpdate").And.Not.Contain("[Exception]"));
+			Assert.That(output, Does.Not.Contain("ForceUpdateScreen").And.Not.Contain("onForceUpdate"));
+			Assert.That(PlayerRun.Exceptions(output), Is.Empty);
 			Assert.That(server.Player.U.getBoolean("usrgsvss"), Is.False);
 		}
 	}

@@ -39,7 +39,7 @@ public class HudTests
 			string popup = output.Substring(output.IndexOf("DailyRewardPopUp(Clone)"));
 			Assert.That(popup, Does.Contain("\"Daily rewards\"").And.Contain("TxtTitle \"Today\"").And.Contain("TxtTitle \"Day 7\""));
 			Assert.That(output, Does.Contain("picked DailyRewardPopUp(Clone)/BtnBack"));
-			Assert.That(output.Substring(output.LastIndexOf("[Player] screen")), Does.Not.Contain("DailyRewardPopUp"));
+			Assert.That(PlayerRun.Screens(output)[^1], Does.Not.Contain("DailyRewardPopUp"));
 			Assert.That(server.Player.Int("usrsc"), Is.EqualTo(500 + 100));
 		}
 	}
@@ -57,7 +57,7 @@ public class HudTests
 			Assert.That(output, Does.Contain("picked MessageCenterPopup(Clone)/Scroll/Layer/Tiles/MessageCenterTile(Clone)/BtnReceive"));
 			Assert.That(server.Player.Items("inbox"), Is.Empty);
 			Assert.That(server.Player.Int("usrsc"), Is.EqualTo(500 + 200));
-			Assert.That(output.Substring(output.LastIndexOf("[Player] screen")), Does.Not.Contain("COINS X 200").And.Contain("\"700\""));
+			Assert.That(PlayerRun.Screens(output)[^1], Does.Not.Contain("COINS X 200").And.Contain("\"700\""));
 		}
 	}
 

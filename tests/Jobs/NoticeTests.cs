@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using Net;
 using NUnit.Framework;
@@ -22,7 +21,7 @@ public class NoticeTests
 			// A tap in the middle of the notices lands on the tile of the page shown.
 			string output = PlayerRun.Run(server, "wait 4\ntouch BtnMap\nwait 2\nscreen\ntouch InGameNoticeScreen(Clone)/Scroll\nwait 2\nscreen\nquit\n");
 
-			string[] screens = output.Split("[Player] screen");
+			string[] screens = PlayerRun.Screens(output);
 			string notice = screens[1].Substring(screens[1].IndexOf("InGameNoticeScreen(Clone)"));
 			Assert.That(notice, Does.Match("InGameNoticeTile\\(Clone\\)\\s+Image\\s+txtTime \"\\d+d \\d+h \\d+m \\d+s\"\\s+BtnEventClick \\[touch\\]"), output);
 			Assert.That(output, Does.Contain("picked WorldMap(Clone)/Notices/InGameNoticeScreen(Clone)/Scroll/Tiles/InGameNoticeTile(Clone)/BtnEventClick"));
@@ -92,7 +91,7 @@ public class NoticeTests
 				+ "touch eventInfoButton\nwait 1.5\nback\nwait 2\nscreen\ntouch EasyCollider\nwait 1.5\nback\nwait 2\nscreen\n"
 				+ "touch BtnMap\nwait 2\nscreen\nquit\n");
 
-			string[] screens = output.Split("[Player] screen").Select(s => s.Remove(s.IndexOf("\n["))).ToArray();
+			string[] screens = PlayerRun.Screens(output);
 			foreach (string screen in new[] { "Event2LeaderboardScreen", "Event2InfoScreen", "EnterEventChamberScreen" })
 				Assert.That(output, Does.Contain("Opening [Prefabs/Sections/" + screen + "]"), output);
 			for (int i = 1; i <= 3; i++)

@@ -1,4 +1,3 @@
-using System.Linq;
 using GameServer;
 using NUnit.Framework;
 
@@ -21,12 +20,6 @@ public class PauseTests
 		return server;
 	}
 
-	/// <summary>What each "screen" printed, its indented lines only, from [1] on.</summary>
-	static string[] Screens(string output)
-	{
-		return output.Split("[Player] screen").Select(s => string.Join("\n", s.Split('\n').Skip(1).TakeWhile(l => l.StartsWith("  ")))).ToArray();
-	}
-
 	/// <summary>
 	/// Paused, the hero doesn't attack; resumed, it does. The switches turn music and effects off, saved on
 	/// resume; help opens the tips over the pause. Quit asks first, then ends the battle as a loss and goes
@@ -43,7 +36,7 @@ public class PauseTests
 				+ "touch btnPause\nwait 1\ntouch BtnSonidos\ntouch BtnEffects\ntouch BtnHelp\nwait 1\nscreen\nback\nwait 1\ntouch BtnResume\nwait 2\n"
 				+ "touch btnPause\nwait 1\ntouch BtnQuit\nwait 1\nscreen\ntouch quitButton\nwait 4\nscreen\nquit\n");
 
-			string[] screens = Screens(output);
+			string[] screens = PlayerRun.Screens(output);
 			int resumed = output.IndexOf("[Player] touch BtnResume");
 			Assert.That(screens[1], Does.Contain("PopupPause(Clone)"), output);
 			Assert.That(output.Substring(0, resumed), Does.Not.Contain(HeroAttacks), "no attack while paused");
@@ -57,7 +50,7 @@ public class PauseTests
 			Assert.That(server.Player.Item("usrwl", "ulid", "ev1novice1"), Is.Null, "and not won");
 			Assert.That(server.Player.Int("usrxp"), Is.EqualTo(xp));
 			Assert.That(screens[4], Does.Contain("Event2LandingScreen(Clone)").And.Not.Contain("World(Clone)"));
-			Assert.That(output, Does.Not.Contain("[Exception]"));
+			Assert.That(PlayerRun.Exceptions(output), Is.Empty);
 		}
 	}
 
@@ -75,7 +68,7 @@ public class PauseTests
 				+ "touch LeftSide/Pos0/Character(Clone)\nwait 1\nscreen\ntouch BattlePotionTile(Clone)/Container@Healing Potion\nwait 1\nscreen\n"
 				+ "back\nwait 1\nscreen\n" + Target + "touch BtnAction\nwait 4\nquit\n");
 
-			string[] screens = Screens(output);
+			string[] screens = PlayerRun.Screens(output);
 			Assert.That(screens[1], Does.Contain("\"Cinder Imp\"").And.Contain("\"LV 1\"").And.Contain(Stat + "\"50\"").And.Contain(Stat + "\"220\"")
 				.And.Contain("\"FLAME BURST\"").And.Contain("\"Scorches every enemy.\""), output);
 			Assert.That(screens[2], Does.Contain("\"Hollow Blade\"").And.Contain("\"LV 20\"").And.Contain(Stat + "\"219\"").And.Contain(Stat + "\"878\"")
@@ -83,7 +76,7 @@ public class PauseTests
 			Assert.That(screens[3], Does.Contain("TxtPotionName \"Healing Potion\"").And.Contain("\"Restores the health of an ally.\"").And.Not.Contain("Hollow Blade"));
 			Assert.That(screens[4], Does.Not.Contain("CharacterInfoPopUp"));
 			Assert.That(output.Substring(output.LastIndexOf("[Player] screen")), Does.Contain(HeroAttacks), "the battle goes on");
-			Assert.That(output, Does.Not.Contain("[Exception]"));
+			Assert.That(PlayerRun.Exceptions(output), Is.Empty);
 		}
 	}
 }

@@ -1,6 +1,4 @@
 using System;
-using System.Linq;
-using System.Text.RegularExpressions;
 using Net;
 using NUnit.Framework;
 
@@ -11,12 +9,6 @@ using NUnit.Framework;
 /// </summary>
 public class PopupTests
 {
-	/// <summary>The "[Exception]" lines that the player logged.</summary>
-	static string[] Exceptions(string output)
-	{
-		return Regex.Matches(output, @"\[Exception\].*").Select(m => m.Value).ToArray();
-	}
-
 	[Test]
 	public void LogoutAndBackOnTheLandingScreenAskFirstNoStaysYesQuits()
 	{
@@ -27,7 +19,7 @@ public class PopupTests
 				+ "touch BtnBack\nwait 1\nback\nwait 1\nscreen\ntouch btnNoQuitApplication\nwait 1\nscreen\n"
 				+ "back\nwait 1\ntouch btnYesQuitApplication\nwait 2\nscreen\n");
 
-			string[] screens = output.Split("[Player] screen").Select(s => s.Remove(s.IndexOf("\n["))).ToArray();
+			string[] screens = PlayerRun.Screens(output);
 			Assert.That(screens, Has.Length.EqualTo(5), "yes quits before the last screen is asked for");
 			Assert.That(screens[1], Does.Contain("PopupGenerico(Clone)/LogoutFacebook").And.Contain("TxtTitle \"Log out\"")
 				.And.Contain("TxtInfo \"Do you want to log out of Facebook?"));
@@ -36,7 +28,7 @@ public class PopupTests
 				.And.Contain("TxtTitle \"Leaving?\"").And.Contain("TxtInfo \"Do you really want to quit the game?\""));
 			Assert.That(screens[4], Does.Not.Contain("PopupGenerico").And.Contain("MainLandingScreen(Clone)"));
 			Assert.That(output.Substring(output.LastIndexOf("[Player] screen")), Does.Contain("Application.Quit"));
-			Assert.That(Exceptions(output), Is.Empty);
+			Assert.That(PlayerRun.Exceptions(output), Is.Empty);
 		}
 	}
 
@@ -52,7 +44,7 @@ public class PopupTests
 			string output = PlayerRun.Run(server, "wait 4\ntouch Messages\nwait 1\ntouch BtnReceive\nwait 2\nscreen\nback\nwait 1\n"
 				+ "touch btnRetry\nwait 2\nscreen\nquit\n");
 
-			string[] screens = output.Split("[Player] screen");
+			string[] screens = PlayerRun.Screens(output);
 			Assert.That(screens[1], Does.Contain("PopupGenerico(Clone)/GenericConnection").And.Contain("TxtTitle \"No connection\"")
 				.And.Contain("TxtInfo \"Check your connection and try again.\"").And.Contain("btnRetry").And.Not.Contain("btnNoRetry"));
 			Assert.That(output, Does.Contain("picked PopupGenerico(Clone)/GenericConnection/btnRetry"), "back leaves the popup open");
@@ -61,7 +53,7 @@ public class PopupTests
 			Assert.That(server.Player.Int("usrsc"), Is.EqualTo(500 + 200));
 			Assert.That(screens[2], Does.Not.Contain("PopupGenerico").And.Not.Contain("COINS X 200").And.Contain("MessageCenterPopup(Clone)"));
 			// The game logs the failure that it shows.
-			Assert.That(Exceptions(output), Is.EqualTo(new[] { "[Exception] System.Exception: 503 Service Unavailable" }));
+			Assert.That(PlayerRun.Exceptions(output), Is.EqualTo(new[] { "[Exception] System.Exception: 503 Service Unavailable" }));
 		}
 	}
 
@@ -78,13 +70,13 @@ public class PopupTests
 			string output = PlayerRun.Run(server, "wait 4\ntouch EventCollider\nwait 1.5\ntouch EasyCollider\nwait 1\ntouch BtnExplore\nwait 1\nscreen\n"
 				+ "touch btnOnlyYes\nwait 2\nscreen\nquit\n");
 
-			string[] screens = output.Split("[Player] screen");
+			string[] screens = PlayerRun.Screens(output);
 			Assert.That(screens[1], Does.Contain("PopupGenerico(Clone)/GenericNoImgOneButton").And.Contain("TxtTitle \"Event over\"")
 				.And.Contain("TxtSubTitle \"This event has ended\""));
 			Assert.That(screens[2], Does.Contain("WorldMap(Clone)").And.Not.Contain("PopupGenerico").And.Not.Contain("EnterEventChamberScreen"));
 			Assert.That(server.Player.Items("game"), Is.Empty);
 			Assert.That(server.Player.Int("usregy"), Is.EqualTo(10));
-			Assert.That(Exceptions(output), Is.Empty);
+			Assert.That(PlayerRun.Exceptions(output), Is.Empty);
 		}
 	}
 }

@@ -36,15 +36,9 @@ public class RegionMapTests
 
 	static string LastScreenWith(string output, string name)
 	{
-		string screen = output.Split("[Player] screen").LastOrDefault(s => s.Contains(name));
+		string screen = PlayerRun.Screens(output).LastOrDefault(s => s.Contains(name));
 		Assert.That(screen, Is.Not.Null, name + " never shown: " + output);
 		return screen.Substring(screen.IndexOf(name));
-	}
-
-	static string Screen(string output, int index)
-	{
-		string[] screens = output.Split("[Player] screen");
-		return screens[index < 0 ? screens.Length + index : index];
 	}
 
 	static string Part(string screen, string name)
@@ -63,10 +57,11 @@ public class RegionMapTests
 			server.Start();
 			string output = PlayerRun.Run(server, ToRegion1 + "screen\ntouch loc1\nwait 3\nscreen\ntouch BtnContinue\nwait 3\ntouch BtnSkip\n" + Battle(45) + "wait 2\nscreen\nquit\n");
 
-			string map = Part(Screen(output, 1), "region1(Clone)");
+			string[] screens = PlayerRun.Screens(output);
+			string map = Part(screens[1], "region1(Clone)");
 			Assert.That(Part(map, "loc2"), Does.Contain("Locked").And.Not.Contain("Unlocked"), output);
 			Assert.That(map.Substring(0, map.IndexOf("loc2")), Does.Contain("Unlocked"));
-			string popup = Part(Screen(output, 2), "PopupLocationWave(Clone)");
+			string popup = Part(screens[2], "PopupLocationWave(Clone)");
 			Assert.That(popup, Does.Contain("\"Forest Edge\"").And.Contain("\"Imps and golems guard the way.\"").And.Contain("\"Energy 2\""));
 			Assert.That(popup, Does.Contain("\"Ember Knight\"").And.Contain("\"Tide Sage\"").And.Contain("\"Volt Striker\""));
 			Assert.That(popup.Split("iconWave").Length - 1, Is.EqualTo(2), "loc1's two waves");
@@ -78,7 +73,7 @@ public class RegionMapTests
 			Assert.That(server.Player.Int("usregy"), Is.EqualTo(10 - 2));
 			Assert.That(server.Player.Item("usrwl", "ulid", "loc1"), Is.Not.Null);
 			Assert.That(server.Player.Item("usrul", "ulid", "loc2"), Is.Not.Null);
-			string after = Screen(output, -1);
+			string after = screens[^1];
 			Assert.That(after, Does.Contain("\"8/10\""));
 			Assert.That(Part(after, "loc2"), Does.Contain("Unlocked"));
 			Assert.That(output, Does.Not.Contain("clientError"));
@@ -98,21 +93,22 @@ public class RegionMapTests
 			string output = PlayerRun.Run(server, ToRegion1 + "touch loc3\nwait 3\ntouch BtnContinue\n" + Battle(20)
 				+ "touch BtnClose\nwait 6\nscreen\ntouch BtnEvolve\nwait 2\ntouch BtnGoToStore\nwait 3\nscreen\nquit\n");
 
+			string[] screens = PlayerRun.Screens(output);
 			Assert.That(output, Does.Contain("opening Prefabs/SinglePlayer/GameOver/FeedbackFailed"), output);
 			Assert.That(server.Player.Item("usrwl", "ulid", "loc3"), Is.Null);
 			bool fuse = output.Contains("opening Prefabs/Market/RecommdedFusePopUp");
 			Assert.That(fuse, Is.Not.EqualTo(output.Contains("opening Prefabs/GachaReminder")), "one suggestion");
-			string suggestion = Screen(output, -2);
+			string suggestion = screens[^2];
 			Assert.That(suggestion, Does.Contain("region1(Clone)"));
 			if (fuse)
 			{
 				Assert.That(Part(suggestion, "RecommdedFusePopUp(Clone)"), Does.Contain("TxtName \"Cinder Imp\"").And.Contain("\"1 / 10\""));
-				Assert.That(Screen(output, -1), Does.Contain("FuseUnitsScreen(Clone)").And.Not.Contain("RecommdedFusePopUp"));
+				Assert.That(screens[^1], Does.Contain("FuseUnitsScreen(Clone)").And.Not.Contain("RecommdedFusePopUp"));
 			}
 			else
 			{
 				Assert.That(suggestion, Does.Contain("GachaReminder(Clone)"));
-				Assert.That(Screen(output, -1), Does.Contain("ShopScreen(Clone)").And.Not.Contain("GachaReminder"));
+				Assert.That(screens[^1], Does.Contain("ShopScreen(Clone)").And.Not.Contain("GachaReminder"));
 			}
 			Assert.That(output, Does.Not.Contain("clientError"));
 		}
@@ -134,11 +130,12 @@ public class RegionMapTests
 			string output = PlayerRun.Run(server, ToRegion1 + "wait 1\nscreen\ntouch BtnRateUs\nwait 1\ntouch loc3\nwait 2\nscreen\n"
 				+ "touch BtnBack\nwait 1\ntouch loc2\nwait 3\ntouch loc2\nwait 2\nscreen\ntouch BtnUnits\nwait 2\nscreen\nquit\n");
 
-			Assert.That(Screen(output, 1), Does.Contain("PopupRateUs(Clone)").And.Contain("\"Enjoying the game? Rate it!\""), output);
+			string[] screens = PlayerRun.Screens(output);
+			Assert.That(screens[1], Does.Contain("PopupRateUs(Clone)").And.Contain("\"Enjoying the game? Rate it!\""), output);
 			Assert.That(output, Does.Contain("GooglePlay.OpenGooglePlay()"));
-			Assert.That(Part(Screen(output, 2), "PopupBuyEnergy(Clone)"), Does.Contain("You need 4 energy."));
-			Assert.That(Part(Screen(output, 3), "CardsCapPopUp(Clone)"), Does.Contain("BtnUnits"));
-			Assert.That(Screen(output, 4), Does.Contain("\"Units 50/50\"").And.Not.Contain("CardsCapPopUp"));
+			Assert.That(Part(screens[2], "PopupBuyEnergy(Clone)"), Does.Contain("You need 4 energy."));
+			Assert.That(Part(screens[3], "CardsCapPopUp(Clone)"), Does.Contain("BtnUnits"));
+			Assert.That(screens[4], Does.Contain("\"Units 50/50\"").And.Not.Contain("CardsCapPopUp"));
 			Assert.That(server.Player.Items("game"), Is.Empty, "no battle started");
 			Assert.That(output, Does.Not.Contain("clientError"));
 		}
@@ -153,12 +150,13 @@ public class RegionMapTests
 			string output = PlayerRun.Run(server, "wait 4\ntouch MapCollider\nwait 2\ntouch BtnRegion2\nwait 1\nscreen\ntouch btnOnlyYes\nwait 1\n"
 				+ "touch BtnRegion1\nwait 3\ntouch loc2\nwait 1\nscreen\ntouch btnYesImage\nwait 1\nscreen\nquit\n");
 
-			Assert.That(Part(Screen(output, 1), "PopupGenerico(Clone)"), Does.Contain("\"" + server.Data.Text("RegionLocked.info") + "\""), output);
-			Assert.That(Screen(output, 1), Does.Contain("WorldMap(Clone)"));
-			string locked = Screen(output, 2);
+			string[] screens = PlayerRun.Screens(output);
+			Assert.That(Part(screens[1], "PopupGenerico(Clone)"), Does.Contain("\"" + server.Data.Text("RegionLocked.info") + "\""), output);
+			Assert.That(screens[1], Does.Contain("WorldMap(Clone)"));
+			string locked = screens[2];
 			Assert.That(Part(locked, "PopupGenerico(Clone)"), Does.Contain("\"" + server.Data.Text("LocationLocked.title") + "\""));
 			Assert.That(locked, Does.Contain("region1(Clone)"));
-			Assert.That(Screen(output, 3), Does.Contain("region1(Clone)").And.Not.Contain("PopupGenerico"));
+			Assert.That(screens[3], Does.Contain("region1(Clone)").And.Not.Contain("PopupGenerico"));
 			Assert.That(output, Does.Not.Contain("opening Prefabs/Energy/PopupLocationWave").And.Not.Contain("clientError"));
 		}
 	}

@@ -28,7 +28,7 @@ public class ShopTests
 			Assert.That(server.Player.Article("0_pot1"), Is.EqualTo(potions + 3));
 			string reveal = output.Substring(output.IndexOf("PostOpenBoosterScreen(Clone)"));
 			Assert.That(reveal, Does.Contain("\"" + server.Data.Text("char" + summoned[0].getString("c") + ".name") + "\""));
-			string shop = output.Substring(output.LastIndexOf("[Player] screen")), coinsBar = shop.Substring(shop.IndexOf("scBar/"));
+			string shop = PlayerRun.Screens(output)[^1], coinsBar = shop.Substring(shop.IndexOf("scBar/"));
 			Assert.That(shop, Does.Contain("ShopScreen(Clone)"));
 			Assert.That(coinsBar.Substring(0, coinsBar.IndexOf("levelNumberLabel")), Does.Contain("\"" + (coins - 400) + "\""));
 		}
@@ -46,9 +46,9 @@ public class ShopTests
 
 			Assert.That(output, Does.Contain("Trying to do a native market purchase"));
 			Assert.That(server.Player.Int("usrhc"), Is.EqualTo(crowns));
-			string popup = output.Substring(output.IndexOf("[Player] screen"));
+			string popup = PlayerRun.Screens(output)[1];
 			Assert.That(popup, Does.Contain("PurchaseErrorPopup(Clone)").And.Contain("\"Purchase failed\""), output);
-			Assert.That(output.Substring(output.LastIndexOf("[Player] screen")), Does.Not.Contain("PurchaseErrorPopup").And.Contain("ShopScreen(Clone)"));
+			Assert.That(PlayerRun.Screens(output)[^1], Does.Not.Contain("PurchaseErrorPopup").And.Contain("ShopScreen(Clone)"));
 		}
 	}
 }

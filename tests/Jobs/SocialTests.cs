@@ -52,7 +52,7 @@ public class SocialTests
 			server.Player.U.set("usrgecrw", "ev1*ev1_100");
 			string output = PlayerRun.Run(server, "wait 4\ntouch EventCollider\nwait 1.5\nscreen\ntouch rankingButton\nwait 1.5\nscreen\ntouch BtnRewards\nwait 1\nscreen\nquit\n");
 
-			string[] screens = output.Split("[Player] screen");
+			string[] screens = PlayerRun.Screens(output);
 			Assert.That(screens[1], Does.Contain("\"The Sunken Dungeon\"").And.Contain("\"Rank 4\"").And.Contain("\"300 EP\"").And.Contain("\"to reach position 3\""));
 			Assert.That(screens[2], Does.Contain("LabelUserPosition/LabelComponent/LabelComponent \"4.\"").And.Contain("\"41 EP to position 3\""));
 			Assert.That(new[] { "Kestrel", "Mira", "Rowan", "Player", "Bram" }.Select(n => screens[2].IndexOf("TxtUserName/LabelComponent/LabelComponent \"" + n + "\"")),

@@ -22,12 +22,6 @@ public class UnitsTests
 		return server.Player.Items("usrc").Where(c => c.getString("c") == cardId).Select(c => c.getString("_i")).SingleOrDefault();
 	}
 
-	static string Screen(string output, int index)
-	{
-		string[] screens = output.Split("[Player] screen");
-		return screens[index < 0 ? screens.Length + index : index];
-	}
-
 	[Test]
 	public void CollectionSortedByLevelAndACardsDetail()
 	{
@@ -36,13 +30,14 @@ public class UnitsTests
 			string output = PlayerRun.Run(server, "wait 4\ntouch BtnCollection\nwait 2\ntouch BtnSort\nwait 1\ntouch BtnShowLevel\nwait 1\nscreen\n"
 				+ "touch BtnInfo@LV 3\nwait 1\nscreen\nquit\n");
 
-			string units = Screen(output, 1);
+			string[] screens = PlayerRun.Screens(output);
+			string units = screens[1];
 			Assert.That(units, Does.Contain("\"Units 4/50\"").And.Contain("\"By Level\""), output);
 			string tiles = units.Substring(units.IndexOf("Scroll/TilesHolder"));
 			int[] order = new[] { "LV 1", "LV 2", "LV 3", "LV 5" }.Select(l => tiles.IndexOf("\"" + l + "\"")).ToArray();
 			Assert.That(order, Is.All.GreaterThanOrEqualTo(0), tiles);
 			Assert.That(order, Is.Ordered, tiles);
-			string detail = Screen(output, 2);
+			string detail = screens[2];
 			detail = detail.Substring(detail.IndexOf("CardDetailsPopUp(Clone)"));
 			Assert.That(detail, Does.Contain("\"Hollow Blade\"").And.Contain("\"Level 3/25\"").And.Contain("\"VOID REND\""));
 			Assert.That(detail, Does.Contain("\"370\""), "the sale price: level 3 x 40 + 250");
@@ -61,7 +56,8 @@ public class UnitsTests
 			string output = PlayerRun.Run(server, "wait 4\ntouch BtnCollection\nwait 2\ntouch BtnInfo@1\nwait 1\ntouch BtnFuse\nwait 1.5\n"
 				+ "touch CardCollider@2\nwait 0.5\nscreen\ntouch BtnFuse\nwait 2\ntouch BtnBackBig\nwait 1.5\nscreen\nwait 1\nscreen\nback\nwait 2\nscreen\nquit\n");
 
-			string preview = Screen(output, 1);
+			string[] screens = PlayerRun.Screens(output);
+			string preview = screens[1];
 			preview = preview.Substring(preview.IndexOf("FuseUnitsScreen(Clone)"));
 			Assert.That(preview, Does.Contain("\"2/25\"").And.Contain("\"30\""), output);
 			Assert.That(Card(server, "5"), Is.Null, "the sacrificed card is gone");
@@ -70,11 +66,11 @@ public class UnitsTests
 			Assert.That(fused.getIntegerNullIsZero("lvl"), Is.EqualTo(2));
 			Assert.That(server.Player.Int("usrsc"), Is.EqualTo(coins - (1 + 2) * 10));
 			Func<string, string, int> stat = (screen, name) => int.Parse(System.Text.RegularExpressions.Regex.Match(screen, name + " \"(\\d+)\"").Groups[1].Value);
-			string counting = Screen(output, 2), stats = Screen(output, 3);
+			string counting = screens[2], stats = screens[3];
 			Assert.That(stat(counting, "Attack"), Is.InRange(85, 91), counting);
 			Assert.That(stat(counting, "HP"), Is.InRange(340, 367), counting);
 			Assert.That(stats, Does.Contain("TxtTitleNewLevel").And.Contain("Arrows").And.Contain("Attack \"92\"").And.Contain("HP \"368\""), stats);
-			Assert.That(Screen(output, -1), Does.Contain("UnitsScreen(Clone)").And.Contain("\"Units 2/50\"").And.Not.Contain("CardEvolution"));
+			Assert.That(screens[^1], Does.Contain("UnitsScreen(Clone)").And.Contain("\"Units 2/50\"").And.Not.Contain("CardEvolution"));
 		}
 	}
 
@@ -87,11 +83,12 @@ public class UnitsTests
 			string output = PlayerRun.Run(server, "wait 4\ntouch BtnCollection\nwait 2\ntouch BtnSell\nwait 1.5\n"
 				+ "touch CardCollider@2\ntouch CardCollider@3\nwait 0.5\nscreen\ntouch BtnSell\nwait 1\ntouch BtnConfirm\nwait 2\nscreen\nquit\n");
 
-			string selling = Screen(output, 1);
+			string[] screens = PlayerRun.Screens(output);
+			string selling = screens[1];
 			Assert.That(selling.Substring(selling.IndexOf("SellUnitsScreen(Clone)")), Does.Contain("\"175\""), output);
 			Assert.That(server.Player.Int("usrsc"), Is.EqualTo(coins + (2 * 20 + 100) + (3 * 5 + 20)));
 			Assert.That(server.Player.Items("usrc").Select(c => c.getString("c")), Is.EqualTo(new[] { "4" }));
-			Assert.That(Screen(output, -1), Does.Contain("\"Units 1/50\"").And.Not.Contain("SellUnitsScreen"));
+			Assert.That(screens[^1], Does.Contain("\"Units 1/50\"").And.Not.Contain("SellUnitsScreen"));
 		}
 	}
 
