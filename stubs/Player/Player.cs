@@ -180,16 +180,24 @@ public static class Player
 		int at = nameOrPath.IndexOf('@');
 		string text = at < 0 ? null : nameOrPath.Substring(at + 1);
 		if (at >= 0) nameOrPath = nameOrPath.Substring(0, at);
+		GameObject hit = Pressed(nameOrPath, text);
+		if (hit == null) return "no active object " + nameOrPath;
+		GameObject picked = null;
+		// As on a device, what the game's touch handlers throw is logged and the player goes on.
+		try { picked = EasyTouch.TapObject(hit); }
+		catch (Exception e) { Debug.LogException(e); return "the game failed on the tap"; }
+		return picked == null ? "nothing under the finger" : "picked " + PathOf(picked).Substring(1);
+	}
+
+	// The newest active object whose name, or path ending, is the one given (inside the nearest group that shows
+	// the text, where one is given), or its first child with a collider, where the finger would hit it; null if none.
+	static GameObject Pressed(string nameOrPath, string text)
+	{
 		GameObject target = null;
 		foreach (GameObject go in ActiveObjects())
 			if (PathOf(go).EndsWith("/" + nameOrPath.TrimStart('/')) && (text == null || Shows(go.transform, text))) target = go;
-		if (target == null) return "no active object " + nameOrPath;
-		GameObject hit = target.collider != null ? target : FirstWithCollider(target.transform);
-		GameObject picked = null;
-		// As on a device, what the game's touch handlers throw is logged and the player goes on.
-		try { picked = EasyTouch.TapObject(hit ?? target); }
-		catch (Exception e) { Debug.LogException(e); return "the game failed on the tap"; }
-		return picked == null ? "nothing under the finger" : "picked " + PathOf(picked).Substring(1);
+		if (target == null || target.collider != null) return target;
+		return FirstWithCollider(target.transform) ?? target;
 	}
 
 	// Whether the nearest object at or above t that holds shown texts shows this one.
@@ -214,12 +222,9 @@ public static class Player
 		var points = new Vector2[2];
 		for (int i = 0; i < 2; i++)
 		{
-			GameObject target = null;
-			foreach (GameObject go in ActiveObjects())
-				if (PathOf(go).EndsWith("/" + two[i].TrimStart('/'))) target = go;
-			if (target == null) return "no active object " + two[i];
-			GameObject hit = target.collider != null ? target : FirstWithCollider(target.transform);
-			points[i] = Camera.main.WorldToScreenPoint(hit != null ? hit.collider.bounds.center : target.transform.position);
+			GameObject hit = Pressed(two[i], null);
+			if (hit == null) return "no active object " + two[i];
+			points[i] = Camera.main.WorldToScreenPoint(hit.collider != null ? hit.collider.bounds.center : hit.transform.position);
 		}
 		try { EasyTouch.LongTapDrag(points[0], points[1]); }
 		catch (Exception e) { Debug.LogException(e); return "the game failed on the touch"; }

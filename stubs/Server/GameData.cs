@@ -13,10 +13,11 @@ namespace GameServer
 	/// The data file (Resources/GameData/gamedata.json) holds "records", the game data served in order
 	/// as the items of one SharedObject, and "server", what only the server reads: the oldest build
 	/// version that is current ("version"; older builds are told to update), the new player's fields
-	/// and items, the inbox gifts, the daily reward week and the other players. Some records carry keys the game does not read, the server's rules: "rws" the rewards of
-	/// a location, "ens" the enemies of a wave ("cardId:level|..."), "pcs"/"pcq" the card pool and size
-	/// of a booster, "ppi"/"ppq" the potion and quantity of a potion product, and the special moves'
-	/// targets ("tg_0", "f_0" ...) that the server copies onto each card of that move.
+	/// and items, the inbox gifts, the daily reward week and the other players. Some records carry keys
+	/// the game does not read, the server's rules: "rws" the rewards of a location, "ens" the enemies of
+	/// a wave ("cardId:level|..."), "pcs"/"pcq" the card pool and size of a booster, "ppi"/"ppq" the
+	/// potion and quantity of a potion product, and the special moves' targets ("tg_0", "f_0" ...) that
+	/// the server copies onto each card of that move.
 	/// </summary>
 	public class GameData
 	{

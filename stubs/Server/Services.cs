@@ -205,8 +205,9 @@ namespace GameServer
 			Player.AddItem("game", "_i", gameId).set("loc", locationId);
 			var reply = Reply("gpyid", gameId);
 			reply.ObjectVar.set("hcn", Data.Number("Resurrection.cost"));
-			ObjectVar passage = Data.All("lcn").Find(l => l.getString("pa") == locationId && l.getString("_i").Contains("hiddenP"));
-			if (location.getString("_t") == "ef" && passage != null)
+			ObjectVar passage = location.getString("_t") != "ef" ? null
+				: Data.All("lcn").Find(l => l.getString("pa") == locationId && l.getString("_i").Contains("hiddenP"));
+			if (passage != null)
 				reply.ObjectVar.set("hidPLocId", passage.getString("_i"));
 			foreach (string waveId in location.GetStringList("wi", '|'))
 			{
