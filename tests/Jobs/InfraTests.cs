@@ -126,43 +126,110 @@ public class InfraTests
 	}
 
 	/// <summary>
-	/// Runs one scenario of the game's own in-game tests as their runner does: the test class's scenarios are
-	/// registered, the scenario gets the path its screen opens from, and Prepare sets the game up and opens it.
-	/// What the scenario replaces in the game (the user, the managers, the service provider) is put back after.
+	/// Runs every scenario of the game's own in-game tests as their runner does: each test class's scenarios are
+	/// registered, each scenario gets the path its screen opens from and Prepare sets the game up and opens it,
+	/// one after the other in a fresh scene. What a scenario replaces in the game (the user, the managers, the
+	/// service provider) is put back after it. Returns each scenario's screen and the exceptions of its frames.
 	/// </summary>
-	[Test]
-	public void ShopScenarioOfTheInGameTestsOpensTheShop()
+	static Dictionary<string, string> RunScenarios()
 	{
 		// The captured game data that the scenarios read as the server's parameters.
 		Memory.Database<SharedObject>.Instance.PutBinaryData("serverParamsForTest", new GameServerStandIn().Data.Blob, false);
-		Type testClass = ReflectionUtils.GetAllClasesOf(typeof(TestClass<UserInfo>))["ShopScreenTest"];
-		var scenarios = new List<TestScenario<UserInfo>>();
-		((TestClass<UserInfo>)Activator.CreateInstance(testClass)).RegisterScenarios(scenarios);
-		TestScenario<UserInfo> scenario = scenarios.Single(sc => sc.Name == "Shop");
-		scenario.PrefabPath = RalvoNo.NavigationManager.DEFAULT_PATH + testClass.BaseType.GetGenericArguments()[0].Name;
+		var screens = new Dictionary<string, string>();
+		foreach (Type testClass in ReflectionUtils.GetAllClasesOf(typeof(TestClass<UserInfo>)).Values.Where(type => !type.IsAbstract))
+		{
+			var scenarios = new List<TestScenario<UserInfo>>();
+			((TestClass<UserInfo>)Activator.CreateInstance(testClass)).RegisterScenarios(scenarios);
+			Type screen = testClass.BaseType.GetGenericArguments()[0];
+			string path = screen.IsSubclassOf(typeof(RalvoNo.Section)) ? RalvoNo.NavigationManager.DEFAULT_PATH + screen.Name : MainPrefabOf(screen);
+			foreach (TestScenario<UserInfo> scenario in scenarios)
+			{
+				scenario.PrefabPath = path;
+				InFreshGame(() =>
+				{
+					new GameObject("background");
+					new GameObject("DefaultButtonConfig").AddComponent<DorviLor.DefaultButtonConfig>();
+					scenario.Prepare();
+					EngineLoop.RunFrames(30);
+					screens[scenario.Name] = Player.ScreenText() + string.Join("\n", EngineLoop.Exceptions);
+				});
+			}
+		}
+		return screens;
+	}
 
-		ModelLocator loc = ModelLocator.instance;
-		var kept = typeof(ModelLocator).GetFields(BindingFlags.Instance | BindingFlags.Public).ToDictionary(f => f, f => f.GetValue(loc));
+	/// <summary>
+	/// The prefab of the definition that Main makes for a DorviLor screen: Main's navigation is built in a fresh
+	/// scene set up as a scenario sets it, and the first of its prefabs that holds the screen is taken.
+	/// </summary>
+	static string MainPrefabOf(Type screen)
+	{
+		var prefabs = new List<string>();
+		InFreshGame(() =>
+		{
+			typeof(LittledomTestScenario).GetMethod("SetUpScenario", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(new LittledomTestScenario(), null);
+			ModelLocator loc = ModelLocator.instance;
+			var definitions = new Definitions(loc.localizationManager, loc.buttonsManager, loc.bundlesManager, loc.audioManager, loc.appTimerManager);
+			new Main { StartFirstSectionDelegate = delegate { } }.InitializeNavigation(definitions);
+			prefabs = definitions.Prefabs;
+		});
+		return prefabs.First(path => Resources.Load(path) is GameObject prefab && prefab.GetComponent(screen) != null);
+	}
+
+	/// <summary>
+	/// Runs the action in a fresh scene with a new ModelLocator; the game's own and its service provider are put
+	/// back after, and the mocked service replies are dropped.
+	/// </summary>
+	static void InFreshGame(Action action)
+	{
+		var locator = typeof(ModelLocator).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic);
 		var provider = typeof(ServiceProvider).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic);
-		object keptProvider = provider.GetValue(null);
+		object keptLocator = locator.GetValue(null), keptProvider = provider.GetValue(null);
 		EngineLoop.Reset();
-		new GameObject("background");
+		locator.SetValue(null, null);
 		try
 		{
-			scenario.Prepare();
-			EngineLoop.RunFrames(30);
-			string screen = Player.ScreenText();
-
-			Assert.That(screen, Does.Contain("TestScreen/ShopScreen(Clone)"));
-			Assert.That(screen, Does.Contain("\"4790\""), "the mocked user's coins");
-			Assert.That(loc.localizationManager.GetText("NShopScreen.BtnBoosters"), Is.EqualTo("Booster packs"));
+			action();
 		}
 		finally
 		{
-			foreach (var field in kept)
-				field.Key.SetValue(loc, field.Value);
+			locator.SetValue(null, keptLocator);
 			provider.SetValue(null, keptProvider);
+			((System.Collections.IDictionary)typeof(RemoteServiceMock).GetField("_mockImplementations", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 			EngineLoop.Reset();
 		}
+	}
+
+	/// <summary>
+	/// The scenarios' navigator, noting the prefab of each definition made.
+	/// </summary>
+	class Definitions : NavigationManagerMock
+	{
+		public readonly List<string> Prefabs = new List<string>();
+
+		public Definitions(DorviLor.LocalizationManager localization, DorviLor.ButtonsManager buttons, DorviLor.BundlesManager bundles, DorviLor.AudioManager audio, Commons.TimersManager timers)
+			: base(localization, buttons, bundles, audio, timers)
+		{
+		}
+
+		public override DorviLor.SectionDefinition CreateDefinition(string id, string prefabPath, DorviLor.SectionDefinition.CreationType type, string loaderId, bool closePreviousSections, bool dontDestroyOnLoad)
+		{
+			Prefabs.Add(prefabPath);
+			return base.CreateDefinition(id, prefabPath, type, loaderId, closePreviousSections, dontDestroyOnLoad);
+		}
+	}
+
+	[Test]
+	public void EveryInGameTestScenarioOpensItsScreenWithItsData()
+	{
+		Dictionary<string, string> screens = RunScenarios();
+
+		Assert.That(screens.Keys, Has.Count.EqualTo(13).And.Contains("Shop").And.Contains("Event ends in 10 days"));
+		Assert.That(screens.Values, Has.None.Contains("Exception"));
+		Assert.That(screens["Shop"], Does.Contain("TestScreen/ShopScreen(Clone)").And.Contain("\"4790\""), "the mocked user's coins");
+		Assert.That(screens["Doing TUT_BASIC from Step 25 (WorldMapScreen)"], Does.Contain("WorldMap(Clone)").And.Contain("txtInfo \"This is the world map."));
+		Assert.That(screens["Doing TUT_BASIC from Step 38 (Play Region 1)"], Does.Contain("txtInfo \"Tap the Whispering Woods"));
+		Assert.That(screens["Event ends in 10 days"], Does.Contain("InGameNoticeTile(Clone)").And.Contain("txtTime \"9d 23h 59m"));
+		Assert.That(screens["Event ends in 10 seconds"], Does.Match("txtTime \"0d 0h 0m [0-9]s\""));
 	}
 }
