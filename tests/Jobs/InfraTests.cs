@@ -182,19 +182,18 @@ public class InfraTests
 	/// </summary>
 	static void InFreshGame(Action action)
 	{
-		var locator = typeof(ModelLocator).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic);
-		var provider = typeof(ServiceProvider).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic);
-		object keptLocator = locator.GetValue(null), keptProvider = provider.GetValue(null);
+		ModelLocator keptLocator = ModelLocator.instance;
+		ServiceProvider keptProvider = ServiceProvider.Instance;
 		EngineLoop.Reset();
-		locator.SetValue(null, null);
+		ReflectionUtils.ModifyStaticField(typeof(ModelLocator), "_instance", null);
 		try
 		{
 			action();
 		}
 		finally
 		{
-			locator.SetValue(null, keptLocator);
-			provider.SetValue(null, keptProvider);
+			ReflectionUtils.ModifyStaticField(typeof(ModelLocator), "_instance", keptLocator);
+			ReflectionUtils.ModifyStaticField(typeof(ServiceProvider), "_instance", keptProvider);
 			((System.Collections.IDictionary)typeof(RemoteServiceMock).GetField("_mockImplementations", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 			EngineLoop.Reset();
 		}
