@@ -133,6 +133,7 @@ public class SettingsScreen : ScreenWithBack<SettingsScreenState>
 	private void LogoutGame()
 	{
 		loc.navigationManager.OpenLoader("Loading");
+		LogoutCallback(null);
 	}
 
 	/// <summary>

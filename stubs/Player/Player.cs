@@ -18,7 +18,8 @@ using UnityEngine;
 /// each one given its time on the wall clock, so HTTP replies arrive as on a device), "screen" (the active
 /// objects that show something, with their texts), "pause" and "resume" (the app leaves and comes back to the
 /// front: OnApplicationPause), "send OBJECT METHOD [TEXT]" (a device plug-in calls the game back, as Android's
-/// UnitySendMessage does), "quit" (OnApplicationQuit). The end of the input quits.
+/// UnitySendMessage does), "page MESSAGE" (the web view's page calls the game, as its close link posts
+/// "closeBrowser"), "quit" (OnApplicationQuit). The end of the input quits.
 /// </summary>
 public static class Player
 {
@@ -120,6 +121,7 @@ public static class Player
 			case "pause": EngineLoop.Pause(true); break;
 			case "resume": EngineLoop.Pause(false); break;
 			case "send": Send(argument); break;
+			case "page": Console.WriteLine("[Player] page " + argument + ": " + Page(argument)); break;
 			case "wait":
 				float seconds;
 				if (float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) Wait(seconds);
@@ -127,7 +129,7 @@ public static class Player
 				break;
 			case "screen": Console.Write(ScreenText()); break;
 			case "quit": Quit(); return false;
-			default: Console.WriteLine("[Player] unknown command: " + line + " (touch NAME, hold NAME ONTO, back, wait SECONDS, screen, pause, resume, send OBJECT METHOD [TEXT], quit)"); break;
+			default: Console.WriteLine("[Player] unknown command: " + line + " (touch NAME, hold NAME ONTO, back, wait SECONDS, screen, pause, resume, send OBJECT METHOD [TEXT], page MESSAGE, quit)"); break;
 		}
 		return true;
 	}
@@ -161,6 +163,15 @@ public static class Player
 		if (target == null) Console.WriteLine("[Player] send: no active object " + (words.Length > 0 ? words[0] : "") + " (send OBJECT METHOD [TEXT])");
 		else target.SendMessage(words[1], words.Length > 2 ? words[2] : "");
 		RunFrame();
+	}
+
+	/// <summary>The shown web view's page posts its message to the game (WebMediator's queue), as a tap on its link does.</summary>
+	public static string Page(string message)
+	{
+		if (!WebMediator.IsVisible()) return "no page shown";
+		WebMediator.PostMessage(message);
+		RunFrame();
+		return "posted";
 	}
 
 	/// <summary>The back key (Escape) down and up in the next frame.</summary>
@@ -255,10 +266,12 @@ public static class Player
 	/// <summary>
 	/// What a headless renderer shows: the active objects that draw (a renderer), can be touched (a collider)
 	/// or hold text, with the objects above them, front screens first; texts in quotes, touchable ones marked.
+	/// The web view, while shown, is in front of them all, with its page's address.
 	/// </summary>
 	public static string ScreenText()
 	{
 		var sb = new StringBuilder("[Player] screen\n");
+		if (WebMediator.IsVisible()) sb.Append("  WebView \"" + WebMediator.Url + "\"\n");
 		foreach (GameObject root in ActiveObjects().Where(go => go.transform.parent == null).OrderBy(go => go.transform.position.z))
 			Describe(root.transform, 1, sb);
 		return sb.ToString();

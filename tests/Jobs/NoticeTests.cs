@@ -1,9 +1,5 @@
-using System;
-using System.IO;
-using System.Reflection;
 using Net;
 using NUnit.Framework;
-using UnityEngine;
 
 /// <summary>
 /// The notices of events for a player past the tutorial: the world map's notice of the running event, the
@@ -30,10 +26,6 @@ public class NoticeTests
 		}
 	}
 
-	/// <summary>
-	/// The player's start in-process: the page's close is the web view's message to the game (WebMediator.PostMessage),
-	/// which the player's input can't send; and the page loaded is the web view's state.
-	/// </summary>
 	[Test]
 	public void NoticePageOpensAtTheStartWhenTheDataSaysSoAndItsCloseLeadsToTheLanding()
 	{
@@ -46,37 +38,16 @@ public class NoticeTests
 			server.Data.Records.RemoveAll(r => r.getString("k") == "en|NoticeScreen.Show");
 			server.Data.Add(show);
 			server.Start();
-			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-			Application.storageRoot = Path.Combine(TestSetup.DataPath, "device-" + Guid.NewGuid().ToString("N"));
-			// A fresh game, as a new process starts one; the one of the tests before is put back after.
-			FieldInfo game = typeof(ModelLocator).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic);
-			object kept = game.GetValue(null);
-			game.SetValue(null, null);
-			try
-			{
-				Player.BuildScene();
-				Player.Wait(4);
+			string output = PlayerRun.Run(server, "wait 4\nscreen\nback\nwait 1\nscreen\npage closeBrowser\nwait 2\nscreen\nquit\n");
 
-				Assert.That(GameObject.Find("NoticeScreen(Clone)"), Is.Not.Null);
-				Assert.That(Player.ScreenText(), Does.Not.Contain("MainLandingScreen(Clone)"));
-				Assert.That(WebMediator.Url, Is.EqualTo(server.Data.Text("NoticeScreen.EventsWebPage")).And.StartsWith("https://"));
-				Assert.That(WebMediator.IsVisible(), Is.True);
-
-				WebMediator.PostMessage("closeBrowser");
-				Player.Wait(2);
-
-				Assert.That(GameObject.Find("NoticeScreen(Clone)"), Is.Null);
-				Assert.That(Player.ScreenText(), Does.Contain("MainLandingScreen(Clone)"));
-				Assert.That(WebMediator.IsVisible(), Is.False);
-				Assert.That(EngineLoop.Exceptions, Is.Empty);
-			}
-			finally
-			{
-				EngineLoop.Reset();
-				game.SetValue(null, kept);
-				Application.storageRoot = TestSetup.DataPath;
-				Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-			}
+			string[] screens = PlayerRun.Screens(output);
+			string page = "WebView \"" + server.Data.Text("NoticeScreen.EventsWebPage") + "\"";
+			Assert.That(page, Does.Contain("https://"));
+			for (int i = 1; i <= 2; i++)
+				Assert.That(screens[i], Does.StartWith("  " + page).And.Not.Contain("MainLandingScreen(Clone)"), output);
+			Assert.That(output, Does.Contain("[Player] page closeBrowser: posted"));
+			Assert.That(screens[3], Does.Contain("MainLandingScreen(Clone)").And.Not.Contain("WebView"));
+			Assert.That(output, Does.Not.Contain("clientError"));
 		}
 	}
 

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Net;
 using NUnit.Framework;
 
@@ -29,6 +30,26 @@ public class PopupTests
 			Assert.That(screens[4], Does.Not.Contain("PopupGenerico").And.Contain("MainLandingScreen(Clone)"));
 			Assert.That(output.Substring(output.LastIndexOf("[Player] screen")), Does.Contain("Application.Quit"));
 			Assert.That(PlayerRun.Exceptions(output), Is.Empty);
+		}
+	}
+
+	[Test]
+	public void LogoutYesRemovesTheLocalUserAndQuitsSoTheNextStartIsANewDevice()
+	{
+		using (var server = PlayerRun.PastTutorial(1, "1:1"))
+		{
+			server.Start();
+			string device = Path.Combine(TestSetup.DataPath, "device-" + Guid.NewGuid().ToString("N"));
+			string output = PlayerRun.Run(server, "wait 4\ntouch BtnSettings\nwait 1\ntouch BtnLogoutFacebook\nwait 1\ntouch btnYesLogout\nwait 2\nscreen\n", device);
+			string session = server.Player.U.getString("usrt");
+
+			Assert.That(PlayerRun.Screens(output), Has.Length.EqualTo(1), "yes quits before the screen is asked for");
+			Assert.That(output, Does.Contain("Application.Quit"));
+			Assert.That(PlayerRun.Exceptions(output), Is.Empty);
+			PlayerRun.Run(server, "wait 3\nquit\n", device);
+			// A login without the saved session is given a new one.
+			Assert.That(server.Player.U.getString("usrt"), Is.Not.EqualTo(session));
+			Assert.That(server.Player.Int("usrlct"), Is.EqualTo(2));
 		}
 	}
 
