@@ -40,7 +40,7 @@ public static class PlayerRun
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
 		};
 		info.Environment["GAME_SERVER_URL"] = server.Url;
-		info.Environment["UNITY_DATA_PATH"] = device ?? Path.Combine(TestSetup.DataPath, "device-" + Guid.NewGuid().ToString("N"));
+		info.Environment["UNITY_DATA_PATH"] = device ?? NewDevice();
 		using (var player = Process.Start(info))
 		{
 			player.StandardInput.Write(commands);
@@ -51,6 +51,12 @@ public static class PlayerRun
 			Assert.That(player.ExitCode, Is.EqualTo(0), output + error.Result);
 			return output + error.Result;
 		}
+	}
+
+	/// <summary>The storage of a device that the game has not run on yet; give it to two runs for a second start there.</summary>
+	public static string NewDevice()
+	{
+		return Path.Combine(TestSetup.DataPath, "device-" + Guid.NewGuid().ToString("N"));
 	}
 
 	/// <summary>What each "screen" in the output printed, its indented lines only, from [1] on.</summary>

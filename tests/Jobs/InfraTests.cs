@@ -27,7 +27,7 @@ public class InfraTests
 		using (var server = new GameServerStandIn())
 		{
 			server.Start();
-			string device = Path.Combine(TestSetup.DataPath, "device-" + Guid.NewGuid().ToString("N"));
+			string device = PlayerRun.NewDevice();
 			PlayerRun.Run(server, "wait 3\nquit\n", device);
 			string session = server.Player.U.getString("usrt");
 			string second = PlayerRun.Run(server, "wait 3\nquit\n", device);

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Net;
 using NUnit.Framework;
 
@@ -39,7 +38,7 @@ public class PopupTests
 		using (var server = PlayerRun.PastTutorial(1, "1:1"))
 		{
 			server.Start();
-			string device = Path.Combine(TestSetup.DataPath, "device-" + Guid.NewGuid().ToString("N"));
+			string device = PlayerRun.NewDevice();
 			string output = PlayerRun.Run(server, "wait 4\ntouch BtnSettings\nwait 1\ntouch BtnLogoutFacebook\nwait 1\ntouch btnYesLogout\nwait 2\nscreen\n", device);
 			string session = server.Player.U.getString("usrt");
 
