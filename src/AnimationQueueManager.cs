@@ -109,6 +109,9 @@ public class AnimationQueueManager : MonoBehaviour {
 	}
 
 	private void OnDestroy() {
+		if (_timer != null) {
+			_timer.Stop();
+		}
 		animationQueue.Clear();
 		animationQueue = null;
 	}
