@@ -321,9 +321,9 @@ public class BattleHUD : MonoBehaviour, IDisposable
     private void RefreshPotions()
     {
         PotionDisplayerInfo[] potions = GetPotionsList();
-        // Loops over the potion list, not the slots, so it assumes no more than five potions,
-        // matching InitIventory.
-        for (int i = 0; i < potions.Count(); i++)
+        // Loops over the potion list, stopping at the last slot, so only the first five potions
+        // are shown, matching InitIventory.
+        for (int i = 0; i < potions.Count() && i < _inventoryTiles.cols; i++)
         {
             _inventoryTiles.GetTile(0, i).Fill(potions[i], false, false);
             _inventoryTiles.GetTile(0, i).stockAmount.SetActive(false);

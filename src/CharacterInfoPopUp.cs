@@ -74,7 +74,7 @@ public class CharacterInfoPopUp : ScreenWithBack<CharacterInfoPopUp.ScreenState>
         inventory.transform.position = GameObjectUtils.SetZ(inventory.transform.position, popUpPotions.gameObject.transform.position.z);
         // Adds one tile per battle inventory item, reading row 0 column i; the list is never
         // cleared here, so opening again appends more tiles.
-        for (int i = 0; i < loc.UserInfo.ItemsInventoryForBattle.Count; i++)
+        for (int i = 0; i < loc.UserInfo.ItemsInventoryForBattle.Count && i < stateData.InventoryList.cols; i++)
         {
             potionTileList.Add(stateData.InventoryList.GetTile(0, i));
         }
