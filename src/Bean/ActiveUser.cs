@@ -151,8 +151,8 @@ namespace Bean
 			{
 				Dictionary<string, string> res = new Dictionary<string, string>();
 
-				// No comma means no bundle pairs; a null LastLevelDone throws here.
-				if(!this.LastLevelDone.Contains(","))
+				// No comma, or no value at all, means no bundle pairs.
+				if(this.LastLevelDone == null || !this.LastLevelDone.Contains(","))
 					return res;
 
 				// Format is "bundle,level|bundle,level"; a repeated bundle throws on Add.

@@ -420,9 +420,9 @@ namespace Bean
             {
                 Dictionary<string, string> map = new Dictionary<string, string>();
                 // Entries are separated by '|' and each is "key,value", e.g. "w1,3|w2,5" gives
-                // {w1:3, w2:5}; without any comma an empty map is returned. An entry lacking a
-                // comma or a repeated key throws.
-                if (LastLevelDone.Contains(","))
+                // {w1:3, w2:5}; without any comma or value an empty map is returned. An entry
+                // lacking a comma or a repeated key throws.
+                if (LastLevelDone != null && LastLevelDone.Contains(","))
                 {
                     string[] vals = LastLevelDone.Split('|');
 
