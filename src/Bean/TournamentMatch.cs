@@ -156,7 +156,7 @@ namespace Bean
 					continue;
 
 				// Reads through Users, which copies the array on every access.
-				if(oldUser.Id != newTournamentMatch.Users[i].Id)
+				if(newUser == null || oldUser.Id != newTournamentMatch.Users[i].Id)
 					return true;
 
 				// Veo si tienen resultados nuevos
