@@ -502,16 +502,16 @@ namespace Bean
 		
 		public void AddTokens(int tokensToAdd)
         {
-            // SoftCurrency already includes the offline amount, so that amount is folded into the
-            // stored value here.
-            int bank = SoftCurrency + tokensToAdd;
+            // The offline amount stays apart from the stored value until the server has taken it
+            // ("usrrco"), so only the stored value changes here.
+            int bank = ObjectVar.getIntegerNullIsZero("usrsc") + tokensToAdd;
 
 			SetSoftCurrency(bank);
 		}
 		
 		public void RemoveTokens(int tokensToRemove)
         {
-            int bank = SoftCurrency - tokensToRemove;
+            int bank = ObjectVar.getIntegerNullIsZero("usrsc") - tokensToRemove;
 
             SetSoftCurrency(bank);
         }
@@ -527,7 +527,7 @@ namespace Bean
 
         protected virtual List<ObjectVar> GameUpdateInventory(SharedObject inventorySO)
         {
-            return null;
+            return new List<ObjectVar>();
         }
     }
 }
