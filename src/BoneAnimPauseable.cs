@@ -31,6 +31,9 @@ public class BoneAnimPauseable : MonoBehaviour {
 	
 	protected void PauseBoneAnim()
 	{
+		if(bAnimStateEnabled.Count > 0){
+			return;
+		}
 		bAnimStateEnabled.Clear();
 		bAnimStateSpeed.Clear();
 		bAnimStateTime.Clear();
@@ -55,8 +58,10 @@ public class BoneAnimPauseable : MonoBehaviour {
 		}
 		foreach (AnimationState state in boneAnim.animation) 
 		{
-			// Throws if called without a matching Pause, because the saved values would be
-			// missing.
+			// States without saved values (no matching Pause) are left as they are.
+			if(!bAnimStateSpeed.ContainsKey(state.name)){
+				continue;
+			}
 			state.speed = bAnimStateSpeed[state.name];
 			state.time = bAnimStateTime[state.name];
 			state.enabled = bAnimStateEnabled[state.name];
