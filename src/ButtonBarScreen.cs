@@ -130,6 +130,7 @@ public class ButtonBarScreen : ScreenBase<ButtonBarScreenState>
             return;
 
 		// The store badge plays whenever the button is unlocked, with no count check.
+		gashaNotificationAnim.gameObject.SetActive(true);
 		PlayNotificationAnim(gashaNotificationAnim, gashaNotificationNumberAnim);
 	}
 	
