@@ -250,11 +250,10 @@ public class ButtonComponent : AbstractComponentFromPrefab<ButtonComponentData>,
             float value = -(size / 2);
 
             SetPosition(first, firstAnchor, value, firstPivot, modifyPositionValueDelegate);
-            // Padding is added even after a zero-size object. The following object then shifts by
-            // one padding, although the total length above did not count it.
-            value += innerPadding + firstPivot;
+            // Padding is added only after an object with a size, matching the total length above.
+            value += (firstPivot > 0 ? innerPadding : 0) + firstPivot;
             SetPosition(second, secondAnchor, value, secondPivot, modifyPositionValueDelegate);
-            value += innerPadding + secondPivot;
+            value += (secondPivot > 0 ? innerPadding : 0) + secondPivot;
             SetPosition(third, thirdAnchor, value, thirdPivot, modifyPositionValueDelegate);
         }
     }
