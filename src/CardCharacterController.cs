@@ -626,7 +626,7 @@ public class CardCharacterController : MonoBehaviour, IDisposable
 			}
 		}
 		
-		prevState = currentState; //refresh string in case that _states[0] was removed
+		if (prevState != null) prevState = currentState; //stays null when _states[0] was removed so the next first state is created
 		
 		//add new and in order
 		foreach (String state in activeStates)
