@@ -133,10 +133,11 @@ public class CardInfoPopUp : ScreenWithBack<CardInfoPopUp.CardInfoPopUpState>
     {
         base.ReadingParameters(parameters);
 
-        // A bare UserCard means the screen was opened from the collection. Only the index is set
-        // here, not stateData.card.
+        // A bare UserCard means the screen was opened from the collection. The card and its index
+        // are both set here.
         if (parameters is UserCard)
         {
+            stateData.card = parameters as UserCard;
             stateData.totalCards = loc.UserInfo.Cards;
             stateData.cardsList = stateData.totalCards;
             stateData.currentCardIndex = stateData.cardsList.IndexOf(parameters as UserCard);
