@@ -353,39 +353,38 @@ public class ChallengeDebugScreen : Section
 	
 	/// <summary>
 	/// Builds the deck team keyed by slot, 0 to 6, from the seven text fields. Blank fields leave
-	/// their slot out. A field holding anything other than an integer makes int.Parse throw, and a
-	/// number is used directly as the key or index into Cards.
+	/// their slot out. Each field's text is looked up as a card id with GetCardById.
 	/// </summary>
 	private Dictionary<int, UserCard> AddCardsToMapOfUserCard() 
 	{
 		Dictionary<int, UserCard> cardTeam = new Dictionary<int, UserCard>();
 		if (userCard1Id.Trim().Length != 0) 
 		{
-			cardTeam.Add(0, ModelLocator.instance.UserInfo.Cards[int.Parse(userCard1Id)]);
+			cardTeam.Add(0, ModelLocator.instance.UserInfo.GetCardById(userCard1Id.Trim()));
 		}
 		if (userCard2Id.Trim().Length != 0) 
 		{
-			cardTeam.Add(1, ModelLocator.instance.UserInfo.Cards[int.Parse(userCard2Id)]);
+			cardTeam.Add(1, ModelLocator.instance.UserInfo.GetCardById(userCard2Id.Trim()));
 		}
 		if (userCard3Id.Trim().Length != 0) 
 		{
-			cardTeam.Add(2, ModelLocator.instance.UserInfo.Cards[int.Parse(userCard3Id)]);
+			cardTeam.Add(2, ModelLocator.instance.UserInfo.GetCardById(userCard3Id.Trim()));
 		}
 		if (userCard4Id.Trim().Length != 0) 
 		{
-			cardTeam.Add(3, ModelLocator.instance.UserInfo.Cards[int.Parse(userCard4Id)]);
+			cardTeam.Add(3, ModelLocator.instance.UserInfo.GetCardById(userCard4Id.Trim()));
 		}
 		if (userCard5Id.Trim().Length != 0) 
 		{
-			cardTeam.Add(4, ModelLocator.instance.UserInfo.Cards[int.Parse(userCard5Id)]);
+			cardTeam.Add(4, ModelLocator.instance.UserInfo.GetCardById(userCard5Id.Trim()));
 		}
 		if (userCard6Id.Trim().Length != 0) 
 		{
-			cardTeam.Add(5, ModelLocator.instance.UserInfo.Cards[int.Parse(userCard6Id)]);
+			cardTeam.Add(5, ModelLocator.instance.UserInfo.GetCardById(userCard6Id.Trim()));
 		}
 		if (userCard7Id.Trim().Length != 0) 
 		{
-			cardTeam.Add(6, ModelLocator.instance.UserInfo.Cards[int.Parse(userCard7Id)]);
+			cardTeam.Add(6, ModelLocator.instance.UserInfo.GetCardById(userCard7Id.Trim()));
 		}
 		return cardTeam;
 	}
@@ -399,19 +398,19 @@ public class ChallengeDebugScreen : Section
 		List<UserCard> cardTeam = new List<UserCard>();
 		if (userCard1Id.Trim().Length != 0) 
 		{
-			cardTeam.Add (ModelLocator.instance.UserInfo.Cards[int.Parse(userCard1Id)]);
+			cardTeam.Add (ModelLocator.instance.UserInfo.GetCardById(userCard1Id.Trim()));
 		}
 		if (userCard2Id.Trim().Length != 0) 
 		{
-			cardTeam.Add (ModelLocator.instance.UserInfo.Cards[int.Parse(userCard2Id)]);
+			cardTeam.Add (ModelLocator.instance.UserInfo.GetCardById(userCard2Id.Trim()));
 		}
 		if (userCard3Id.Trim().Length != 0) 
 		{
-			cardTeam.Add (ModelLocator.instance.UserInfo.Cards[int.Parse(userCard3Id)]);
+			cardTeam.Add (ModelLocator.instance.UserInfo.GetCardById(userCard3Id.Trim()));
 		}
 		if (userCard4Id.Trim().Length != 0) 
 		{
-			cardTeam.Add (ModelLocator.instance.UserInfo.Cards[int.Parse(userCard4Id)]);
+			cardTeam.Add (ModelLocator.instance.UserInfo.GetCardById(userCard4Id.Trim()));
 		}
 		return cardTeam;
 	}
