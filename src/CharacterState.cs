@@ -529,14 +529,14 @@ public class CharacterState : IDisposable, ISelectableItem
 
 	public CharacterState Clone()
 	{
-        // Shares userCard, input, stats and controller with the source; all mod lists except
-        // hpMods get copied entries.
+        // Shares userCard, input, stats and controller with the source; all mod lists get
+        // copied entries.
         CharacterState other = new CharacterState(this.userCard, this.input, this.side, this.posIndex);
         other.locationEnemy = this.locationEnemy;
 
-        // hpMods entries go in without CloneModList, so both states hold the same StatModData
+        // hpMods entries go in through CloneModList, so each state holds its own StatModData
         // objects.
-        other.hpMods.AddRange(this.hpMods);
+        other.hpMods.AddRange(CloneModList(this.hpMods));
         other.attackMods.AddRange(CloneModList(this.attackMods));
         other.defenseMods.AddRange(CloneModList(this.defenseMods));
         other.damageMods.AddRange(CloneModList(this.damageMods));
@@ -572,19 +572,19 @@ public class CharacterState : IDisposable, ISelectableItem
         this._energyBar = snapshot.energyBar;
         this.lastEnergyScore = snapshot.lastEnergyScore;
 		attackMods.Clear();
-        // Takes the snapshot's list entries as is; filling twice from one snapshot makes both
-        // fills share those entries.
-        attackMods.AddRange(snapshot.attackMods);
+        // Copies the snapshot's list entries, so later ageing does not change the snapshot
+        // and it can be filled from again.
+        attackMods.AddRange(CloneModList(snapshot.attackMods));
 		defenseMods.Clear();
-        defenseMods.AddRange(snapshot.defenseMods);
+        defenseMods.AddRange(CloneModList(snapshot.defenseMods));
 		damageMods.Clear();
-        damageMods.AddRange(snapshot.damageMods);
+        damageMods.AddRange(CloneModList(snapshot.damageMods));
 		speedMods.Clear();
-        speedMods.AddRange(snapshot.speedMods);
+        speedMods.AddRange(CloneModList(snapshot.speedMods));
 		powerMods.Clear();
-        powerMods.AddRange(snapshot.powerMods);
+        powerMods.AddRange(CloneModList(snapshot.powerMods));
 		energyMods.Clear();
-		energyMods.AddRange(snapshot.energyMods);
+		energyMods.AddRange(CloneModList(snapshot.energyMods));
         this._stunnedRounds = snapshot.stunnedRounds;
     }
 
