@@ -152,6 +152,7 @@ public class CollectableObject : MonoBehaviour
             _collectablesManager.VanishedCollectable(this, particle);
         }
 
+        TryDestroyTimer();
         GameObject.Destroy(gameObject);
     }
 
