@@ -154,13 +154,16 @@ public class DoActionStep : StepBase
 		if (ccTargets.Count > 1) 
 			_battle.ShuffleList(ccTargets);
 		if (attacker.card.SpecialMove.UseAttackBase)
+		{
 			result.attack = DoAttack(attacker, defender);
+			ccTargets.RemoveAll(c => !c.isAlive);
+		}
 		foreach (var target in targetsData) {
 			switch (target.target.ToLower()) {
 			case TARGET_ALL_ENEMIES:
 				foreach (var opCharacter in oppenents)
 				{
-					if (!PassFilter(opCharacter.userCard, target))
+					if (!opCharacter.isAlive || !PassFilter(opCharacter.userCard, target))
 						continue;
 					var modData = ModApplyData.From(opCharacter, target, attacker, _battle.random);
 					ApplyMod(modData);
@@ -169,7 +172,7 @@ public class DoActionStep : StepBase
 				}
 				break;
 			case TARGET_MY_DIRECT_ENEMY:
-				if (!PassFilter(defender.userCard, target))
+				if (!defender.isAlive || !PassFilter(defender.userCard, target))
 					continue;
 				var opModData = ModApplyData.From(defender, target, attacker, _battle.random);
 				ApplyMod(opModData);
