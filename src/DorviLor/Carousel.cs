@@ -82,7 +82,7 @@ namespace DorviLor
 				// at x 0, 200, 400 with layer x 0 give checkpoints 0, -200, -400.
 				_checkpoints[i] = new Vector2(
 					layerPos.x - (isHorizontal ? diffRef.x : 0),
-					layerPos.y + (!isHorizontal ? diffRef.y : 0)
+					layerPos.y - (!isHorizontal ? diffRef.y : 0)
 				);
 
 			}
@@ -91,10 +91,10 @@ namespace DorviLor
 			firstTilePos = (Vector3)_checkpoints[0];
 			Vector3 lastTilePos = (Vector3)_checkpoints[_checkpoints.Length - 1];
 			
-			// Horizontal checkpoints decrease, so the last one is the minimum; vertical ones
-			// increase, so the first one is.
-			_minPos = isHorizontal ? lastTilePos : firstTilePos;
-			_maxPos = isHorizontal ? firstTilePos : lastTilePos;
+			// Checkpoints run opposite to the tile layout, so the end checkpoints are compared
+			// per axis to find the minimum and maximum.
+			_minPos = Vector3.Min(firstTilePos, lastTilePos);
+			_maxPos = Vector3.Max(firstTilePos, lastTilePos);
 
 			//zLock
 			_minPos.z = layerPos.z;
