@@ -84,6 +84,7 @@ public class MusicPlayer : ChannelsManager {
     }
 
     private void TryStopCurrent() {
+        StopCoroutine("PlayMusicWithIntro");
         if (_currentSound == null) return;
 
         // Only one fade-out runs at a time; an older fading sound is cut off before the new one
@@ -115,7 +116,7 @@ public class MusicPlayer : ChannelsManager {
                 _currentSound.Stop();
             if(_lastSound != null)
                 _lastSound.Stop();
-            // Only an immediate stop cancels a pending intro-to-loop switch.
+            // An immediate stop also cancels a pending intro-to-loop switch.
             StopCoroutine("PlayMusicWithIntro");
             _fadeIn.Stop();
             _fadeOut.Stop();
