@@ -44,10 +44,10 @@ namespace DorviLor {
 		/// </summary>
 		private static readonly Regex KEY_SEARCHER = new Regex(@"{[A-Za-z0-9]*}", RegexOptions.IgnoreCase);
 		/// <summary>
-		/// Greedy match: in "{a|b} and {c|d}" it matches from the first "{" to the last "}" as one
-		/// span, so the inner text splits into "a", "b} and {c", "d".
+		/// Lazy match: in "{a|b} and {c|d}" each braced group is matched as its own span, so the
+		/// inner texts split into "a", "b" and "c", "d".
 		/// </summary>
-		private static readonly Regex MULTI_TEXT_SEARCHER = new Regex(@"{.*}", RegexOptions.IgnoreCase);
+		private static readonly Regex MULTI_TEXT_SEARCHER = new Regex(@"{.*?}", RegexOptions.IgnoreCase);
 		
 		/// <summary>
 		/// Rebuilds the section index from scratch for every language. Null values are skipped and
