@@ -37,7 +37,7 @@ namespace DorviLor
 					_minPos.y = _maxPos.y = localPos.y;
 					// Thumb travel limits along the track, in the thumb's local space, worked out
 					// once here.
-					_minPos.x = localPos.x - thumbBounds.min.x - trackBounds.min.x;
+					_minPos.x = localPos.x - thumbBounds.min.x + trackBounds.min.x;
 					_maxPos.x = localPos.x + trackBounds.max.x - thumbBounds.max.x;
 					break;
 				case ScrollablePanel.ScrollOrientation.Vertical :
