@@ -269,9 +269,9 @@ namespace DorviLor
 		
 		protected void StartDrag (Gesture source)
 		{
-			// thisCollider is only compared when assigned, and in that case pickObject is read
-			// without a null check.
-			if (!enableScroll || (thisCollider != null && source.pickObject.gameObject.collider != thisCollider)) return;
+			// thisCollider is only compared when assigned, and in that case a drag with no picked
+			// object is ignored.
+			if (!enableScroll || (thisCollider != null && (source.pickObject == null || source.pickObject.gameObject.collider != thisCollider))) return;
 			
 			Vector2 delta = new Vector2(Mathf.Abs(source.deltaPosition.x), Mathf.Abs(source.deltaPosition.y));
 			// Dragging starts only when the first move is mostly along the scroll axis, so a
