@@ -161,22 +161,24 @@ namespace DorviLor
 			{
 				case ScrollOrientation.Horizontal:
 					// The layer has gone a whole tile past the view edge. The layer is shifted
-					// back one tile and the window advances, so the visible content stays in
-					// place.
+					// back by as many tiles as the window advances, so the visible content stays
+					// in place.
 					if (layerBounds.min.x < _colliderArea.min.x - _tileDistances.x && _currentIndex + 1 <= maxIndex)
 					{
 						// Number of tiles skipped, rounded up. For example, an overshoot of 2.3
 						// tiles moves the window ahead by 3.
 						int tileAmount = Mathf.CeilToInt((_colliderArea.min.x - _tileDistances.x - layerBounds.min.x) / _tileDistances.x);
-						_position.x += _tileDistances.x;
-						FillTiles(Math.Min(maxIndex, _currentIndex + tileAmount));
+						int newIndex = Math.Min(maxIndex, _currentIndex + tileAmount);
+						_position.x += _tileDistances.x * (newIndex - _currentIndex);
+						FillTiles(newIndex);
 						return true;
 					}
 					else if (layerBounds.min.x > _colliderArea.min.x && _currentIndex - 1 >= 0)
 					{
 						int tileAmount = Mathf.CeilToInt((layerBounds.min.x - _colliderArea.min.x) / _tileDistances.x );
-						_position.x -= _tileDistances.x;
-						FillTiles(Math.Max(0, _currentIndex - tileAmount));
+						int newIndex = Math.Max(0, _currentIndex - tileAmount);
+						_position.x -= _tileDistances.x * (_currentIndex - newIndex);
+						FillTiles(newIndex);
 						return true;
 					}
 					break;
@@ -185,15 +187,17 @@ namespace DorviLor
 					if (layerBounds.max.y > _colliderArea.max.y + _tileDistances.y && _currentIndex + 1 <= maxIndex)
 					{
 						int tileAmount = Mathf.CeilToInt((layerBounds.max.y - (_colliderArea.max.y + _tileDistances.y)) / _tileDistances.y);
-						_position.y -= _tileDistances.y;
-						FillTiles(Math.Min(maxIndex, _currentIndex + tileAmount));
+						int newIndex = Math.Min(maxIndex, _currentIndex + tileAmount);
+						_position.y -= _tileDistances.y * (newIndex - _currentIndex);
+						FillTiles(newIndex);
 						return true;
 					}
 					else if (layerBounds.max.y < _colliderArea.max.y && _currentIndex - 1 >= 0)
 					{
 						int tileAmount = Mathf.CeilToInt((_colliderArea.max.y - layerBounds.max.y) / _tileDistances.y);
-						_position.y += _tileDistances.y;
-						FillTiles(Math.Max(0, _currentIndex - tileAmount));
+						int newIndex = Math.Max(0, _currentIndex - tileAmount);
+						_position.y += _tileDistances.y * (_currentIndex - newIndex);
+						FillTiles(newIndex);
 						return true;
 					}
 					break;
