@@ -50,6 +50,7 @@ public class DotPageDisplayer : MonoBehaviour
         // A single page draws no dots and leaves the container where it was.
         if (_pages.Length == 1)
         {
+            _pages = new GameObject[0];
             return;
         }
         for (int i = 0; i < _pages.Length; i++)
