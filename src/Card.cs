@@ -199,7 +199,7 @@ public class Card : AbstractGameData
         for (int i = 0; i < resistences.Length; i++)
         {
           string[] resistenceContent = resistences[i].Split(':');
-          result.Add(resistenceContent[0], float.Parse(resistenceContent[1]));
+          result.Add(resistenceContent[0], float.Parse(resistenceContent[1], System.Globalization.CultureInfo.InvariantCulture));
         }
       }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Net;
 
 public class ElementsRelation : AbstractGameData
@@ -17,8 +18,8 @@ public class ElementsRelation : AbstractGameData
 
   public float DamageRatio
   {
-    // Parsed with the current culture, so decimal separator must match it; a missing value throws.
-    get { return Single.Parse(this.getString("dr")); }
+    // Parsed with the invariant culture, so a dot decimal separator is expected; a missing value throws.
+    get { return Single.Parse(this.getString("dr"), CultureInfo.InvariantCulture); }
   }
 
   public override void AddNewInstanceToModel()

@@ -317,7 +317,7 @@ public class TeamScreen : PopUpScreen<TeamScreen.ScreenState>
 		UserCard[] best = GetBestCards( 4 );
 		// The threshold is read from localized text and parsed as a float, so that entry must be
 		// numeric.
-		float diff =  float.Parse( loc.localizationManager.GetText( Id, "averageLevel" ) );
+		float diff =  float.Parse( loc.localizationManager.GetText( Id, "averageLevel" ), System.Globalization.CultureInfo.InvariantCulture );
 		
 		return AverageLevel( stateData.listToShow ) - AverageLevel( best ) >=  diff;
 	}
