@@ -11,15 +11,16 @@ public static class ExtensionMethod
 	/// </summary>
 	public static void Shuffle<T>(this IList<T> list)
 	{  
-	    // Fisher–Yates shuffle drawing one random byte per step.
+	    // Fisher–Yates shuffle drawing four random bytes per step.
 	    var provider = new RNGCryptoServiceProvider();
 	    var n = list.Count;  
 	    while (n > 1)
 	    {
-	        byte[] box = new byte[1];
-	        do provider.GetBytes(box);
-	        while (!(box[0] < n * (Byte.MaxValue / n)));
-	        var k = (box[0] % n);
+	        byte[] box = new byte[4];
+	        uint r;
+	        do { provider.GetBytes(box); r = BitConverter.ToUInt32(box, 0); }
+	        while (!(r < (uint)n * (UInt32.MaxValue / (uint)n)));
+	        var k = (int)(r % (uint)n);
 	        n--;
 	        var value = list[k];
 	        list[k] = list[n]; 
@@ -95,9 +96,8 @@ public static class ExtensionMethod
     {
         for (int i = 0; i < go.transform.childCount; i++)
         {
-            // Children without a renderer throw here; only direct children are affected, not
-            // deeper descendants.
-            go.transform.GetChild(i).gameObject.renderer.enabled = !value;
+            // Each child hides itself and its own descendants.
+            go.transform.GetChild(i).gameObject.HideRecursively(value);
         }
         go.Hide(value);
     }
