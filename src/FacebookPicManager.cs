@@ -105,7 +105,7 @@ public class FacebookPicManager : IDisposable
 
         PictureRequest picRequest;
         // The id may have been evicted while its fetch was pending; then the result is dropped.
-        if (_pictures.TryGetValue(facebookId, out picRequest))
+        if (_pictures.TryGetValue(facebookId, out picRequest) && !picRequest.serviceEnded)
         {
             picRequest.image = image;
             // Callbacks run before serviceEnded is set, so a GetPic from inside a callback still
