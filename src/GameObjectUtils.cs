@@ -57,7 +57,7 @@ public static class GameObjectUtils {
     /// </summary>
     private static Bounds GetBounds(GameObject gameObject) {
 		if (gameObject.activeSelf == false) {
-			return new Bounds();
+			return new Bounds(gameObject.transform.position, Vector3.zero);
 		}
         if (gameObject.collider != null) {
             return gameObject.collider.bounds;
