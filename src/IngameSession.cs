@@ -212,15 +212,12 @@ public class IngameSession : Section
 		ShowWaveScreen(StartWave, true);
 	}
 	/// <summary>
-	/// Runs at the start of every wave, including the first. Kills and used potions are added to
-	/// the stage totals here.
+	/// Runs at the start of every wave, including the first.
 	/// </summary>
 	void StartWave()
 	{
 		_world.DisposeStatusBarBossCardEvent (_singlePlayerData);
 		
-		_enemiesKilledOnBattle += GetAmountEnemiesKilledByWave();
-		_potionsTotalOnBattle.AddRange(_battle.usedPotions);
 		// With 3 waves, index 2 is the last; that wave gets the boss music and the caution
 		// message.
 		bool isLastWave = (_battle.waveIndex >= _location.Waves.Count - 1);
@@ -241,13 +238,23 @@ public class IngameSession : Section
 		GoToSection(isLastWave ? "MessageCaution" : "MessageReady", new MessageScreen.ScreenStateData(StartGameplay ));
     }
 
-	int GetAmountEnemiesKilledByWave()
+	int GetAmountEnemiesKilledOnBattle()
 	{
 		int numberOfEnemiesKilled = 0;
-		foreach (var characterState in _battle.GetAllCharacters()) {
+		foreach (var characterState in _battle.userCards) {
 			numberOfEnemiesKilled += characterState.stats.totalKills;
 		}
 		return numberOfEnemiesKilled;
+	}
+
+	/// <summary>
+	/// The user cards' kills and the used potions are counted over the whole battle, so the stage
+	/// totals are read from them when it ends.
+	/// </summary>
+	void UpdateBattleTotals()
+	{
+		_enemiesKilledOnBattle = GetAmountEnemiesKilledOnBattle();
+		_potionsTotalOnBattle = new List<Potion>(_battle.usedPotions);
 	}
 	
 	/// <summary>
@@ -328,10 +335,11 @@ public class IngameSession : Section
 
 		// 2 is passed as the stage end code for a defeat without revive; 1 is passed on a win and
 		// 3 on quit.
+		UpdateBattleTotals();
 		if (_singlePlayerData.IsGameEvent)
-			Reporting.EventStageEnded(_singlePlayerData, 2, _enemiesKilledOnBattle, _isFirstTimePlayStage, _potionsTotalOnBattle, GetCoinsAccumulateRewards(), _timerBattle.ElapsedTime().Seconds, _resurrectionAmount);
+			Reporting.EventStageEnded(_singlePlayerData, 2, _enemiesKilledOnBattle, _isFirstTimePlayStage, _potionsTotalOnBattle, GetCoinsAccumulateRewards(), (int)_timerBattle.ElapsedTime().TotalSeconds, _resurrectionAmount);
 		else
-			Reporting.StageEnded(_singlePlayerData, 2, _enemiesKilledOnBattle, _isFirstTimePlayStage, _potionsTotalOnBattle, GetCoinsAccumulateRewards(), _timerBattle.ElapsedTime().Seconds, _resurrectionAmount);
+			Reporting.StageEnded(_singlePlayerData, 2, _enemiesKilledOnBattle, _isFirstTimePlayStage, _potionsTotalOnBattle, GetCoinsAccumulateRewards(), (int)_timerBattle.ElapsedTime().TotalSeconds, _resurrectionAmount);
 
 		SendGameResultData(_result);
 	}
@@ -348,10 +356,11 @@ public class IngameSession : Section
 		_gameplayManager.CurrentWaveId = _battle.waveIndex;
         if (_battle.waveIndex >= _location.Waves.Count)
 		{
+			UpdateBattleTotals();
 			if (_singlePlayerData.IsGameEvent)
-				Reporting.EventStageEnded(_singlePlayerData, 1, _enemiesKilledOnBattle, _isFirstTimePlayStage, _potionsTotalOnBattle, GetCoinsAccumulateRewards(), _timerBattle.ElapsedTime().Seconds, _resurrectionAmount);
+				Reporting.EventStageEnded(_singlePlayerData, 1, _enemiesKilledOnBattle, _isFirstTimePlayStage, _potionsTotalOnBattle, GetCoinsAccumulateRewards(), (int)_timerBattle.ElapsedTime().TotalSeconds, _resurrectionAmount);
 			else
-				Reporting.StageEnded(_singlePlayerData, 1, _enemiesKilledOnBattle, _isFirstTimePlayStage, _potionsTotalOnBattle, GetCoinsAccumulateRewards(), _timerBattle.ElapsedTime().Seconds, _resurrectionAmount);
+				Reporting.StageEnded(_singlePlayerData, 1, _enemiesKilledOnBattle, _isFirstTimePlayStage, _potionsTotalOnBattle, GetCoinsAccumulateRewards(), (int)_timerBattle.ElapsedTime().TotalSeconds, _resurrectionAmount);
 
             _result = GameResultType.WIN;
 			SendGameResultData(_result);
@@ -521,10 +530,11 @@ public class IngameSession : Section
 		loc.contentTester.lastResult = _result;
         _quit = true;
 
+		UpdateBattleTotals();
 		if (_singlePlayerData.IsGameEvent)
-			Reporting.EventStageEnded(_singlePlayerData, 3, _enemiesKilledOnBattle, _isFirstTimePlayStage, _potionsTotalOnBattle, GetCoinsAccumulateRewards(), _timerBattle.ElapsedTime().Seconds, _resurrectionAmount);
+			Reporting.EventStageEnded(_singlePlayerData, 3, _enemiesKilledOnBattle, _isFirstTimePlayStage, _potionsTotalOnBattle, GetCoinsAccumulateRewards(), (int)_timerBattle.ElapsedTime().TotalSeconds, _resurrectionAmount);
 		else
-			Reporting.StageEnded(_singlePlayerData, 3, _enemiesKilledOnBattle, _isFirstTimePlayStage, _potionsTotalOnBattle, GetCoinsAccumulateRewards(), _timerBattle.ElapsedTime().Seconds, _resurrectionAmount);
+			Reporting.StageEnded(_singlePlayerData, 3, _enemiesKilledOnBattle, _isFirstTimePlayStage, _potionsTotalOnBattle, GetCoinsAccumulateRewards(), (int)_timerBattle.ElapsedTime().TotalSeconds, _resurrectionAmount);
 
 		SendGameResultData(_result);
 	}

@@ -212,8 +212,8 @@ namespace Commons
         
         public TimeSpan ElapsedTime()
         {
-            // Returns the time remaining, which counts down toward zero.
-            return new TimeSpan(_time.Ticks);
+            // The time counts down from the duration, so the elapsed time is what it has lost.
+            return _maxTime - _time;
         }
     }
 }
