@@ -217,8 +217,11 @@ public class Location : AbstractGameData {
 		if (Parent != null) {
 			sb.Append("ParentId: [").Append(Parent.Id).Append("]\n");
 		}
-		// Throws NullReferenceException when the location belongs to no region.
-		sb.Append("Region [").Append(GetRegion().Id).Append("]\n");
+		// Omitted when the location belongs to no region.
+		Region region = GetRegion();
+		if (region != null) {
+			sb.Append("Region [").Append(region.Id).Append("]\n");
+		}
 		return sb.ToString();
 	}
 
