@@ -111,7 +111,7 @@ public class LogHook
 
         buffer.Add(new ClientLogEntry("d", message, stackTrace));
 
-        if (buffer.Count >= BUFFER_SIZE)
+        if (buffer.Count >= BUFFER_SIZE && !flushing)
         {
             Flush();
         }
