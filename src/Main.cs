@@ -311,6 +311,7 @@ public class Main
         WorldMap.AddLink("DefenderTeam", defenderTeamDef);
 
         defenderTeamDef.AddLink("Collection", collectionSection2);
+        collectionSection2.AddLink("back", defenderTeamDef);
         collectionSection2.AddLink("next", defenderTeamDef);
         collectionSection2.AddLink("PopupLocationWave", popupLocationWaveDef);
 
