@@ -54,7 +54,7 @@ public class LocalModelService : ModelService
 
     public override void RemoveLocalUserData(Bean.UserData user)
     {
-        Memory.Database<UserInfo>.Instance.Remove(USER_CACHE_KEY);
+        Memory.Database<SharedObject>.Instance.Remove(USER_CACHE_KEY);
         Memory.Database<UserInfo>.Instance.Remove(USER_INFO_KEY);
 		Memory.Database<SharedObject>.Instance.Remove(USER_GAME_DATA_KEY);
    }

@@ -133,6 +133,7 @@ namespace Memory {
 
 		public void Remove( string key) {
 			DatabasePersistence<TE>.Instance.Remove ( key );
+			_cache.Remove( key );
 		}
 	}
 }
