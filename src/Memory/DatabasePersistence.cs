@@ -21,7 +21,8 @@ namespace Memory
         }
 
         private string GetPath(string fileName) {
-            if (rootPath == null) {
+            string root = rootPath;
+            if (root == null || UnityEngine.Application.platform == UnityEngine.RuntimePlatform.IPhonePlayer) {
                 string path = ".";
                 if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.IPhonePlayer) {
                     string cleanDataPath = UnityEngine.Application.persistentDataPath.Substring(0, UnityEngine.Application.persistentDataPath.Length - 5);
@@ -34,9 +35,10 @@ namespace Memory
                     path = UnityEngine.Application.persistentDataPath;
                 }
                 
-                rootPath = path + "/db-";
+                root = path + "/db-";
+                rootPath = root;
             }         
-            return rootPath + fileName;
+            return root + fileName;
         }
 
         private bool CanUsePath(string path)
