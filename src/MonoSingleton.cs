@@ -25,8 +25,10 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
                         Debug.LogError("Problem during the creation of " + typeof(T).ToString());
                     }
                 }
-
-                m_Instance.Init();
+                else
+                {
+                    m_Instance.Init();
+                }
             }            
             return m_Instance;
         }
