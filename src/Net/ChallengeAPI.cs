@@ -216,10 +216,12 @@ namespace Net
             if (internalParams != null)
             {
                 Action<List<ActiveUser>> userOkCallback = (Action<List<ActiveUser>>)internalParams;
-                // Calls back into the caller's method with "clan" passed as the language. If the
-                // server returned fewer than lastAskedOpponentsQty opponents, this goes to the
-                // server again, and it keeps repeating until the queue holds enough opponents.
-                GetRandomChallengeOpponent(clan, lastAskedOpponentsQty, userOkCallback);
+                // Serves up to lastAskedOpponentsQty opponents from the refilled queue. If the
+                // server returned fewer, the caller gets what is available.
+                int served = Math.Min(opponentsCache.Count, lastAskedOpponentsQty);
+                List<ActiveUser> activeUsers = new List<ActiveUser>(opponentsCache.GetRange(0, served));
+                opponentsCache.RemoveRange(0, served);
+                userOkCallback(activeUsers);
             }
         }
 
