@@ -94,21 +94,22 @@ namespace Net
 		
 		private void UsersQuantityResultHandler(SharedObject resultObj, object internalParams)
 		{
-			// The cache is assigned before parsing, so a malformed reply leaves it partly filled,
-			// and later calls return that.
-			_usersQuantitiesCached = new Dictionary<string, int>();
+			// The cache is assigned only after parsing completes, so a malformed reply leaves it unset
+			// and later calls contact the server again.
+			Dictionary<string, int> quantities = new Dictionary<string, int>();
 			
 			string serializedQuantitiesByType = resultObj.ObjectVar.getString("uqtt");
 			// separated by "types"
-			string[] individualTypesQuantities = serializedQuantitiesByType.Split (new Char[] {';'});
+			string[] individualTypesQuantities = serializedQuantitiesByType.Split (new Char[] {';'}, StringSplitOptions.RemoveEmptyEntries);
 			foreach(string quantityOfType in individualTypesQuantities)
 			{
 				string[] splittedItem = quantityOfType.Split(new Char[] {':'});
 				
 				// Each entry is "type:count", for example "a:12;b:3" gives a→12 and b→3. A
 				// duplicate type or an entry without ':' throws.
-				_usersQuantitiesCached.Add(splittedItem[0], int.Parse(splittedItem[1]));
+				quantities.Add(splittedItem[0], int.Parse(splittedItem[1]));
 			}
+			_usersQuantitiesCached = quantities;
 			
 			if(internalParams != null)
 			{
