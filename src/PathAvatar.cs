@@ -94,8 +94,15 @@ public class PathAvatar : MonoBehaviour
 			}
 			else
 			{
-				// If no PossiblePath contains both ends, GetPossiblePath returns null.
-				pendingmove.AddRange(TrimPathBorders(GetPossiblePath(cpl), cpl, objective));
+				// If no PossiblePath contains both ends, GetPossiblePath returns null, and the
+				// avatar stops at the next point.
+				List<PathLocation> possiblePath = GetPossiblePath(cpl);
+				if (possiblePath == null)
+				{
+					objective = cpl;
+					return;
+				}
+				pendingmove.AddRange(TrimPathBorders(possiblePath, cpl, objective));
 			}
 		}
 		else
@@ -111,7 +118,14 @@ public class PathAvatar : MonoBehaviour
 			}
 			else
 			{
-				pendingmove = TrimPathBorders(GetPossiblePath(currentLoc), currentLoc, objective);
+				List<PathLocation> possiblePath = GetPossiblePath(currentLoc);
+				if (possiblePath == null)
+				{
+					objective = currentLoc;
+					animating = false;
+					return;
+				}
+				pendingmove = TrimPathBorders(possiblePath, currentLoc, objective);
 				Move();
 			}
 			
