@@ -350,7 +350,7 @@ public class PopupLockScreen : ScreenWithBack<PopupLockScreenState>
                 SelectDefensor.gameObject.SetActive(true);
                 if (stateData.sprite != null)
                 {
-                    GenericOneButton.SetImage(stateData.sprite);
+                    SelectDefensor.SetImage(stateData.sprite);
                 }
                 break;
             case PopUpType.QUIT_APPLICATION:
