@@ -368,6 +368,7 @@ public class PopupPicCardScreen : ScreenWithScrollTiles<PopupPicCardScreenState,
 	private int Sorting(UserCard card1, UserCard card2)
 	{
 		// Null padding entries sort ahead of real cards, so they stay at the list's start.
+		if(card1 == card2) return 0;
 		if(card1 == null) return -1;
 		if(card2 == null) return 1;
 
@@ -754,7 +755,7 @@ public class PopupPicCardScreen : ScreenWithScrollTiles<PopupPicCardScreenState,
 		}
 		
 		public ScreenData(List<UserCard> saveDestination, object selectionData, int cardsMax, int cardsMin, string subTitleId, string titleId)
-			:	this(saveDestination, cardsMax, cardsMin, 0, null, titleId, null, false)
+			:	this(saveDestination, selectionData, cardsMax, cardsMin, subTitleId, titleId, null, false)
 		{
 		}
 
