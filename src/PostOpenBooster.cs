@@ -139,7 +139,6 @@ public class PostOpenBooster : ScreenWithScrollTiles<PostOpenBoosterState, CardD
             SkipContent.locked = true;
             Close();
             stateData.openBoosterScreen.Close();
-            stateData.shopScreen.OnOpenBoosterBack();
         }
     }
 
