@@ -86,7 +86,7 @@ namespace DorviLor
 		/// </summary>
 		protected void UpdateColliderEnabled()
 		{
-			GetCollider().enabled = buttonEnabled || onTapLocked != null || onDoubleTapLocked != null || onDoubleTapLocked != null;
+			GetCollider().enabled = buttonEnabled || onTapLocked != null || onDoubleTapLocked != null || onLongTapLocked != null;
 		}
 		
 		/// <summary>

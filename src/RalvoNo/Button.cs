@@ -34,7 +34,7 @@ namespace RalvoNo {
     	/// locked taps still arrive.
     	/// </summary>
     	protected void UpdateColliderEnabled () {
-			GetCollider ().enabled = buttonEnabled || onTapLocked != null || onDoubleTapLocked != null || onDoubleTapLocked != null;
+			GetCollider ().enabled = buttonEnabled || onTapLocked != null || onDoubleTapLocked != null || onLongTapLocked != null;
     	}
     	public void RefreshCollider() {
     		// Fits a BoxCollider to the renderer bounds, with the centre at half the size. For
