@@ -108,8 +108,8 @@ namespace RalvoNo {
                 return camera.transform.position;
             }
             // For a non-centred origin the centre is half the resolution offset by the camera
-            // position, x subtracted and y added.
-            return new Vector3( camera.nativeResolutionWidth / 2f - camera.transform.position.x,
+            // position, with both x and y added.
+            return new Vector3( camera.nativeResolutionWidth / 2f + camera.transform.position.x,
                                 camera.nativeResolutionHeight / 2f + camera.transform.position.y
                     );
         }
