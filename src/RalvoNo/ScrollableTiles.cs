@@ -141,7 +141,9 @@ namespace RalvoNo
             _firstVisibleTileIndex = index;
             foreach (Component component in _tiles)
             {
-                _fillTile(component, _entities[index]);
+                bool hasEntity = index >= 0 && index < _entities.Count;
+                component.gameObject.SetActive(hasEntity);
+                if (hasEntity) { _fillTile(component, _entities[index]); }
                 ++index;
             }
         }
@@ -167,11 +169,16 @@ namespace RalvoNo
                 SetPosition = GameObjectUtils.SetY;
             }
             float finalMissingTilePosition = _firstVisibleTileIndex + deltaTilesPosition;
-            // Trims a jump so the first index cannot go past the last valid index.
+            // Trims a jump so the first index cannot go past the first or last valid index.
             while (deltaTilesPosition > 1 && finalMissingTilePosition > MaxFirstVisibleIndexPossible)
             {
                 --finalMissingTilePosition;
                 --deltaTilesPosition;
+            }
+            while (deltaTilesPosition < -1 && finalMissingTilePosition < 0)
+            {
+                ++finalMissingTilePosition;
+                ++deltaTilesPosition;
             }
             if (Mathf.Abs(deltaTilesPosition) > 0 && finalMissingTilePosition >= 0 && finalMissingTilePosition <= MaxFirstVisibleIndexPossible)
             {
