@@ -74,7 +74,7 @@ namespace RalvoNo {
 		private void LongTapEnd(Gesture source) {
 			IButton button = TryGetButton(source);
 			
-			if(button != null && OnLongTapEnd != null)
+			if(_wasLong && button != null && OnLongTapEnd != null)
 				OnLongTapEnd(button, source.position, EasyTouch.GetCamera());
 		}
 		
