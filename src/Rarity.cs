@@ -110,7 +110,7 @@ public sealed class Rarity : PersistentObject {
 			// The ultra rare top piece is unrotated and moved up 14 units. The move adds to the
 			// current position, so it builds up each time the same view is set to ultra rare
 			// again.
-			frameDecorators [0].gameObject.transform.localRotation = new UnityEngine.Quaternion (0, 0, 0, 0);
+			frameDecorators [0].gameObject.transform.localRotation = UnityEngine.Quaternion.identity;
 			frameDecorators [0].gameObject.transform.localPosition += new UnityEngine.Vector3 (0, 14, 0);
 			
 			frameDecorators [0].gameObject.SetActive (true);
