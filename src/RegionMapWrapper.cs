@@ -80,8 +80,11 @@ public class RegionMapWrapper : Section {
             if (loc.UserInfo.HasCompletedMainTutorial()) {
                 result.Add(GoToGachaReminder, 1);
             }
-            var action = result.GetResult();
-            action();
+            // With neither suggestion there is nothing to pick.
+            if (cardToEvolve != null || loc.UserInfo.HasCompletedMainTutorial()) {
+                var action = result.GetResult();
+                action();
+            }
         }
     }
 
