@@ -62,9 +62,9 @@ public class RetrieveRecommendedOpponentsService : AbstractAPI
 		
 		if(internalParams != null) 
 		{
-			// Throws when the response held no "reop" items, since the list is then empty.
+			// Hands over the default value when the response held no "reop" items, since the list is then empty.
 			// Leftover opponents stay cached for later calls.
-			RecommendedOpponent opponent = _recommendedOpponents[0];
+			RecommendedOpponent opponent = _recommendedOpponents.Count != 0 ? _recommendedOpponents[0] : default(RecommendedOpponent);
 			_recommendedOpponents.Remove(opponent);
 			(internalParams as Action<RecommendedOpponent>)(opponent);
 		}
