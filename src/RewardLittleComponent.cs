@@ -59,8 +59,8 @@ public sealed class RewardLittleComponent :
 	private void Refresh ()
 	{
 		qtyLabel.Text = Data.Reward.Quantity.ToString ();
-		// Uses the world z of Texts as its local z.
-		Texts.transform.localPosition = new Vector3 (Data.TextPosition.x, Data.TextPosition.y, Texts.transform.position.z);
+		// Keeps the current local z of Texts.
+		Texts.transform.localPosition = new Vector3 (Data.TextPosition.x, Data.TextPosition.y, Texts.transform.localPosition.z);
 		Texts.SetActive (Data.TextEnable);
 		border.gameObject.SetActive (Data.Border);
 		content.transform.localScale = new Vector3 (Data.Scale, Data.Scale, 1);
