@@ -80,15 +80,17 @@ public abstract class ScreenWithScrollTiles<StateData, TileType, TileDataType> :
 			{
 				for (int col = 0; col < totalCols; col++)
 				{
-					// One group per column per page; group index is column plus page times
-					// columns, and each group holds one entry per row.
-					int i = col + totalCols * p;
+					// One group per column (per row when vertical) per page, as the tile groups;
+					// group index is column plus page times columns, and each group holds one
+					// entry per row.
+					bool horizontal = orientation == ScrollablePanel.ScrollOrientation.Horizontal;
+					int i = horizontal ? col + totalCols * p : row + totalRows * p;
 					if (i >= dataGroups.Count)
-						dataGroups.Add(new Group<TileDataType>(totalRows));
+						dataGroups.Add(new Group<TileDataType>(horizontal ? totalRows : totalCols));
 
 					// Data is laid out row by row within a page, so pos walks across columns
 					// first; slots past the end get default and are cleared when filled.
-					dataGroups[i].objs[row] = ++pos < datas.Length ? datas[pos] : default(TileDataType);
+					dataGroups[i].objs[horizontal ? row : col] = ++pos < datas.Length ? datas[pos] : default(TileDataType);
 				}
 			}
 		}
@@ -117,7 +119,7 @@ public abstract class ScreenWithScrollTiles<StateData, TileType, TileDataType> :
 	
 	private void SetPageBufferActive(bool active)
 	{
-		// The buffer page is the last amount groups, each holding totalRows tiles.
+		// The buffer page is the last amount groups, each holding one column or row of tiles.
 		int amount = orientation == ScrollablePanel.ScrollOrientation.Horizontal ? totalCols : totalRows;
 		for (int t = _tileGroups.Length - amount; t < _tileGroups.Length; t++)
 		{
@@ -137,13 +139,15 @@ public abstract class ScreenWithScrollTiles<StateData, TileType, TileDataType> :
 		{
 			for (int col = 0; col < scrollTotalCols; col++)
 			{
-				// Groups are sized by totalRows; with a vertical scroll the grid has twice
-				// totalRows rows.
-				if (col >= tileGroups.Count)
-					tileGroups.Add(new Group<TileType>(totalRows));
+				// Groups follow the scroll direction: one per column holding totalRows tiles when
+				// horizontal, one per row holding totalCols tiles when vertical.
+				bool horizontal = orientation == ScrollablePanel.ScrollOrientation.Horizontal;
+				int g = horizontal ? col : row;
+				if (g >= tileGroups.Count)
+					tileGroups.Add(new Group<TileType>(horizontal ? totalRows : totalCols));
 
 				TileType t = _tiles.GetTile(row, col);
-				tileGroups[col].objs[row] = t;
+				tileGroups[g].objs[horizontal ? row : col] = t;
 
 				InitTile(t, row, col);
 			}
