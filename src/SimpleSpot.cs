@@ -75,7 +75,7 @@ public class SimpleSpot : MonoBehaviour
             // otherwise it keeps the minimum width of its two borders.
             if (centerLimits.size.x * 0.5f + finalSize.x < size.x * 0.5f)
             {
-                finalSize.x = size.x * 0.5f - (centerLimits.size.x * 0.5f + finalSize.x);
+                finalSize.x = size.x * 0.5f - centerLimits.size.x * 0.5f;
             }
         }
         else
@@ -87,7 +87,7 @@ public class SimpleSpot : MonoBehaviour
             finalSize.y = side.borderTop + side.borderBottom;
             if (centerLimits.size.y * 0.5f + finalSize.y < size.y * 0.5f)
             {
-                finalSize.y = size.y * 0.5f - (centerLimits.size.y * 0.5f + finalSize.y);
+                finalSize.y = size.y * 0.5f - centerLimits.size.y * 0.5f;
             }
         }
 
