@@ -43,7 +43,7 @@ public class Slider : MonoBehaviour {
     private void InitAreas()
     {
         // The areas are in the collider's local space, while mouse input is in screen pixels;
-        // IsInArea compares them directly.
+        // input is converted to that local space before IsInArea compares them.
         Vector3 center = slideArea.transform.localPosition + slideArea.center;
         float offset_w = (slideArea.size.x + sizeOffset.x) / 2;
         float offset_h = (slideArea.size.y + sizeOffset.y) / 2;
@@ -85,7 +85,7 @@ public class Slider : MonoBehaviour {
             TestClick(input);
         
         // Leaving the hit area ends the drag, the same as releasing the button.
-        if (Input.GetMouseButtonUp(0) || !IsInArea(input))
+        if (Input.GetMouseButtonUp(0) || !IsInArea(this.ScreenToLocal(input)))
             EndMoveDot();
 
         TestMoveDot(input);
@@ -100,9 +100,8 @@ public class Slider : MonoBehaviour {
             if (hit.collider == this.slideArea || hit.collider == this.dot)
             {
                 this.StartMoveDot();
-                // A click jumps the dot to the world hit point, which SetDotPosition treats as a
-                // local position.
-                this.SetDotPosition(hit.point);
+                // A click jumps the dot to the world hit point, converted to a local position.
+                this.SetDotPosition(this.WorldToLocal(hit.point));
             }
         }
     }
@@ -137,7 +136,7 @@ public class Slider : MonoBehaviour {
         if (!this._isMovingDot)
             return;
 
-        this.SetDotPosition(input);
+        this.SetDotPosition(this.ScreenToLocal(input));
         this.UpdateRatios();
     }
 
@@ -161,6 +160,18 @@ public class Slider : MonoBehaviour {
         float dx = this._area.width * ratios.x + this._area.xMin;
         float dy = this._area.height * ratios.y + this._area.yMin;
         this.SetDotPosition(new Vector3(dx, dy, 0));
+    }
+
+    private Vector3 ScreenToLocal(Vector3 screenPoint)
+    {
+        screenPoint.z = this.cameraToRaycast.WorldToScreenPoint(this.dot.transform.position).z;
+        return this.WorldToLocal(this.cameraToRaycast.ScreenToWorldPoint(screenPoint));
+    }
+
+    private Vector3 WorldToLocal(Vector3 worldPoint)
+    {
+        Transform parent = this.dot.transform.parent;
+        return parent != null ? parent.InverseTransformPoint(worldPoint) : worldPoint;
     }
 
     private bool IsInArea(Vector3 point)

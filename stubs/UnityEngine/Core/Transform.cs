@@ -67,6 +67,13 @@ namespace UnityEngine
 			}
 		}
 
+		// World to local: the inverse of position.
+		public Vector3 InverseTransformPoint(Vector3 world)
+		{
+			Vector3 p = position;
+			return Div(new Vector3(world.x - p.x, world.y - p.y, world.z - p.z), lossyScale);
+		}
+
 		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
 		public Quaternion rotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
 		public Vector3 localEulerAngles { get { return m_LocalEuler; } set { m_LocalEuler = value; } }
