@@ -112,9 +112,9 @@ public class StatusBar : MonoBehaviour
                 _states.Add(state);
         }
 
-        // If the entry on display has gone, the cycle restarts at once instead of waiting for the
-        // timer.
-        if (!states.Contains(current))
+        // If the entry on display has gone, or the level is shown with no timer while statuses
+        // wait, the cycle restarts at once instead of waiting for the timer.
+        if (!_states.Contains(current) || (current == LEVEL && _states.Count > 1 && !_timer.isPlaying))
         {
             _timer.Stop();
 
