@@ -55,6 +55,10 @@ public class StepSequencer : IDisposable {
     }
 
     private void OnStepEnded() {
+        if (_steps == null) {
+            return;
+        }
+
         _currentStep.Dispose();
         _currentStep = null;
 
