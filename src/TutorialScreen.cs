@@ -79,6 +79,10 @@ public class TutorialScreen : ScreenBase<TutorialScreen.ScreenState>
 
     public void DoPrevStep()
     {
+        if(stateData.stepIndex <= 0)
+        {
+            return;
+        }
         DoStep(stateData.stepIndex - 1);
     }
     
