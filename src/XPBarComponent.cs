@@ -53,6 +53,7 @@ public class XPBarComponent : AbstractComponentFromPrefab<XPBarComponentData>
         }
         else
         {
+            _currentXpBarSprite.gameObject.SetActive(true);
             _xpBar.ChangeCard(userCard);
         }
     }
