@@ -11,11 +11,11 @@ public class PauseTests
 	const string Target = "touch RightSide/Pos0/Character(Clone)\n";
 	const string HeroAttacks = "baseAttack: card:[user pos:0]";
 
-	/// <summary>The player with one card in the team and a healing potion for battle; started.</summary>
-	static GameServerStandIn Player()
+	/// <summary>The player with one card in the team and the potions for battle (one healing potion); started.</summary>
+	static GameServerStandIn Player(string potions = "pot1")
 	{
 		var server = PlayerRun.PastTutorial(1, "9:20");
-		server.Player.U.set("usriinvty", "pot1");
+		server.Player.U.set("usriinvty", potions);
 		server.Start();
 		return server;
 	}
@@ -76,6 +76,24 @@ public class PauseTests
 			Assert.That(screens[3], Does.Contain("TxtPotionName \"Healing Potion\"").And.Contain("\"Restores the health of an ally.\"").And.Not.Contain("Hollow Blade"));
 			Assert.That(screens[4], Does.Not.Contain("CharacterInfoPopUp"));
 			Assert.That(output.Substring(output.LastIndexOf("[Player] screen")), Does.Contain(HeroAttacks), "the battle goes on");
+			Assert.That(PlayerRun.Exceptions(output), Is.Empty);
+		}
+	}
+
+	/// <summary>
+	/// Six potions for battle, one more than the HUD's slots: the potion's info and a potion used on the hero
+	/// go through without a fault.
+	/// </summary>
+	[Test]
+	public void MorePotionsThanSlotsShowTheirInfoAndOneIsUsedOnTheHero()
+	{
+		using (var server = Player("pot1|pot1|pot1|pot1|pot1|pot1"))
+		{
+			string output = PlayerRun.Run(server, ToEventBattle + "touch btnInfo\nwait 1\ntouch BattlePotionTile(Clone)/Container@Healing Potion\nwait 1\nscreen\n"
+				+ "back\nwait 1\ntouch BattlePotionTile(Clone)/BtnSelect\nwait 0.5\ntouch LeftSide/Pos0/Character(Clone)\nwait 2\nquit\n");
+
+			Assert.That(PlayerRun.Screens(output)[1], Does.Contain("TxtPotionName \"Healing Potion\""), output);
+			Assert.That(output, Does.Contain("PotionTarget: [user pos:0]"));
 			Assert.That(PlayerRun.Exceptions(output), Is.Empty);
 		}
 	}

@@ -103,6 +103,21 @@ public class SocialTests
 		}
 	}
 
+	/// <summary>
+	/// With fewer other players than asked for, "smart match" answers with those the server has, each once.
+	/// </summary>
+	[Test]
+	public void ChallengeOpponentsAreThoseTheServerHasWhenItHasFewerThanAsked()
+	{
+		using (var server = PastTutorial())
+		{
+			server.Data.Players.RemoveRange(2, server.Data.Players.Count - 2);
+			ModelLocator model = GameLogin.LogIn(server);
+
+			List<ActiveUser> opponents = Answer<List<ActiveUser>>(done => model.ChallengeAPI.GetRandomChallengeOpponent(model.UserInfo.Language, 3, done));
+			Assert.That(opponents.Select(o => o.Id), Is.EqualTo(server.Data.Players.Select(p => p.getString("_i"))));
+		}
+	}
 	[Test]
 	public void FacebookConnectBringsTheFriendsAndTheLikeOpensThePage()
 	{

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Net;
 using NUnit.Framework;
 
@@ -29,5 +30,24 @@ public class GameDataFactoryTests
 		Location location = ModelLocator.instance.Locations.Get("gdf-loc1");
 		Assert.That(location.GetRegion().Id, Is.EqualTo("gdf-region"));
 		Assert.That(texts["en"]["Greeting.hello"], Is.EqualTo("Hello"));
+	}
+
+	/// <summary>
+	/// The server writes its ratios with a dot; a device set to a comma culture reads the same numbers.
+	/// </summary>
+	[Test]
+	public void RatiosFromTheServerReadTheSameUnderACommaCulture()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Assert.That(new ElementsRelation(Record("etsr", "dr", "1.5")).DamageRatio, Is.EqualTo(1.5f));
+			Assert.That(new Card(Record("crd", "res", "fire:0.25")).Resistence["fire"], Is.EqualTo(0.25f));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 }
