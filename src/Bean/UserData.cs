@@ -420,9 +420,9 @@ namespace Bean
             {
                 Dictionary<string, string> map = new Dictionary<string, string>();
                 // Entries are separated by '|' and each is "key,value", e.g. "w1,3|w2,5" gives
-                // {w1:3, w2:5}; without any comma an empty map is returned. An entry lacking a
-                // comma or a repeated key throws.
-                if (LastLevelDone.Contains(","))
+                // {w1:3, w2:5}; without any comma or value an empty map is returned. An entry
+                // lacking a comma or a repeated key throws.
+                if (LastLevelDone != null && LastLevelDone.Contains(","))
                 {
                     string[] vals = LastLevelDone.Split('|');
 
@@ -502,16 +502,16 @@ namespace Bean
 		
 		public void AddTokens(int tokensToAdd)
         {
-            // SoftCurrency already includes the offline amount, so that amount is folded into the
-            // stored value here.
-            int bank = SoftCurrency + tokensToAdd;
+            // The offline amount stays apart from the stored value until the server has taken it
+            // ("usrrco"), so only the stored value changes here.
+            int bank = ObjectVar.getIntegerNullIsZero("usrsc") + tokensToAdd;
 
 			SetSoftCurrency(bank);
 		}
 		
 		public void RemoveTokens(int tokensToRemove)
         {
-            int bank = SoftCurrency - tokensToRemove;
+            int bank = ObjectVar.getIntegerNullIsZero("usrsc") - tokensToRemove;
 
             SetSoftCurrency(bank);
         }
@@ -527,7 +527,7 @@ namespace Bean
 
         protected virtual List<ObjectVar> GameUpdateInventory(SharedObject inventorySO)
         {
-            return null;
+            return new List<ObjectVar>();
         }
     }
 }
