@@ -134,9 +134,9 @@ public static class Player
 		return true;
 	}
 
-	/// <summary>One frame of 1/30 s, started no sooner than its time on the wall clock.</summary>
 	static bool s_DataParsed;
 
+	/// <summary>One frame of 1/30 s, started no sooner than its time on the wall clock.</summary>
 	public static void RunFrame()
 	{
 		double wait = s_GameSeconds - s_Clock.Elapsed.TotalSeconds;

@@ -1,6 +1,7 @@
 #!/bin/bash
 # Starts the game server stand-in on 127.0.0.1 (port GAME_SERVER_PORT, else 8787) and, once it listens, the player
-# pointed at it. The player reads its commands from standard input (touch NAME, back, wait SECONDS, screen, quit).
+# pointed at it. The player reads its commands from standard input (touch NAME, hold NAME ONTO, back, wait SECONDS,
+# screen, pause, resume, send OBJECT METHOD [TEXT], page MESSAGE, quit).
 # The server's state and the device's storage are kept in .player/ of the checkout, so a second start logs in as
 # the saved player.
 set -e

@@ -109,11 +109,7 @@ namespace UnityEngine
 			Application.ResetState();
 			Resources.ClearCache();
 			PlayerPrefs.Reload();
-			ResetHooks?.Invoke();
 		}
-
-		// For the engine's other parts that keep static state (e.g. a list of cameras).
-		internal static event Action ResetHooks;
 
 		public static void Quit()
 		{
