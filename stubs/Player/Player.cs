@@ -23,7 +23,7 @@ using UnityEngine;
 /// </summary>
 public static class Player
 {
-	const float Frame = 1f / 30f;
+	const float Frame = EngineLoop.DefaultDeltaTime;
 
 	/// <summary>The platform that the game's native plug-ins (src/NativeImpl) are written for.</summary>
 	public const RuntimePlatform Platform = RuntimePlatform.Android;

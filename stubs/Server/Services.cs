@@ -132,7 +132,7 @@ namespace GameServer
 			reply.ObjectVar.set("usrct", now);
 			reply.ObjectVar.set("usrrtncu", nextEnergy);
 			reply.ObjectVar.set("usrdvi", Data.Version);
-			reply.ObjectVar.set("usrdsr", (int)((now - Player.U.getLongNullIsZero("usrrgt")) / 86400000));
+			reply.ObjectVar.set("usrdsr", (int)((now - Player.U.getLongNullIsZero("usrrgt")) / TimeSpan.MillisecondsPerDay));
 			reply.ObjectVar.varsMap["usrusi"] = List(Player.Items("inbox"), null).serialize();
 			EventRanks(reply.ObjectVar);
 			foreach (string tag in SNAPSHOT_TAGS)
@@ -260,7 +260,7 @@ namespace GameServer
 
 			var reply = new SharedObject();
 			ObjectVar output = reply.ObjectVar;
-			output.set("xpbe", (int?)Player.Int("usrxp"));
+			output.set("xpbe", Player.Int("usrxp"));
 			output.set("rc", Data.Number("Resurrection.cost"));
 			output.set("twu", 0);
 			output.set("ewrwds", string.Empty);

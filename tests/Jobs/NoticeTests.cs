@@ -64,7 +64,7 @@ public class NoticeTests
 
 			string[] screens = PlayerRun.Screens(output);
 			foreach (string screen in new[] { "Event2LeaderboardScreen", "Event2InfoScreen", "EnterEventChamberScreen" })
-				Assert.That(output, Does.Contain("Opening [Prefabs/Sections/" + screen + "]"), output);
+				Assert.That(output, Does.Contain("Opening [" + RalvoNo.NavigationManager.DEFAULT_PATH + screen + "]"), output);
 			for (int i = 1; i <= 3; i++)
 				Assert.That(screens[i], Does.Contain("Event2LandingScreen(Clone)").And.Contain("\"The Sunken Dungeon\"")
 					.And.Not.Contain("Event2LeaderboardScreen").And.Not.Contain("Event2InfoScreen").And.Not.Contain("EnterEventChamberScreen"), output);

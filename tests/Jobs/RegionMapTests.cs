@@ -122,7 +122,7 @@ public class RegionMapTests
 	public void ALocationChecksTheEnergyAndTheCardsCap()
 	{
 		using (var server = Player(new[] { "tut0", "loc1", "loc2", "loc3" }, new[] { "loc1", "loc2", "loc3", "loc4" }, 1,
-			Enumerable.Repeat("4:1", 50).ToArray()))
+			Enumerable.Repeat("4:1", GameServer.Player.CARDS_LIMIT).ToArray()))
 		{
 			server.Player.U.set("usregy", 3);
 			server.Player.U.set("srvegyat", System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());

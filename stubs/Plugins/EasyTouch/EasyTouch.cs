@@ -109,7 +109,7 @@ public class EasyTouch : MonoBehaviour
 		Camera cam = GetCamera();
 		Collider col = target.collider;
 		Vector3 centre = col != null ? col.bounds.center : target.transform.position;
-		Vector2 screen = cam != null ? (Vector2)cam.WorldToScreenPoint(centre) : (Vector2)centre;
+		Vector2 screen = cam != null ? cam.WorldToScreenPoint(centre) : centre;
 		GameObject picked = Pick(screen);
 		Tap(screen);
 		return picked;
@@ -126,9 +126,8 @@ public class EasyTouch : MonoBehaviour
 	private static void Raise(GestureHandler handler, Vector2 start, Vector2 position, Vector2 delta = default(Vector2))
 	{
 		if (handler == null) return;
-		Vector2 swipe = position - start;
 		var gesture = new Gesture {
-			startPosition = start, position = position, deltaPosition = delta, swipe = GetSwipe(swipe), pickObject = Pick(position)
+			startPosition = start, position = position, deltaPosition = delta, swipe = GetSwipe(position - start), pickObject = Pick(position)
 		};
 		handler(gesture);
 	}

@@ -8,9 +8,9 @@ namespace UnityEngine
 	{
 		Transform m_Parent;
 		readonly List<Transform> m_Children = new List<Transform>();
-		Vector3 m_LocalPosition = new Vector3(0f, 0f, 0f);
-		Vector3 m_LocalScale = new Vector3(1f, 1f, 1f);
-		Vector3 m_LocalEuler = new Vector3(0f, 0f, 0f);
+		Vector3 m_LocalPosition = Vector3.zero;
+		Vector3 m_LocalScale = Vector3.one;
+		Vector3 m_LocalEuler = Vector3.zero;
 		Quaternion m_LocalRotation = Quaternion.identity;
 
 		// Setting the parent keeps the world position and scale, as in Unity.
