@@ -29,7 +29,7 @@ namespace GameServer
 		public byte[] Blob { get; private set; }
 		public string Version { get; private set; }
 		/// <summary>The oldest build version that is current; a login from an older one is told to update.</summary>
-		public string BuildVersion { get; set; }
+		public string MinimumBuildVersion { get; set; }
 		public readonly ObjectVar NewPlayer;
 		public readonly ObjectVar DailyRewards;
 		public readonly List<ObjectVar> NewPlayerItems;
@@ -53,7 +53,7 @@ namespace GameServer
 				Blob = blob.serialize();
 
 				JsonElement server = doc.RootElement.GetProperty("server");
-				BuildVersion = server.GetProperty("version").GetString();
+				MinimumBuildVersion = server.GetProperty("version").GetString();
 				NewPlayer = ToObjectVar(server.GetProperty("player"));
 				DailyRewards = ToObjectVar(server.GetProperty("dailyRewards"));
 				NewPlayerItems = ToList(server.GetProperty("items"));

@@ -166,7 +166,7 @@ namespace GameServer
 			Player.U.set("usrjtrtd", Player.Int("usrlct") == 1);
 			var reply = Reply("d_ap", "/gamedata/" + Data.Version);
 			Version build;
-			bool outdated = Version.TryParse(request.ObjectVar.getString("bv"), out build) && build < Version.Parse(Data.BuildVersion);
+			bool outdated = Version.TryParse(request.ObjectVar.getString("bv"), out build) && build < Version.Parse(Data.MinimumBuildVersion);
 			reply.ObjectVar.set("ubv", outdated);
 			Player.U.set("usrgsvss", outdated);
 			return Snapshot(GiveDailyReward(reply));

@@ -25,7 +25,7 @@ public class GateTests
 	{
 		using (var server = PastTutorials())
 		{
-			server.Data.BuildVersion = "1.7.1";
+			server.Data.MinimumBuildVersion = "1.7.1";
 			server.Start();
 			string output = PlayerRun.Run(server, "wait 4\nscreen\ntouch BtnUpdate\nwait 1\nquit\n");
 
