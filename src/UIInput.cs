@@ -33,7 +33,7 @@ public class UIInput : IUIInput
 	private void AddListeners()
 	{
 		EasyTouch.On_SimpleTap += Tap;
-		EasyTouch.On_DoubleTap += DoubleTap;
+		EasyTouch.On_DoubleTap += Tap;
 		EasyTouch.On_LongTap += LongTap;
 		// Touch-up feeds both LongTapEnd and TouchEnd. LongTapEnd is added first, so it runs
 		// before _wasLong is reset.

@@ -141,9 +141,7 @@ namespace RalvoNo
             _firstVisibleTileIndex = index;
             foreach (Component component in _tiles)
             {
-                bool hasEntity = index >= 0 && index < _entities.Count;
-                component.gameObject.SetActive(hasEntity);
-                if (hasEntity) { _fillTile(component, _entities[index]); }
+                _fillTile(component, _entities[index]);
                 ++index;
             }
         }
