@@ -169,7 +169,6 @@ public class IngameSession : Section
 	{
 		base.Opening();
 
-        _potionsTotalOnBattle = new List<Potion>();
         loc.tutorialManager.UpdateScreenZ(this);
 		//Start the first wave
 		loc.tutorialManager.ListenEvent("ingameCreated");

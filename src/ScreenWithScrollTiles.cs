@@ -72,6 +72,7 @@ public abstract class ScreenWithScrollTiles<StateData, TileType, TileDataType> :
 		// 3x4 page gives 2 pages; empty data gives 0 groups.
 		int pageAmount = (int)Math.Ceiling((double)datas.Length / (double)(totalRows * totalCols));
 		List<Group<TileDataType>> dataGroups = new List<Group<TileDataType>>();
+		bool horizontal = orientation == ScrollablePanel.ScrollOrientation.Horizontal;
 
 		int pos = -1;
 		for (int p = 0; p < pageAmount; p++)
@@ -83,7 +84,6 @@ public abstract class ScreenWithScrollTiles<StateData, TileType, TileDataType> :
 					// One group per column (per row when vertical) per page, as the tile groups;
 					// group index is column plus page times columns, and each group holds one
 					// entry per row.
-					bool horizontal = orientation == ScrollablePanel.ScrollOrientation.Horizontal;
 					int i = horizontal ? col + totalCols * p : row + totalRows * p;
 					if (i >= dataGroups.Count)
 						dataGroups.Add(new Group<TileDataType>(horizontal ? totalRows : totalCols));
@@ -134,6 +134,7 @@ public abstract class ScreenWithScrollTiles<StateData, TileType, TileDataType> :
 	private void InitTileGroups()
 	{
 		List<Group<TileType>> tileGroups = new List<Group<TileType>>();
+		bool horizontal = orientation == ScrollablePanel.ScrollOrientation.Horizontal;
 
 		for (int row = 0; row < scrollTotalRows; row++)
 		{
@@ -141,7 +142,6 @@ public abstract class ScreenWithScrollTiles<StateData, TileType, TileDataType> :
 			{
 				// Groups follow the scroll direction: one per column holding totalRows tiles when
 				// horizontal, one per row holding totalCols tiles when vertical.
-				bool horizontal = orientation == ScrollablePanel.ScrollOrientation.Horizontal;
 				int g = horizontal ? col : row;
 				if (g >= tileGroups.Count)
 					tileGroups.Add(new Group<TileType>(horizontal ? totalRows : totalCols));

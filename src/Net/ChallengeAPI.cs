@@ -216,12 +216,10 @@ namespace Net
             if (internalParams != null)
             {
                 Action<List<ActiveUser>> userOkCallback = (Action<List<ActiveUser>>)internalParams;
-                // Serves up to lastAskedOpponentsQty opponents from the refilled queue. If the
-                // server returned fewer, the caller gets what is available.
-                int served = Math.Min(opponentsCache.Count, lastAskedOpponentsQty);
-                List<ActiveUser> activeUsers = new List<ActiveUser>(opponentsCache.GetRange(0, served));
-                opponentsCache.RemoveRange(0, served);
-                userOkCallback(activeUsers);
+                // Serves up to lastAskedOpponentsQty opponents from the refilled queue; no more than
+                // it holds are asked for, so the call doesn't go to the server again. If the server
+                // returned fewer, the caller gets what is available.
+                GetRandomChallengeOpponent(clan, Math.Min(opponentsCache.Count, lastAskedOpponentsQty), userOkCallback);
             }
         }
 
