@@ -139,13 +139,13 @@ public class CinematicsSection : ScreenBase<CinematicsSection.CinematicsState>
     }
 
     /// <summary>
-    /// A line with an empty name keeps the previous speaker's name unless forced, in which case the
-    /// name is cleared.
+    /// A line with an empty name keeps the previous speaker and name unless forced, in which case the
+    /// character is hidden and the name is cleared.
     /// </summary>
     private void SetCharacter(string name, string faceGesture, string handGesture, bool force)
     {
         bool hasName = !string.IsNullOrEmpty(name);
-        character.SetGesture(name, faceGesture, handGesture, force);
+        if(force || hasName) character.SetGesture(name, faceGesture, handGesture, force);
         if(force || hasName) stateData.characterName = hasName ? GetCharacterName(name) : string.Empty;
     }
 

@@ -251,8 +251,7 @@ public class CollectablesManager : MonoBehaviour
         {
             SpawnParticleSingleExplosion(obj);
         }
-        // This is called for every touched item, not only for the last one.
-        if (onCharacterLastCollectablePicked != null)
+        if (obj.isLast && onCharacterLastCollectablePicked != null)
         {
             onCharacterLastCollectablePicked(obj.picker);
         }

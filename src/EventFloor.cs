@@ -59,7 +59,7 @@ public class EventFloor : Location
 
   public override Region GetRegion()
   {
-    // Event floors always report the second loaded region, by position.
-    return ModelLocator.instance.Regions.GetAll().Get(1);
+    // Event floors report their event's region of their difficulty.
+    return GameEvent.GetRegion(Difficulty);
   }
 }

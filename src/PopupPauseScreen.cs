@@ -68,6 +68,8 @@ public class PopupPauseScreen : ScreenWithBack<PopupPauseScreenState>
         stateData.hasMusicTmp = stateData.hasMusic; 
         stateData.hasSoundFx = !loc.audioManager.isMuted;
         stateData.hasSoundFxTemp = stateData.hasSoundFx;
+        stateData.hasLeftMode = loc.UserInfo.LeftModeOn;
+        stateData.hasLeftModeTemp = stateData.hasLeftMode;
         // A locked button shows that its channel is muted.
         btnSonidos.locked = !stateData.hasMusic;
         btnEffects.locked = !stateData.hasSoundFx;

@@ -39,6 +39,9 @@ public sealed class Rarity : PersistentObject {
 	/// </summary>
 	public void WorkOnCardDetails (tk2dSprite[] frameDecorators, tk2dSprite frameSprite, tk2dSprite rarityBackground)
 	{
+		// A view shown last as ultra rare has its top piece moved up 14 units; it goes back first.
+		if (frameDecorators [0].gameObject.activeSelf && frameDecorators [0].CurrentSprite != null && frameDecorators [0].CurrentSprite.name == "UR_UR")
+			frameDecorators [0].gameObject.transform.localPosition -= new UnityEngine.Vector3 (0, 14, 0);
 
 		foreach (tk2dSprite frameDecorator in frameDecorators) {
 			frameDecorator.gameObject.SetActive (false);
@@ -107,9 +110,7 @@ public sealed class Rarity : PersistentObject {
 		if (this == Rarity.ULTRA_RARE) {
 			
 			frameDecorators [0].SetSprite ("UR_UR");
-			// The ultra rare top piece is unrotated and moved up 14 units. The move adds to the
-			// current position, so it builds up each time the same view is set to ultra rare
-			// again.
+			// The ultra rare top piece is unrotated and moved up 14 units from its place.
 			frameDecorators [0].gameObject.transform.localRotation = UnityEngine.Quaternion.identity;
 			frameDecorators [0].gameObject.transform.localPosition += new UnityEngine.Vector3 (0, 14, 0);
 			

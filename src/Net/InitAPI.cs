@@ -222,9 +222,8 @@ namespace Net
 					reqOV.set("u", user.Id);
 					reqOV.set("t", user.Token);
 				}
-				// Here user is dereferenced outside the null check above, so a null current user
-				// throws.
-				reqOV.set("lan", user.Language);
+				// A saved user that can't be read gets the default language, as with none saved.
+				reqOV.set("lan", user != null ? user.Language : "en");
 			}
 			else
 			{
@@ -303,7 +302,8 @@ namespace Net
 					handleResult, 
 					handleError,
 					null,
-					srvModel.ExistsPersistentUserData(),
+					// Sends the saved user's id and token, when the saved user can be read.
+					srvModel.ExistsPersistentUserData() && srvModel.GetCurrentUser() != null,
 					false,
 					25);
 		}
@@ -330,7 +330,10 @@ namespace Net
 			if(this._callbackParams.replaceDataCallback != null 
 			   && this._callbackParams.dataVerIsParsed)
 			{
-				this._callbackParams.workOnUserResult(this._callbackParams.loginData);
+				// The user parsing only waits for the frame's end, so it is run to its end here, before
+				// the callback.
+				IEnumerator userParsing = this._callbackParams.workOnUserResult(this._callbackParams.loginData);
+				while (userParsing.MoveNext()) { }
 				
 				this._callbackParams.replaceDataCallback();
 				this._callbackParams.replaceDataCallback = null;

@@ -62,6 +62,8 @@ namespace RalvoNo
         public void RefreshEntities<TEntity>(List<TEntity> entities)
         {
             _entities = entities.Transform(entity => (object)entity);
+            // Horizontal entities are kept reversed, and FillAllTilesFrom mirrors the index to match.
+            if (Orientation == ScrollOrientation.Horizontal) { _entities.Reverse(); }
             FillAllTilesFrom(0);
         }
         protected override void DeactivateScrollIfNotNeeded(Bounds layerBounds)
@@ -108,9 +110,6 @@ namespace RalvoNo
         }
         private TilesContainer CreateTilesContainer<TTile, TEntity>(tk2dCamera mainCamera, List<TEntity> entities, Action<TTile, TEntity> fillTile, TileData tileData) where TTile : Component
         {
-            // Reverses the caller's list in place; horizontal entities are kept reversed, and
-            // FillAllTilesFrom mirrors the index to match.
-            if (Orientation == ScrollOrientation.Horizontal) { entities.Reverse(0, entities.Count); }
             int tilesPerRow = Orientation == ScrollOrientation.Vertical ? 1 : entities.Count;
             TilesContainer<TTile> container = TilesContainer<TTile>.TilesContainerBuilder.New().WithItemsPerRow(tilesPerRow).Build();
             container.AddNewTile(tile => fillTile(tile, entities.First()), tileData);

@@ -67,13 +67,13 @@ namespace RalvoNo {
         }
 
         /// <summary>
-        /// The copy keeps a reference to the old section, but TryDestroyPrefab then disposes it and
-        /// destroys its GameObject, so the copy holds a destroyed object.
+        /// Moves the live section into the copy, which then owns it; this definition is left empty,
+        /// so its next opening creates a fresh section.
         /// </summary>
         public ISectionDefinition CloneAndClean() {
             SectionDefinition newDef = new SectionDefinition( Id, _prefabPath, LoaderId, ClosePreviousSections, DontDestroyOnLoad );
             newDef._section = _section;
-            TryDestroyPrefab();
+            _section = null;
             return newDef;
         }
     }

@@ -1,5 +1,6 @@
 using System.Linq;
 using GameServer;
+using Net;
 using NUnit.Framework;
 
 /// <summary>
@@ -27,6 +28,27 @@ public class CinematicTests
 			Assert.That(screens[3], Does.Contain("IngameSection(Clone)").And.Not.Contain("CinematicSection"));
 			Assert.That(server.Player.Items("game").Select(g => g.getString("loc")), Is.EqualTo(new[] { "loc1" }), "loc1's battle started");
 			Assert.That(PlayerRun.Exceptions(output), Is.Empty);
+		}
+	}
+
+	/// <summary>A line that names no actor keeps the speaker of the line before on screen, with its name.</summary>
+	[Test]
+	public void LineWithNoActorKeepsTheSpeakerOnScreen()
+	{
+		using (var server = PlayerRun.PastTutorial(1, "1:5"))
+		{
+			server.Player.AddTutorial("fusion");
+			server.Player.AddItem("usrul", "ulid", "loc1");
+			ObjectVar line = server.Data.Get("cin", "2");
+			line.set("act", "");
+			server.Data.Add(line);
+			server.Start();
+			string output = PlayerRun.Run(server, "wait 4\ntouch MapCollider\nwait 2\ntouch BtnRegion1\nwait 3\ntouch loc1\nwait 3\ntouch BtnContinue\nwait 3\n"
+				+ "touch BtnNext\nwait 1\nscreen\nquit\n");
+
+			string screen = PlayerRun.Screens(output)[1];
+			Assert.That(screen, Does.Contain("\"" + server.Data.Text("Cinematics.loc1_2") + "\"").And.Contain("txtName \"Cinder Imp\""), output);
+			Assert.That(screen, Does.Match(@"Character\n\s+Back"), "the speaker stays");
 		}
 	}
 }

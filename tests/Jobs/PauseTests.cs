@@ -22,14 +22,15 @@ public class PauseTests
 
 	/// <summary>
 	/// Paused, the hero doesn't attack; resumed, it does. The switches turn music and effects off, saved on
-	/// resume; help opens the tips over the pause. Quit asks first, then ends the battle as a loss and goes
-	/// back to the event's landing.
+	/// resume, with the player's lefty mode as it was; help opens the tips over the pause. Quit asks first, then
+	/// ends the battle as a loss and goes back to the event's landing.
 	/// </summary>
 	[Test]
 	public void PausedBattleResumesSavesTheSoundAndQuitsAsALoss()
 	{
 		using (var server = Player())
 		{
+			server.Player.U.set("usrlmo", true);
 			int xp = server.Player.Int("usrxp");
 			string output = PlayerRun.Run(server, ToEventBattle + Target + "touch btnPause\nwait 1\ntouch BtnAction\nwait 2\nscreen\n"
 				+ "touch BtnResume\nwait 1\ntouch BtnAction\nwait 4\n"
@@ -44,6 +45,7 @@ public class PauseTests
 			Assert.That(screens[2], Does.Contain("PopUpTips(Clone)").And.Contain("\"" + server.Data.Text("TileTipsPopup.TxtTip0") + "\""));
 			Assert.That(server.Player.U.getBoolean("usrimo"), Is.False, "music off");
 			Assert.That(server.Player.U.getBoolean("usrifo"), Is.False, "effects off");
+			Assert.That(server.Player.U.getBoolean("usrlmo"), Is.True, "lefty mode kept");
 			Assert.That(screens[3], Does.Contain("QuitGameplayPopup(Clone)").And.Contain("\"" + server.Data.Text("QuitGameplayPopup.title") + "\""));
 			Assert.That(server.Requests, Does.Contain("POST /game/espgs"));
 			Assert.That(server.Player.Items("game"), Is.Empty, "the battle is ended");

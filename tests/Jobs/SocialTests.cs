@@ -64,6 +64,8 @@ public class SocialTests
 			Assert.That(output, Does.Contain("\"Floor 1\"").And.Contain("\"Explore: 2 energy\"").And.Contain("opening Prefabs/IngameSection"));
 			Assert.That(server.Player.Items("game").Select(g => g.getString("loc")), Is.EqualTo(new[] { "ev1novice1" }));
 			Assert.That(server.Player.Int("usregy"), Is.EqualTo(8));
+			ModelLocator model = GameLogin.LogIn(server);
+			Assert.That(model.Locations.Get("ev1novice1").GetRegion().Id, Is.EqualTo("ev1_novice"), "a floor's region is its event's of its difficulty");
 		}
 	}
 
@@ -147,6 +149,16 @@ public class SocialTests
 			{
 				FB.ResetForTest();
 			}
+		}
+		using (var server = PastTutorial())
+		{
+			// The Facebook user removed, the game logs in again as a new device and takes the data that the server has.
+			ModelLocator model = GameLogin.LogIn(server);
+			server.Player.U.set("usrsc", 4321);
+			model.FBuserRemove();
+			EngineLoop.RunUntil(() => model.UserInfo.SoftCurrency == 4321, 10f);
+
+			Assert.That(model.UserInfo.SoftCurrency, Is.EqualTo(4321));
 		}
 		using (var server = PastTutorial())
 		{

@@ -36,7 +36,9 @@ public class UnitsTests
 			string tiles = units.Substring(units.IndexOf("Scroll/TilesHolder"));
 			int[] order = new[] { "LV 1", "LV 2", "LV 3", "LV 5" }.Select(l => tiles.IndexOf("\"" + l + "\"")).ToArray();
 			Assert.That(order, Is.All.GreaterThanOrEqualTo(0), tiles);
-			Assert.That(order, Is.Ordered, tiles);
+			// Left to right the levels ascend; the screen lists the tiles from the right, as the container lays out
+			// its last tile first, at the left.
+			Assert.That(order, Is.Ordered.Descending, tiles);
 			string detail = screens[2];
 			detail = detail.Substring(detail.IndexOf("CardDetailsPopUp(Clone)"));
 			Assert.That(detail, Does.Contain("\"Hollow Blade\"").And.Contain("\"Level 3/25\"").And.Contain("\"VOID REND\""));

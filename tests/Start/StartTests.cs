@@ -1,3 +1,4 @@
+using System.IO;
 using GameServer;
 using NUnit.Framework;
 
@@ -33,6 +34,22 @@ public class StartTests
 
 			Assert.That(output, Does.Contain("MainLandingScreen(Clone)"));
 			Assert.That(output, Does.Not.Contain("SelectFirstCharacterScreen"));
+		}
+	}
+
+	/// <summary>A device whose saved player can't be read (its write cut short) logs in as a new player.</summary>
+	[Test]
+	public void DeviceWithAnUnreadableSavedPlayerStartsAsANewOne()
+	{
+		using (var server = new GameServerStandIn())
+		{
+			server.Start();
+			string device = PlayerRun.NewDevice();
+			Directory.CreateDirectory(Path.Combine(device, "persistent"));
+			File.WriteAllBytes(Path.Combine(device, "persistent", "db-c_usr"), new byte[] { 1, 2, 3 });
+			string output = PlayerRun.Run(server, "wait 4\nscreen\nquit\n", device);
+
+			Assert.That(output, Does.Contain("SelectFirstCharacterScreen(Clone)"), output);
 		}
 	}
 }
