@@ -145,8 +145,11 @@ public class CinematicsSection : ScreenBase<CinematicsSection.CinematicsState>
     private void SetCharacter(string name, string faceGesture, string handGesture, bool force)
     {
         bool hasName = !string.IsNullOrEmpty(name);
-        if(force || hasName) character.SetGesture(name, faceGesture, handGesture, force);
-        if(force || hasName) stateData.characterName = hasName ? GetCharacterName(name) : string.Empty;
+        if(force || hasName)
+        {
+            character.SetGesture(name, faceGesture, handGesture, force);
+            stateData.characterName = hasName ? GetCharacterName(name) : string.Empty;
+        }
     }
 
     protected override void FillDynamicTextsParameters(Dictionary<string, object> target)
